@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// Animation activation method.
+	/// </summary>
+
+	public enum Trigger
+	{
+		/// <summary>
+		/// Explicit values 0 to 13; append new triggers after 13 so existing numbers keep their
+		/// meaning.
+		/// </summary>
+		OnClick = 0,
+		OnHover = 1,
+		OnPress	= 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue	= 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse	= 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13,
+	}
+}
