@@ -19,6 +19,10 @@ public class AdminScript : uLink.MonoBehaviour
 	public int serverPort = 7200;		// Server port to use.
 	public int maxConnections = 64;	// How many connections to allow.
 
+	// The accounts the clients log in with: ClientLogic.user, ClientLogic.userEvent (ClientEvent.user) and ClientAdmin.user.
+	public string[] accountUsers = { "monsterNursery", "Event", "Admin" };
+	public string[] accountPasswords = { "<password>", "<event-password>", "<admin-password>" };
+
 	private uLink.PrivateKey privateKey = new uLink.PrivateKey(
 		"mx8mwT7gT4Lz58V3aYRNHISyvaEaP2MxWjqSWtmOpYDtibWGj7t+DMA/0XIT72UyMyt2gNOni1/nf8L/oJ4d4jGccWzP5p7J4TkVSFcoM9UkflRTfcSU" +
 		"82MeuAa4IGmVs/aoJUoWGBZPWn5mzaRycmv7+RHHgrkjwwXrl/IjSvEgobAxA/IAL05+26hAqo8kj1MpVK66ZLrx3Ws223iZKUnnHZX6xcyw4UHGptVe" +
@@ -41,6 +45,45 @@ public class AdminScript : uLink.MonoBehaviour
 			NGUITools.SetActiveSelf(SendMailGenusList.gameObject, false);
 			NGUITools.SetActiveSelf(SendMailSpeciesList.gameObject, false);
 		}
+		else if (Application.loadedLevelName.Contains("Server"))
+		{
+			PlayerData.AdduLinkCodec();
+			uLink.Network.isAuthoritativeServer = true;
+			uLink.Network.privateKey = privateKey;
+			uLink.Network.InitializeServer(maxConnections, serverPort);
+		}
+	}
+
+	void uLink_OnPlayerApproval(uLink.NetworkPlayerApproval approval)
+	{
+		int account = approval.loginData.Length > 1 ? Array.IndexOf(accountUsers, approval.loginData[0]) : -1;
+		if (account >= 0 && accountPasswords[account].Equals(approval.loginData[1]))
+		{
+			HelperClass.WriteServerLog("Approve " + accountUsers[account], approval);
+			approval.Approve();
+		}
+		else
+		{
+			HelperClass.WriteServerLogError("Deny login, wrong user or password", approval);
+			approval.Deny(uLink.NetworkConnectionError.InvalidPassword);
+		}
+	}
+
+	void uLink_OnPlayerConnected(uLink.NetworkPlayer player)
+	{
+		GameObject playerObj = uLink.Network.Instantiate(player, string.Empty, "Player", "Player", Vector3.zero, Quaternion.identity, 0);
+		playerObj.GetComponent<PlayerData>().ip = player.ipAddress;
+	}
+
+	void uLink_OnPlayerDisconnected(uLink.NetworkPlayer player)
+	{
+		foreach (string loginID in new List<string>(CurrentPlayer.Instance.onlinePlayer.Keys))
+		{
+			GameObject playerObj = CurrentPlayer.Instance.onlinePlayer[loginID];
+			if (playerObj == null || playerObj.uLinkNetworkView().owner == player)
+				CurrentPlayer.Instance.onlinePlayer.Remove(loginID);
+		}
+		uLink.Network.DestroyPlayerObjects(player);
 	}
 
 	void Update()

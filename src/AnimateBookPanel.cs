@@ -461,7 +461,7 @@ public class AnimateBookPanel : MonoBehaviour
                             if (Physics.Raycast(ray, out hit, 1000f, 1 << 9) && isHitMonster)
                             {
                                 var cAnim = monTransform.GetComponent<CustomAnimation>();
-                                if (cAnim.currentPlayingAnimationName == AnimationType.Idle)
+                                if (cAnim.currentPlayingAnimationName == ClipName.Idle)
                                 {
                                     if (Random.value > 0.5f)
                                     {

@@ -249,7 +249,7 @@ public class AnimateGetCoinPanel : MonoBehaviour {
 		
 		CashItemData tempData = CashItemLocalData.Instance.GetLocalData(itemId);
 
-		if(tempData.itemType == CashItemType.BuyGold)
+		if(tempData.itemType == CashItemType.GetGold)
 		{
 			// "{0:n0}" adds thousands separators with no decimals, e.g. 12000 shows as 12,000.
 			confirmTextLabel.text = "Do you want to exchange $"+ string.Format("{0:n0}",tempData.buyPriceUSD) + " for " + string.Format("{0:n0}",tempData.getPriceGold) +" gold?";

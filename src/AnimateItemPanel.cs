@@ -390,7 +390,7 @@ public class AnimateItemPanel : MonoBehaviour
 		NGUITools.SetActiveSelf(confirmPanel, true);
 		ItemData itemData = ItemLocalData.Instance.GetLocalData(itemId);
 		
-		if(itemData.itemType == ItemSpecial.Food)
+		if(itemData.itemType == ItemType.Food)
 		{
 			string monsterName = string.Empty;
 			if(Application.loadedLevelName.Contains("Start"))

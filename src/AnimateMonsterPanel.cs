@@ -189,7 +189,7 @@ public class AnimateMonsterPanel : MonoBehaviour {
 			healthLabel.text = FarmManager.Instance.targetMonster.health.ToString();
 			healthSlider.value = (float) FarmManager.Instance.targetMonster.health / (float) 1000;
 			
-			if(FarmManager.Instance.targetMonster.status == MonsterStatus.Ready) {
+			if(FarmManager.Instance.targetMonster.status == MonsterStatus.Active) {
 				statusButton.GetComponentInChildren<UISprite>().color = new Color(75.0f/255.0f, 156.0f/255.0f, 15.0f/255.0f, 1);
 			}
 			else if (FarmManager.Instance.targetMonster.status == MonsterStatus.Inactive) {

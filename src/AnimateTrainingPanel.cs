@@ -1410,28 +1410,28 @@ public class AnimateTrainingPanel : MonoBehaviour {
             NGUITools.SetActiveSelf(this.statusParent, true);
 
             MonsterData monData = PlayerLocalData.Instance.data.monster[monIndex];
-            int strength = this.CalculateStatusMonster(monData, (int)MonsterStatus.Strength);
+            int strength = this.CalculateStatusMonster(monData, (int)StatusIndex.Strength);
             this.strengthLabel.text = strength.ToString();
             this.strengthLabel.color = new Color(1f, 1f, 1f, 1f);
-			int magic = this.CalculateStatusMonster(monData, (int)MonsterStatus.Magic);
+			int magic = this.CalculateStatusMonster(monData, (int)StatusIndex.Magic);
 			this.magicLabel.text = magic.ToString();
 			this.magicLabel.color = new Color(1f, 1f, 1f, 1f);
-			int defense = this.CalculateStatusMonster(monData, (int)MonsterStatus.Defense);
+			int defense = this.CalculateStatusMonster(monData, (int)StatusIndex.Defense);
 			this.defenseLabel.text = defense.ToString();
 			this.defenseLabel.color = new Color(1f, 1f, 1f, 1f);
-			int immunity = this.CalculateStatusMonster(monData, (int)MonsterStatus.Immunity);
+			int immunity = this.CalculateStatusMonster(monData, (int)StatusIndex.Immunity);
 			this.immunityLabel.text = immunity.ToString();
 			this.immunityLabel.color = new Color(1f, 1f, 1f, 1f);
-			int speed = this.CalculateStatusMonster(monData, (int)MonsterStatus.Speed);
+			int speed = this.CalculateStatusMonster(monData, (int)StatusIndex.Speed);
 			this.speedLabel.text = speed.ToString();
 			this.speedLabel.color = new Color(1f, 1f, 1f, 1f);
-			int accuracy = this.CalculateStatusMonster(monData, (int)MonsterStatus.Accuracy);
+			int accuracy = this.CalculateStatusMonster(monData, (int)StatusIndex.Accuracy);
 			this.accuracyLabel.text = accuracy.ToString();
 			this.accuracyLabel.color = new Color(1f, 1f, 1f, 1f);
-			int evasion = this.CalculateStatusMonster(monData, (int)MonsterStatus.Evasion);
+			int evasion = this.CalculateStatusMonster(monData, (int)StatusIndex.Evasion);
 			this.evasionLabel.text = evasion.ToString();
 			this.evasionLabel.color = new Color(1f, 1f, 1f, 1f);
-			int skill = this.CalculateStatusMonster(monData, (int)MonsterStatus.Skill);
+			int skill = this.CalculateStatusMonster(monData, (int)StatusIndex.Skill);
             this.skillLabel.text = skill.ToString();
             this.skillLabel.color = new Color(1f, 1f, 1f, 1f);
 
@@ -1440,56 +1440,56 @@ public class AnimateTrainingPanel : MonoBehaviour {
             switch (trainId)
             {
                 case 1:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Strength);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Strength);
                     this.strengthLabel.text = oldValue.ToString();
                     this.strengthLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = strength - oldValue;
                     additionValueLabel.transform.position = strengthLabel.transform.position;
                     break;
                 case 2:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Magic);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Magic);
                     this.magicLabel.text = oldValue.ToString();
                     this.magicLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = magic - oldValue;
                     additionValueLabel.transform.position = magicLabel.transform.position;
                     break;
                 case 3:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Defense);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Defense);
                     this.defenseLabel.text = oldValue.ToString();
                     this.defenseLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = defense - oldValue;
                     additionValueLabel.transform.position = defenseLabel.transform.position;
                     break;
                 case 4:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Immunity);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Immunity);
                     this.immunityLabel.text = oldValue.ToString();
                     this.immunityLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = immunity - oldValue;
                     additionValueLabel.transform.position = immunityLabel.transform.position;
                     break;
                 case 5:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Speed);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Speed);
                     this.speedLabel.text = oldValue.ToString();
                     this.speedLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = speed - oldValue;
                     additionValueLabel.transform.position = speedLabel.transform.position;
                     break;
                 case 6:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Accuracy);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Accuracy);
                     this.accuracyLabel.text = oldValue.ToString();
                     this.accuracyLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = accuracy - oldValue;
                     additionValueLabel.transform.position = accuracyLabel.transform.position;
                     break;
                 case 7:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Evasion);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Evasion);
                     this.evasionLabel.text = oldValue.ToString();
                     this.evasionLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = evasion - oldValue;
                     additionValueLabel.transform.position = evasionLabel.transform.position;
                     break;
                 case 8:
-                    oldValue = CalculateStatusMonster(oldMonData, (int)MonsterStatus.Skill);
+                    oldValue = CalculateStatusMonster(oldMonData, (int)StatusIndex.Skill);
                     this.skillLabel.text = oldValue.ToString();
                     this.skillLabel.color = new Color(0f/255f, 204f/255f, 0.14f, 1f);
                     additionValue = skill - oldValue;
@@ -1654,8 +1654,10 @@ public class AnimateTrainingPanel : MonoBehaviour {
     }
 
 
+    private enum StatusIndex { Strength, Magic, Defense, Immunity, Speed, Accuracy, Evasion, Skill }
+
     /// <summary>
-    /// statusIndex follows the MonsterStatus casts used by the callers, from 0 for strength through
+    /// statusIndex follows the StatusIndex casts used by the callers, from 0 for strength through
     /// 7 for skill. Any other index leaves every factor at zero and returns 0.
     /// </summary>
     public int CalculateStatusMonster(MonsterData monData, int statusIndex)

@@ -972,7 +972,7 @@ public class BattleManager : MonoBehaviour
 			if (isLeftObj)
 			{
 				isAttackerLeft = true;
-				if (skillUse < MonsterSkill.FarethrowerDlx)
+				if (skillUse < MonsterSkill.MagicBomb)
 				{
 					isAtkMagic = false;
 				}
@@ -993,7 +993,7 @@ public class BattleManager : MonoBehaviour
 			else
 			{
 				isAttackerLeft = false;
-				if (skillUse < MonsterSkill.FarethrowerDlx)
+				if (skillUse < MonsterSkill.MagicBomb)
 				{
 					isAtkMagic = false;
 				}
@@ -1248,27 +1248,27 @@ public class BattleManager : MonoBehaviour
 			skillRand = Random.value;
 			if (skillRand < 1f / 6)
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.Rock + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.Struggle + i);
 			}
 			else if (skillRand < 2f / 6)
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.FireBurst + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.Kick + i);
 			}
 			else if (skillRand < 3f / 6)
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.WaveSurge + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.InternalBreak + i);
 			}
 			else if (skillRand < 4f / 6)
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.FarethrowerDlx + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.MagicBomb + i);
 			}
 			else if (skillRand < 5f / 6)
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.Barrage + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.EnergyFlash + i);
 			}
 			else
 			{
-				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.Meditation + i);
+				tempMonInfo.skillSet[i] = (int)((int)MonsterSkill.LightPillar + i);
 			}
 		}
 

@@ -38,8 +38,11 @@ public class ClientLogic : uLink.MonoBehaviour
 
     void Awake()
     {
-        // The last ClientLogic to run Awake becomes Instance.
+        // The first ClientLogic stays for the whole session, with the OptionSetting and billing
+        // listener on its object; the copy a reloaded MainOnline brings goes at once.
+        if (Instance != null) { DestroyImmediate(gameObject); return; }
         Instance = this;
+        DontDestroyOnLoad(gameObject);
 
         Application.targetFrameRate = 30;
 

@@ -2091,6 +2091,9 @@ public class FarmManager : MonoBehaviour
 		NGUITools.SetActiveSelf (FarmReference.Instance.noticeUI, false);
 	}
 
+	// isLikeFood values for showEatingEffect: above 0 hearts, 0 music notes, below 0 upset.
+	public static class AddFeelEffectType { public const int Delightfully = 1, Normal = 0, Sad = -1; }
+
 	/// <summary>
 	/// Shows the eating effect.
 	/// </summary>

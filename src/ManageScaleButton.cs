@@ -167,7 +167,7 @@ public class ManageScaleButton : MonoBehaviour {
 				
 										// IAP cash items skip the confirm panel and buy straight
 										// away.
-										if (targetCash.itemType == CashType.IAP) {
+										if (targetCash.itemType == CashItemType.GetGold) {
 												AnimateGetCoinPanel.Instance.BuyCash (targetCash);
 										} else {
 												if (AnimateGetCoinPanel.Instance.centerOnChildGetGold.transform.parent.gameObject.activeSelf) {

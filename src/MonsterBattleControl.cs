@@ -867,7 +867,7 @@ public class MonsterBattleControl : MonoBehaviour {
 
         } else {
             // effect for hit
-            if (monSkillMove == MonsterSkill.Attack || monSkillMove == MonsterSkill.Tackle || monSkillMove == MonsterSkill.Impact || monSkillMove == MonsterSkill.Crash) {
+            if (monSkillMove == MonsterSkill.Struggle || monSkillMove == MonsterSkill.Tackle || monSkillMove == MonsterSkill.Impact || monSkillMove == MonsterSkill.Crash) {
                 // Melee hit sparks are skipped on a block, because PlayBlockEffect shows the block
                 // effect instead.
                 if (!_isBlock) {

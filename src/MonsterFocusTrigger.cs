@@ -59,7 +59,7 @@ public class MonsterFocusTrigger : MonoBehaviour {
         }
 
         //Stop the monster from navigating so it does not overlap with the target monster.
-        if (!mon.navMeshAgent.hasPath || mon.cAnimation.currentPlayingAnimationName == ClipName.Walk || mon.cAnimation.currentPlayingAnimationName == ClipName.Lay)
+        if (!mon.navMeshAgent.hasPath || mon.cAnimation.currentPlayingAnimationName == ClipName.WalkSlow || mon.cAnimation.currentPlayingAnimationName == ClipName.Lay)
         {
             mon.navMeshAgent.Stop();
             mon.navMeshAgent.ResetPath();

@@ -122,7 +122,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 			if (getDataRequest.isSuccessful) {
 				HelperClass.WritePlayerLoginLog("Login authorize.",this,userName);
 				id = getDataRequest.GetValue<string>();
-				yield return StartCoroutine(CurrentPlayer.Instance.CheckDuplicateLogin(id));
+				yield return StartCoroutine(CurrentPlayer.Instance.CheckDuplicateLogin(userName));
 				CurrentPlayer.Instance.AddOnlinePlayer(userName,this.gameObject);
 				
 				HelperClass.WritePlayerLoginLog("Get Data authorize.",this,userName);
@@ -132,6 +132,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 			else if(getDataRequest.GetErrorString().Contains("key was not found")){
 				HelperClass.WritePlayerLoginLog("New Player.",this,userName);
 				yield return StartCoroutine(WritePlayerIdentificationToGameDB(true,userName,uniqID));
+				CurrentPlayer.Instance.AddOnlinePlayer(userName,this.gameObject);
 				isLoginComplete = true;
 			}
 			else {

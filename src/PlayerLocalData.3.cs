@@ -226,14 +226,14 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 					List<MonsterGenus> _genusList = new List<MonsterGenus>();
 					List<float> _genusPercentList = new List<float>();
 					
-					foreach (int _genusInt in data.festivalEventData.eventGenus)
+					foreach (string _genusName in data.festivalEventData.eventGenus)
 					{
-						_genusList.Add((MonsterGenus) MonsterParameterLocalData.Instance.GetIntCompareData(true, _genusInt));
+						_genusList.Add((MonsterGenus) MonsterParameterLocalData.Instance.GetIntCompareData(true, _genusName));
 					}
 
-					foreach (int _genusPercentInt in data.festivalEventData.eventGenusPercent)
+					foreach (float _genusPercent in data.festivalEventData.eventGenusPercent)
 					{
-						_genusPercentList.Add(_genusPercentInt / 100f);
+						_genusPercentList.Add(_genusPercent / 100f);
 					}
 					
 					// create default which should never be used due to everything being normalized
@@ -255,27 +255,27 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 						}
 					}
 					
-					List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower(RarityIndex.LEGENDARY);
+					List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower((int)Rarity.Legendary);
 					
 					_enemyMonData = new MonsterData(_finalGenus, _speciesList[UnityEngine.Random.Range(0, _speciesList.Count)]);
 				}
 				// if has species in list, use port of random main genuses (maintain the randomness)
 				else if (data.festivalEventData.eventSpecies.Count > 0)
 				{
-					List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower(RarityIndex.LEGENDARY);
+					List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower((int)Rarity.Legendary);
 					
 					// List of species to random pick from species event
 					List<MonsterSpecies> _speciesList = new List<MonsterSpecies>();
 					List<float> _speciesPercentList = new List<float>();
 					
-					foreach (int _speciesInt in data.festivalEventData.eventSpecies)
+					foreach (string _speciesName in data.festivalEventData.eventSpecies)
 					{
-						_speciesList.Add((MonsterSpecies) MonsterParameterLocalData.Instance.GetIntCompareData(false, _speciesInt));
+						_speciesList.Add((MonsterSpecies) MonsterParameterLocalData.Instance.GetIntCompareData(false, _speciesName));
 					}
 
-					foreach (int _speciesPercentInt in data.festivalEventData.eventSpeciesPercent)
+					foreach (float _speciesPercent in data.festivalEventData.eventSpeciesPercent)
 					{
-						_speciesPercentList.Add(_speciesPercentInt / 100f);
+						_speciesPercentList.Add(_speciesPercent / 100f);
 					}
 					
 					// create default which should never be used due to everything being normalized
@@ -303,8 +303,8 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 				// else use a fully random monster (like a normal monster) but constrained to rarity
 				else
 				{
-					List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower(RarityIndex.LEGENDARY);
-					List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower(RarityIndex.LEGENDARY);
+					List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower((int)Rarity.Legendary);
+					List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower((int)Rarity.Legendary);
 
 					_enemyMonData = new MonsterData(_genusList[UnityEngine.Random.Range(0, _genusList.Count)], _speciesList[UnityEngine.Random.Range(0, _speciesList.Count)]);
 				}
@@ -312,16 +312,16 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 			// Else, make a regular monster
 			else
 			{
-				List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower(RarityIndex.LEGENDARY);
-				List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower(RarityIndex.LEGENDARY);
+				List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower((int)Rarity.Legendary);
+				List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower((int)Rarity.Legendary);
 				
 				_enemyMonData = new MonsterData(_genusList[UnityEngine.Random.Range(0, _genusList.Count)], _speciesList[UnityEngine.Random.Range(0, _speciesList.Count)]);
 			}
 		}
 		else
 		{
-			List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower(RarityIndex.LEGENDARY);
-			List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower(RarityIndex.LEGENDARY);
+			List<MonsterGenus> _genusList = HelperClass.GetMonsterGenusInRarityListIncludeLower((int)Rarity.Legendary);
+			List<MonsterSpecies> _speciesList = HelperClass.GetMonsterSpeciesInRarityListIncludeLower((int)Rarity.Legendary);
 			
 			_enemyMonData = new MonsterData(_genusList[UnityEngine.Random.Range(0, _genusList.Count)], _speciesList[UnityEngine.Random.Range(0, _speciesList.Count)]);
 		}

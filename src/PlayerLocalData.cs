@@ -60,7 +60,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	{
 		get
 		{
-			if(Network.peerType == NetworkPeerType.Server)
+			if(Network.peerType != NetworkPeerType.Server)
 			{			
 				//If _instance hasn't been set yet, we grab it from the scene! //This will only happen the first time this reference is used.
 				if( _instance == null )
@@ -73,9 +73,10 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
     
 	void Awake()
 	{
-		if(Network.peerType == NetworkPeerType.Server)
+		if(Network.peerType != NetworkPeerType.Server)
 		{
 			_instance = this;
+			DontDestroyOnLoad(gameObject);
 		}
 		else
 		{

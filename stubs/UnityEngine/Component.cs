@@ -19,6 +19,12 @@ namespace UnityEngine
 
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 
+		public Renderer renderer { get { return go.renderer; } }
+
+		public Collider collider { get { return go.collider; } }
+
+		public Animation animation { get { return go.animation; } }
+
 		public bool CompareTag(string t) { return go.tag == t; }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }

@@ -70,6 +70,17 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>Ends the running world at once (every object, kept ones too), as quitting the player does; scenes stay registered.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
+			coroutines.Clear();
+			destroyQueue.Clear();
+			pendingScene = null;
+			quitRequested = false;
+			Time.timeScale = 1f;
+		}
+
 		internal static AsyncOperation RequestLoad(string name)
 		{
 			pendingScene = name;
@@ -424,28 +435,43 @@ namespace UnityEngine
 		/// game's own types) of that type, else with a blank placeholder named after the field.</summary>
 		static void FillPlaceholders(Component c, int depth)
 		{
-			if (depth > 2 || c is Transform) return;
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			if (depth <= 2 && !(c is Transform)) FillFields(c, c, depth, 0);
+		}
+
+		static void FillFields(object target, Component owner, int depth, int nesting)
+		{
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Type ft = f.FieldType;
-				object value = f.GetValue(c);
+				object value = f.GetValue(target);
+				Type element = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && value is IList ? ft.GetGenericArguments()[0] : null;
+				if (value == null && !IsUnityRef(ft)) f.SetValue(target, value = Empty(ft));
 				if (IsUnityRef(ft))
 				{
-					if (value == null) f.SetValue(c, Resolve(ft, f.Name, c, depth));
+					if (value == null) f.SetValue(target, Resolve(ft, f.Name, owner, depth));
 				}
-				else if (ft.IsArray && IsUnityRef(ft.GetElementType()) && value != null)
-				{
-					var a = (Array)value;
-					for (int i = 0; i < a.Length; i++)
-						if (a.GetValue(i) == null) a.SetValue(Resolve(ft.GetElementType(), f.Name + i, c, depth), i);
-				}
-				else if (value is IList && ft.IsGenericType && IsUnityRef(ft.GetGenericArguments()[0]))
+				else if (value is IList && element != null)
 				{
 					var l = (IList)value;
 					for (int i = 0; i < l.Count; i++)
-						if (l[i] == null) l[i] = Resolve(ft.GetGenericArguments()[0], f.Name + i, c, depth);
+					{
+						if (IsUnityRef(element)) { if (l[i] == null) l[i] = Resolve(element, f.Name + i, owner, depth); }
+						else if (l[i] != null && nesting < 3 && element.IsDefined(typeof(SerializableAttribute), false)) FillFields(l[i], owner, depth, nesting + 1);
+					}
 				}
+				else if (value != null && nesting < 3 && !ft.IsValueType && ft != typeof(string) && ft.IsDefined(typeof(SerializableAttribute), false))
+					FillFields(value, owner, depth, nesting + 1);
 			}
+		}
+
+		/// <summary>What Unity's serializer gives a field the scene file leaves empty: "", an empty list or array, a new serializable object.</summary>
+		static object Empty(Type t)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+			return null;
 		}
 
 		static Object Resolve(Type type, string name, Component owner, int depth)

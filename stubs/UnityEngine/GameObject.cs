@@ -55,6 +55,12 @@ namespace UnityEngine
 
 		public bool CompareTag(string t) { return tag == t; }
 
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+		public Collider collider { get { return GetComponent<Collider>(); } }
+
+		public Animation animation { get { return GetComponent<Animation>(); } }
+
 		public Component AddComponent(Type type) { return Engine.AddComponent(this, type, true); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

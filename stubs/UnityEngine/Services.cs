@@ -35,6 +35,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, JsonElement> values;
+		static string loadedFrom;
 
 		static string FilePath
 		{
@@ -45,8 +46,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (values == null)
-					values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+				if (values == null || loadedFrom != FilePath)
+					values = File.Exists(loadedFrom = FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
 				return values;
 			}
 		}
@@ -167,6 +168,28 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return up.Contains(key); }
 
 		public static bool GetKey(KeyCode key) { return up.Contains(key); }
+
+		public static int touchCount { get { return 0; } }
+
+		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "no touches on this device"); }
+
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+
+		public static bool GetMouseButton(int button) { return false; }
+
+		public static bool GetMouseButtonDown(int button) { return false; }
+
+		public static bool GetMouseButtonUp(int button) { return false; }
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public TouchPhase phase;
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]

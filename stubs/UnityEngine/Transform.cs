@@ -140,6 +140,15 @@ namespace UnityEngine
 
 		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
 
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			if (relativeTo == Space.Self) localRotation = localRotation * q;
+			else rotation = q * rotation;
+		}
+
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
