@@ -49,7 +49,6 @@ namespace uLink
 			/// <summary>Closed from this side: nothing more is sent or taken from it; the peer sees the end of the stream.</summary>
 			internal void Close()
 			{
-				Console.Error.WriteLine("DEBUG close " + Environment.StackTrace);
 				lock (this)
 				{
 					dead = true;
@@ -483,7 +482,7 @@ namespace uLink
 					inbox.Enqueue(new KeyValuePair<Conn, byte[]>(c, data));
 				}
 			}
-			catch (Exception e) { Console.Error.WriteLine("DEBUG read end " + e.GetType().Name + " " + DateTime.Now.ToString("HH:mm:ss.fff")); }
+			catch (Exception) { }
 			c.tcp.Close();
 			inbox.Enqueue(new KeyValuePair<Conn, byte[]>(c, new[] { (byte)Kind.Closed }));
 		}

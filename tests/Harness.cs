@@ -1,0 +1,169 @@
+// Test harness: the server runs as its own process (the host program), the client runs in this process on the
+// engine stand-in and is driven by the same typed commands a player would use.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	public sealed class ServerProcess : IDisposable
+	{
+		readonly Process process;
+		readonly List<string> output = new List<string>();
+
+		public readonly string Dir;
+		public readonly int Port;
+
+		public static int FreePort()
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		public static string NewDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>Starts `host server` on a fresh store (or the given one) and waits until it accepts logins.</summary>
+		public ServerProcess(string dir = null, string dataDir = null, string waitFor = "Start Server Complete...", Dictionary<string, string> env = null)
+		{
+			Dir = dir ?? NewDir();
+			Port = FreePort();
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" server")
+			{
+				WorkingDirectory = Dir,
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+			};
+			start.Environment["UGAMEDB_DIR"] = Path.Combine(Dir, "db");
+			start.Environment["SERVER_PORT"] = Port.ToString();
+			if (dataDir != null) start.Environment["GAME_DATA_DIR"] = dataDir;
+			foreach (var e in env ?? new Dictionary<string, string>()) start.Environment[e.Key] = e.Value;
+			process = Process.Start(start);
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+			process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+			if (waitFor != null) WaitFor(waitFor);
+		}
+
+		public string[] Output { get { lock (output) return output.ToArray(); } }
+
+		public void WaitFor(string text, double seconds = 60)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!Output.Any(l => l.Contains(text)))
+			{
+				if (process.HasExited || clock.Elapsed.TotalSeconds > seconds)
+					throw new TimeoutException("server never printed '" + text + "':\n" + string.Join("\n", Output));
+				Thread.Sleep(50);
+			}
+		}
+
+		public void Send(string command) { process.StandardInput.WriteLine(command); }
+
+		/// <summary>A value from the server's store, read back through the game's own Json codecs.</summary>
+		public T Get<T>(string bucket, string key)
+		{
+			return Jboy.Json.ReadObject<T>(File.ReadAllText(FileOf(bucket, key)));
+		}
+
+		public bool Has(string bucket, string key) { return File.Exists(FileOf(bucket, key)); }
+
+		string FileOf(string bucket, string key) { return Path.Combine(Dir, "db", uGameDB.Bucket.Escape(bucket), uGameDB.Bucket.Escape(key)); }
+
+		public void Dispose()
+		{
+			try
+			{
+				if (!process.HasExited) { Send("quit"); process.WaitForExit(5000); }
+				if (!process.HasExited) process.Kill(true);
+			}
+			catch (Exception) { }
+		}
+	}
+
+	/// <summary>The client build, in this process. One world at a time, as Unity's statics allow.</summary>
+	public static class Client
+	{
+		static Client()
+		{
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			Scenes.Register("client");
+		}
+
+		/// <summary>Starts the client as a device (its own PlayerPrefs) pointed at the server, on the title screen.</summary>
+		public static void Start(ServerProcess server, string device = null, string fbUser = null, string friendsFile = null, int port = 0)
+		{
+			uLink.Network.Disconnect();
+			Engine.Reset();
+			Environment.SetEnvironmentVariable("SERVER_PORT", (port != 0 ? port : server.Port).ToString());
+			Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", device ?? "device-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Path.Combine(server?.Dir ?? ServerProcess.NewDir(), "prefs"));
+			Environment.SetEnvironmentVariable("UGAMEDB_DIR", server == null ? null : Path.Combine(server.Dir, "db"));
+			Environment.SetEnvironmentVariable("FB_USER_ID", fbUser);
+			Environment.SetEnvironmentVariable("FB_FRIENDS_FILE", friendsFile);
+			Engine.LoadScene("MainOnline");
+		}
+
+		public static void Do(string command) { Commands.Run(command); }
+
+		/// <summary>Runs frames (1/30 s of game time each, a little faster than real time) until the condition holds.</summary>
+		public static void RunUntil(Func<bool> condition, double seconds = 30, string what = null)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (clock.Elapsed.TotalSeconds > seconds)
+					throw new TimeoutException("timed out waiting for " + (what ?? "condition") + "\n" + Commands.Screen());
+				Engine.Step(1f / 30f);
+				Thread.Sleep(5);
+			}
+		}
+
+		public static void Run(double gameSeconds)
+		{
+			float end = Time.time + (float)gameSeconds;
+			RunUntil(() => Time.time >= end, gameSeconds * 2 + 10);
+		}
+
+		public static string Screen() { return Commands.Screen(); }
+
+		public static bool Shows(string text) { return Screen().Contains(text); }
+
+		public static void WaitForScene(string scene, double seconds = 30)
+		{
+			RunUntil(() => Application.loadedLevelName == scene && !Application.isLoadingLevel, seconds, "scene " + scene);
+			Run(0.5);
+		}
+
+		/// <summary>Taps the guest login on the title screen and waits for the scene the saved tutorial step leads to.</summary>
+		public static void LoginAsGuest(string expectedScene)
+		{
+			RunUntil(() => GameObject.Find("GuestButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click GuestButton");
+			WaitForScene(expectedScene);
+		}
+
+		public static PlayerData Data { get { return PlayerLocalData.Instance.data; } }
+	}
+}
