@@ -86,6 +86,13 @@ namespace Game.Tests
 			return Jboy.Json.ReadObject<T>(File.ReadAllText(FileOf(bucket, key)));
 		}
 
+		/// <summary>Writes a value into the server's store as the game's own Json codecs would (only while its player is offline).</summary>
+		public void Set<T>(string bucket, string key, T value)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FileOf(bucket, key)));
+			File.WriteAllText(FileOf(bucket, key), Jboy.Json.WriteToString(value));
+		}
+
 		public bool Has(string bucket, string key) { return File.Exists(FileOf(bucket, key)); }
 
 		string FileOf(string bucket, string key) { return Path.Combine(Dir, "db", uGameDB.Bucket.Escape(bucket), uGameDB.Bucket.Escape(key)); }

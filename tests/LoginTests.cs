@@ -37,5 +37,18 @@ namespace Game.Tests
 				Assert.Single(Data.monsterEggs);
 			}
 		}
+	
+		[Fact]
+		public void APlayerPastTheTutorialLandsOnTheFarm()
+		{
+			using (var server = new ServerProcess())
+			{
+				Seed.FarmPlayer(server, "phone-b");
+				Start(server, "phone-b");
+				LoginAsGuest("Farm");
+				Assert.Equal(2, Data.monster.Count);
+				Run(3);
+			}
+		}
 	}
 }

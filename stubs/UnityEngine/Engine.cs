@@ -56,9 +56,9 @@ namespace UnityEngine
 			{
 				var built = pendingAwake;
 				pendingAwake = outer;
-				foreach (Component c in built.ToArray()) if (!c.destroyed) FillPlaceholders(c, 0);
+				foreach (Component c in built.ToArray()) if (!c.destroyed) FillPlaceholders(c);
 				foreach (Component c in built.ToArray())
-					if (!c.destroyed && c.go.activeInHierarchy) Wake(c);
+					if (!c.destroyed && c.go.activeInHierarchy && objects.Contains(c.go)) Wake(c);
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = go;
 			go.components.Add(c);
-			if (go.isPlaceholder) FillPlaceholders(c, 0);
+			if (go.isPlaceholder) FillPlaceholders(c);
 			if (pendingAwake != null && objects.Contains(go)) pendingAwake.Add(c);
 			else if (wake && go.activeInHierarchy && objects.Contains(go)) Wake(c);
 			return c;
@@ -433,12 +433,17 @@ namespace UnityEngine
 
 		/// <summary>Fills each null inspector reference of a component: with the scene object of that name or (for the
 		/// game's own types) of that type, else with a blank placeholder named after the field.</summary>
-		static void FillPlaceholders(Component c, int depth)
+		static int fillDepth;
+
+		static void FillPlaceholders(Component c)
 		{
-			if (depth <= 2 && !(c is Transform)) FillFields(c, c, depth, 0);
+			if (fillDepth > 2 || c is Transform) return;
+			fillDepth++;
+			try { FillFields(c, c, 0); }
+			finally { fillDepth--; }
 		}
 
-		static void FillFields(object target, Component owner, int depth, int nesting)
+		static void FillFields(object target, Component owner, int nesting)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
@@ -448,19 +453,19 @@ namespace UnityEngine
 				if (value == null && !IsUnityRef(ft)) f.SetValue(target, value = Empty(ft));
 				if (IsUnityRef(ft))
 				{
-					if (value == null) f.SetValue(target, Resolve(ft, f.Name, owner, depth));
+					if (value == null) f.SetValue(target, Resolve(ft, f.Name, owner));
 				}
 				else if (value is IList && element != null)
 				{
 					var l = (IList)value;
 					for (int i = 0; i < l.Count; i++)
 					{
-						if (IsUnityRef(element)) { if (l[i] == null) l[i] = Resolve(element, f.Name + i, owner, depth); }
-						else if (l[i] != null && nesting < 3 && element.IsDefined(typeof(SerializableAttribute), false)) FillFields(l[i], owner, depth, nesting + 1);
+						if (IsUnityRef(element)) { if (l[i] == null) l[i] = Resolve(element, f.Name + i, owner); }
+						else if (l[i] != null && nesting < 3 && element.IsDefined(typeof(SerializableAttribute), false)) FillFields(l[i], owner, nesting + 1);
 					}
 				}
 				else if (value != null && nesting < 3 && !ft.IsValueType && ft != typeof(string) && ft.IsDefined(typeof(SerializableAttribute), false))
-					FillFields(value, owner, depth, nesting + 1);
+					FillFields(value, owner, nesting + 1);
 			}
 		}
 
@@ -474,7 +479,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		static Object Resolve(Type type, string name, Component owner, int depth)
+		static Object Resolve(Type type, string name, Component owner)
 		{
 			bool inScene = !owner.go.isPlaceholder;
 			if (inScene && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))

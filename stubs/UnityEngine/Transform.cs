@@ -28,6 +28,11 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == _parent) return;
+			if (p != null && p.IsChildOf(this))
+			{
+				Debug.LogError("Cannot make " + p.name + " the parent of " + name + ": it is one of its children");
+				return;
+			}
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			bool wasActive = go.activeInHierarchy;
 			_parent?.children.Remove(this);

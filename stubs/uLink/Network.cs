@@ -24,7 +24,6 @@ namespace uLink
 			internal NetworkPlayer player;
 			internal IPEndPoint remote;
 			internal bool approved, bye, dead;
-			internal object[] loginData, localData;
 
 			internal void Attach(TcpClient t)
 			{
@@ -186,8 +185,11 @@ namespace uLink
 			c.Close();
 		}
 
+		/// <summary>The session is over: the objects Network.Instantiate made in this process go with it (at the end of the frame).</summary>
 		static void Reset()
 		{
+			foreach (NetworkView v in views.Values.ToArray())
+				if (v != null && v.instantiated) { Unregister(v); UnityEngine.Object.Destroy(v.gameObject); }
 			serverConn = null;
 			status = NetworkStatus.Disconnected;
 			peerType = NetworkPeerType.Disconnected;
@@ -210,13 +212,6 @@ namespace uLink
 			if (peerType == NetworkPeerType.Server)
 				return p == NetworkPlayer.server ? (IPEndPoint)listener.LocalEndpoint : conns.TryGetValue(p.id, out c) ? c.remote : null;
 			return serverConn != null && p == NetworkPlayer.server ? serverConn.remote : null;
-		}
-
-		internal static object[] ConnData(NetworkPlayer p, bool login)
-		{
-			Conn c;
-			if (peerType != NetworkPeerType.Server || !conns.TryGetValue(p.id, out c)) return null;
-			return login ? c.loginData : c.localData;
 		}
 
 		// ---- objects -----------------------------------------------------------------------------------
@@ -363,14 +358,19 @@ namespace uLink
 			}
 			else
 			{
+				if (mode == null && target != NetworkPlayer.server && target != player)
+				{
+					Debug.Log("[uLink] RPC " + name + " not sent: a client sends only to the server");
+					return;
+				}
 				here = mode == RPCMode.All || (mode == RPCMode.Owner && view.owner == player) || (mode == null && target == player);
 				if (!here || mode == RPCMode.All) to.Add(serverConn);
 			}
 			foreach (Conn c in to) c.Send(frame);
-			if (here) ReceiveRPC(new BitStream(frame, 5), player);
+			if (here) ReceiveRPC(new BitStream(frame, 5), player, view);
 		}
 
-		static void ReceiveRPC(BitStream s, NetworkPlayer sender)
+		static void ReceiveRPC(BitStream s, NetworkPlayer sender, NetworkView view)
 		{
 			int id = s.reader.ReadInt32();
 			string name = s.reader.ReadString();
@@ -382,7 +382,7 @@ namespace uLink
 				Debug.LogError("[uLink] RPC " + name + " can't be read: " + e.Message);
 				return;
 			}
-			NetworkView view = Find(id);
+			view = view ?? Find(id);
 			var receivers = view != null ? Receivers(view, name, args.Length).ToArray() : new KeyValuePair<Component, MethodInfo>[0];
 			if (receivers.Length == 0)
 				Debug.Log("[uLink] RPC " + name + " (" + args.Length + " args) found no receiver" + (view != null ? " on " + view.name : ": no network view " + id));
@@ -393,7 +393,7 @@ namespace uLink
 				{
 					ParameterInfo[] ps = r.Value.GetParameters();
 					var call = new object[ps.Length];
-					for (int i = 0; i < ps.Length; i++) call[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType, name, i) : info;
+					for (int i = 0; i < ps.Length; i++) call[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType, i) : info;
 					object result = r.Value.Invoke(r.Key, call);
 					if (result is IEnumerator) Engine.StartCoroutine((UnityEngine.MonoBehaviour)r.Key, (IEnumerator)result);
 				}
@@ -422,7 +422,7 @@ namespace uLink
 				}
 		}
 
-		static object Convert(object v, Type type, string rpc, int index)
+		static object Convert(object v, Type type, int index)
 		{
 			if (v == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
 			if (type.IsInstanceOfType(v)) return v;
@@ -543,7 +543,7 @@ namespace uLink
 				Engine.Broadcast("uLink_OnPlayerDisconnected", c.player);
 			}
 			else if (c.dead || !c.approved) return;
-			else if (kind == Kind.RPC) ReceiveRPC(s, c.player);
+			else if (kind == Kind.RPC) ReceiveRPC(s, c.player, null);
 			else if (kind == Kind.Instantiate)
 			{
 				int id = r.ReadInt32(), owner = r.ReadInt32();
@@ -564,7 +564,6 @@ namespace uLink
 		static void Approve(Conn c, object[] loginData)
 		{
 			if (peerType != NetworkPeerType.Server || c.dead || c.approved) { c.Close(); return; }
-			c.loginData = loginData;
 			var approval = new NetworkPlayerApproval(loginData, c.remote.Address.ToString(), c.remote.Port);
 			if (conns.Values.Count(x => !x.dead) >= maxConnections) approval.Deny(NetworkConnectionError.TooManyConnectedPlayers);
 			else Engine.Broadcast("uLink_OnPlayerApproval", approval);
@@ -576,7 +575,6 @@ namespace uLink
 			}
 			c.player = new NetworkPlayer(++lastPlayerId);
 			c.approved = true;
-			c.localData = approval.approvedData;
 			conns[c.player.id] = c;
 			c.Send(Frame(Kind.Approved, s => s.writer.Write(c.player.id)));
 			Engine.Broadcast("uLink_OnPlayerConnected", c.player);

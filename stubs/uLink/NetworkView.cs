@@ -35,11 +35,6 @@ namespace uLink
 
 		public int port { get { var e = Network.EndPoint(this); return e != null ? e.Port : 0; } }
 
-		/// <summary>On the server: what the player sent to Connect, and what the approval handler passed to Approve.</summary>
-		public object[] loginData { get { return Network.ConnData(this, true); } }
-
-		public object[] localData { get { return Network.ConnData(this, false); } }
-
 		public bool Equals(NetworkPlayer other) { return id == other.id; }
 
 		public override bool Equals(object obj) { return obj is NetworkPlayer && Equals((NetworkPlayer)obj); }
@@ -94,7 +89,6 @@ namespace uLink
 	{
 		internal int decision;
 		internal NetworkConnectionError reason;
-		internal object[] approvedData;
 
 		public readonly object[] loginData;
 		public readonly string ipAddress;
@@ -109,9 +103,7 @@ namespace uLink
 
 		public void Approve(params object[] localData)
 		{
-			if (decision != 0) return;
-			decision = 1;
-			approvedData = localData;
+			if (decision == 0) decision = 1;
 		}
 
 		public void Deny(NetworkConnectionError reason)
