@@ -11,37 +11,34 @@ namespace Host
 			Engine.RegisterScene("NewGameScene", NewGameScene);
 			Engine.RegisterScene("FarmStart", FarmStart);
 			Engine.RegisterScene("Farm", Farm);
+			Engine.RegisterScene("Battle", Battle);
+			Engine.RegisterScene("BattleTutorial", BattleTutorial);
+			Engine.RegisterScene("FarmFriend", FarmFriend);
 		}
 
-		static void Camera(string name = "Main Camera")
+		/// <summary>The scene's camera, tagged MainCamera (Camera.main) and named like the managers' mainCamera field.</summary>
+		static GameObject Camera(string name = "mainCamera")
 		{
-			Obj(name, "MainCamera").AddComponent<UnityEngine.Camera>();
+			GameObject camera = Obj(name, "MainCamera");
+			camera.AddComponent<UnityEngine.Camera>();
+			return camera;
 		}
 
-		static void NewGameScene()
-		{
-			Camera();
-			Data.Holder<MonsterParameterLocalData>();
-			Data.Holder<MonsterPrefabsLocalData>();
-			Obj("StartPlayManager").AddComponent<StartPlayManager>();
-		}
-
-		static void FarmStart()
-		{
-			Camera();
-			ClientData();
-			GameObject manager = Obj("FarmStartManager");
-			manager.AddComponent<FarmReference>();
-			manager.AddComponent<FarmStartManager>();
-		}
-
+		/// <summary>The main farm. Each area of the game adds its panels and buttons (Farm*.cs); a panel object is named
+		/// like its FarmReference field, so the manager's references find it.</summary>
 		static void Farm()
 		{
-			Camera();
+			Camera().AddComponent<CameraScript>();
 			ClientData();
 			GameObject manager = Obj("FarmManager");
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmManager>();
+			Obj("mainMenuUI");
+			FarmCare();
+			FarmEggs();
+			FarmShop();
+			FarmBattle();
+			FarmSocial();
 		}
 
 		static void ClientData()

@@ -23,6 +23,9 @@ namespace Host
 					RegisterClientScenes();
 					RegisterPlayerPrefab();
 					return "MainOnline";
+				case "book":
+					Engine.RegisterScene("BookApp", BookApp);
+					return "BookApp";
 				case "admin":
 					Engine.RegisterScene("Admin", Admin);
 					return "Admin";
@@ -98,18 +101,6 @@ namespace Host
 		static string ServerHost { get { return Environment.GetEnvironmentVariable("SERVER_HOST") ?? "localhost"; } }
 		static int ServerPort { get { return int.Parse(Environment.GetEnvironmentVariable("SERVER_PORT") ?? "7100"); } }
 		const int AdminViewID = 1;
-
-		static void Admin()
-		{
-			GameObject admin = Obj("AdminScript");
-			ClientAdmin clientAdmin = admin.AddComponent<ClientAdmin>();
-			clientAdmin.serverIP = ServerHost;
-			clientAdmin.serverPort = ServerPort;
-			admin.AddComponent<OptionSetting>();
-			admin.AddComponent<uLink.NetworkView>().viewID = new uLink.NetworkViewID(AdminViewID);
-			admin.AddComponent<AdminScript>();
-			DataHolders();
-		}
 
 		static void MainOnline()
 		{
