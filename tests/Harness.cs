@@ -16,7 +16,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public sealed class ServerProcess : IDisposable
+	/// <summary>A build of the host program in its own process, driven by typed commands on its stdin.</summary>
+	public class HostProcess : IDisposable
 	{
 		readonly Process process;
 		readonly List<string> output = new List<string>();
@@ -40,12 +41,11 @@ namespace Game.Tests
 			return dir;
 		}
 
-		/// <summary>Starts `host server` on a fresh store (or the given one) and waits until it accepts logins.</summary>
-		public ServerProcess(string dir = null, string dataDir = null, string waitFor = "Start Server Complete...", Dictionary<string, string> env = null)
+		public HostProcess(string build, string dir, int port, Dictionary<string, string> env)
 		{
 			Dir = dir ?? NewDir();
-			Port = FreePort();
-			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" server")
+			Port = port;
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" " + build)
 			{
 				WorkingDirectory = Dir,
 				RedirectStandardInput = true,
@@ -54,15 +54,14 @@ namespace Game.Tests
 				UseShellExecute = false,
 			};
 			start.Environment["UGAMEDB_DIR"] = Path.Combine(Dir, "db");
+			start.Environment["UNITY_PREFS_DIR"] = Path.Combine(Dir, "prefs-" + build);
 			start.Environment["SERVER_PORT"] = Port.ToString();
-			if (dataDir != null) start.Environment["GAME_DATA_DIR"] = dataDir;
 			foreach (var e in env ?? new Dictionary<string, string>()) start.Environment[e.Key] = e.Value;
 			process = Process.Start(start);
 			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
 			process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
 			process.BeginOutputReadLine();
 			process.BeginErrorReadLine();
-			if (waitFor != null) WaitFor(waitFor);
 		}
 
 		public string[] Output { get { lock (output) return output.ToArray(); } }
@@ -73,12 +72,39 @@ namespace Game.Tests
 			while (!Output.Any(l => l.Contains(text)))
 			{
 				if (process.HasExited || clock.Elapsed.TotalSeconds > seconds)
-					throw new TimeoutException("server never printed '" + text + "':\n" + string.Join("\n", Output));
+					throw new TimeoutException("never printed '" + text + "':\n" + string.Join("\n", Output));
 				Thread.Sleep(50);
 			}
 		}
 
 		public void Send(string command) { process.StandardInput.WriteLine(command); }
+
+		public void Dispose()
+		{
+			try
+			{
+				if (!process.HasExited) { Send("quit"); process.WaitForExit(5000); }
+				if (!process.HasExited) process.Kill(true);
+			}
+			catch (Exception) { }
+		}
+	}
+
+	public sealed class ServerProcess : HostProcess
+	{
+		/// <summary>Starts `host server` on a fresh store (or the given one) and waits until it accepts logins.</summary>
+		public ServerProcess(string dir = null, string dataDir = null, string waitFor = "Start Server Complete...", Dictionary<string, string> env = null)
+			: base("server", dir, FreePort(), With(env, "GAME_DATA_DIR", dataDir))
+		{
+			if (waitFor != null) WaitFor(waitFor);
+		}
+
+		static Dictionary<string, string> With(Dictionary<string, string> env, string key, string value)
+		{
+			env = new Dictionary<string, string>(env ?? new Dictionary<string, string>());
+			if (value != null) env[key] = value;
+			return env;
+		}
 
 		/// <summary>A value from the server's store, read back through the game's own Json codecs.</summary>
 		public T Get<T>(string bucket, string key)
@@ -97,14 +123,28 @@ namespace Game.Tests
 
 		string FileOf(string bucket, string key) { return Path.Combine(Dir, "db", uGameDB.Bucket.Escape(bucket), uGameDB.Bucket.Escape(key)); }
 
-		public void Dispose()
+	}
+
+	public static class TestData
+	{
+		/// <summary>A copy of data/ whose sale and/or festival event runs from yesterday to a week ahead.</summary>
+		public static string WithEventsToday(bool sale, bool festival)
 		{
-			try
+			string dir = HostProcess.NewDir();
+			foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
+				File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+			foreach (string name in (sale ? new[] { "SaleEvent.xml" } : new string[0]).Concat(festival ? new[] { "FestivalEvent.xml" } : new string[0]))
 			{
-				if (!process.HasExited) { Send("quit"); process.WaitForExit(5000); }
-				if (!process.HasExited) process.Kill(true);
+				var xml = System.Xml.Linq.XDocument.Load(Path.Combine(dir, name));
+				foreach (var e in xml.Descendants("Event"))
+				{
+					DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(7);
+					e.Element("StartDay").Value = from.Day.ToString(); e.Element("StartMonth").Value = from.Month.ToString(); e.Element("StartYear").Value = from.Year.ToString();
+					e.Element("EndDay").Value = to.Day.ToString(); e.Element("EndMonth").Value = to.Month.ToString(); e.Element("EndYear").Value = to.Year.ToString();
+				}
+				xml.Save(Path.Combine(dir, name));
 			}
-			catch (Exception) { }
+			return dir;
 		}
 	}
 
@@ -167,7 +207,7 @@ namespace Game.Tests
 		{
 			RunUntil(() => GameObject.Find("GuestButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
 			Run(1.5);
-			Do("click GuestButton");
+			if (PlayerPrefs.GetInt("FBLOGINBF") != 2) Do("click GuestButton");
 			WaitForScene(expectedScene);
 		}
 

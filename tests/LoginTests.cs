@@ -27,6 +27,10 @@ namespace Game.Tests
 				Assert.Equal("FD0056", cookies.targetID);
 				Assert.Equal(5, cookies.amount);
 				Assert.Equal("0001", server.Get<string>("PCMisNo", gameId));
+
+				Start(server, "phone-b");
+				LoginAsGuest("NewGameScene");
+				Assert.NotEqual(gameId, server.Get<string>("PID", "Gphone-b"));
 			}
 			using (var server = new ServerProcess(dir))
 			{
@@ -37,18 +41,96 @@ namespace Game.Tests
 				Assert.Single(Data.monsterEggs);
 			}
 		}
-	
+
 		[Fact]
 		public void APlayerPastTheTutorialLandsOnTheFarm()
 		{
 			using (var server = new ServerProcess())
 			{
-				Seed.FarmPlayer(server, "phone-b");
-				Start(server, "phone-b");
+				Seed.FarmPlayer(server, "phone-f");
+				Start(server, "phone-f");
 				LoginAsGuest("Farm");
 				Assert.Equal(2, Data.monster.Count);
-				Run(3);
 			}
+		}
+
+		[Fact]
+		public void ASecondLoginOfTheSameAccountKicksTheFirst()
+		{
+			using (var server = new ServerProcess())
+			{
+				Start(server, "phone-d");
+				LoginAsGuest("NewGameScene");
+				using (var other = new HostProcess("client", server.Dir, server.Port, new Dictionary<string, string> { { "UNITY_DEVICE_ID", "phone-d" } }))
+				{
+					other.WaitFor("FB.Init completed");
+					other.Send("click GuestButton");
+					WaitForScene("MainOnline");
+					RunUntil(() => Shows("Another device has accessed your account recently"), 30, "the duplicate-login message");
+					other.WaitFor("Load scene NewGameScene");
+				}
+			}
+		}
+
+		[Fact]
+		public void LoginsAreRefusedWithTheirReasons()
+		{
+			using (var server = new ServerProcess())
+			{
+				Start(server);
+				RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+				Do("set ClientLogic OptionSetting.gameVersion 0.2");
+				Do("click GuestButton");
+				RunUntil(() => Shows("Error occur : Game version is not update"), 30, "the version refusal");
+
+				Start(server);
+				RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+				Do("set ClientLogic ClientLogic.password wrong");
+				Do("click GuestButton");
+				RunUntil(() => Shows("Cannot connect to server"), 30, "the password refusal");
+				Assert.Contains("Deny login", File.ReadAllText(Directory.GetFiles(server.Dir, "*ServerLog_*").Single()));
+			}
+
+			Start(null, port: HostProcess.FreePort());
+			LoginAsGuestExpectingError("Cannot connect to server");
+		}
+
+		[Fact]
+		public void AServerThatHasNotFinishedStartingRefusesLogins()
+		{
+			string dir = HostProcess.NewDir();
+			Directory.CreateDirectory(Path.Combine(dir, "db", "PMaxLV"));
+			File.WriteAllText(Path.Combine(dir, "db", "PMaxLV", "Fbroken"), "not json");
+			using (var server = new ServerProcess(dir, waitFor: "All Player FID"))
+			{
+				Start(server);
+				LoginAsGuestExpectingError("Error occur : Server is starting");
+			}
+		}
+
+		[Fact]
+		public void TheTitleShowsTheFestivalRunningToday()
+		{
+			using (var server = new ServerProcess(dataDir: TestData.WithEventsToday(false, true)))
+			{
+				Start(server);
+				RunUntil(() => Shows("BannerEventHeadLabel: Harvest Festival"), 30, "the festival banner");
+				Assert.Equal(ThemeLocalData.Instance.GetLocalData("EV0001").fogColor, RenderSettings.fogColor);
+			}
+			using (var server = new ServerProcess())
+			{
+				Start(server);
+				RunUntil(() => OptionSetting.Instance.isInitFB, 30, "title screen");
+				Run(2);
+				Assert.False(MainManager.instance.BannerEventObj.activeSelf);
+			}
+		}
+
+		static void LoginAsGuestExpectingError(string text)
+		{
+			RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Do("click GuestButton");
+			RunUntil(() => Shows(text), 90, "'" + text + "'");
 		}
 	}
 }

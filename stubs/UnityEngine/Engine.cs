@@ -296,7 +296,7 @@ namespace UnityEngine
 				IEnumerator top = co.stack.Peek();
 				bool moved;
 				try { moved = top.MoveNext(); }
-				catch (Exception e) { Debug.LogException(e); break; }
+				catch (Exception e) { Debug.LogException(e); co.faulted = true; break; }
 				if (!moved) { co.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
@@ -326,7 +326,7 @@ namespace UnityEngine
 			if (w is WaitForEndOfFrame) return true;
 			if (co.waitFrame >= Time.frameCount) return false;
 			if (w is WaitForSeconds) return Time.time >= co.resumeAt;
-			if (w is Coroutine) return ((Coroutine)w).done;
+			if (w is Coroutine) return ((Coroutine)w).done && !((Coroutine)w).faulted;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			if (w is WWW) return ((WWW)w).isDone;
 			return true;
@@ -535,6 +535,8 @@ namespace UnityEngine
 		internal int waitFrame;
 		internal float resumeAt;
 		internal bool done;
+		/// <summary>Ended by an exception: like Unity, whoever waits on it is never resumed.</summary>
+		internal bool faulted;
 		internal string method;
 
 		internal bool Holds(IEnumerator routine) { return stack.Contains(routine); }
