@@ -43,13 +43,8 @@ namespace Host
 
 		static void ClientData()
 		{
-			Data.Holder<ItemLocalData>();
-			Data.Holder<ThemeLocalData>();
-			Data.Holder<MonsterParameterLocalData>();
+			DataHolders();
 			Data.Holder<MonsterPrefabsLocalData>();
-			Data.Holder<MissionLocalData>();
-			Data.Holder<CashItemLocalData>();
-			Data.Holder<AchievementLocalData>();
 		}
 	}
 }
