@@ -29,6 +29,7 @@ namespace Host
 			}) { IsBackground = true };
 			reader.Start();
 			Engine.LoadScene(first);
+			Time.timeScale = float.Parse(Environment.GetEnvironmentVariable("UNITY_TIMESCALE") ?? "1"); // a faster game clock, e.g. for a shutdown countdown
 			var clock = Stopwatch.StartNew();
 			const double frame = 1.0 / 30.0;
 			long frames = 0;

@@ -28,16 +28,10 @@ namespace Host
 					return "BookApp";
 				case "admin":
 					Engine.RegisterScene("Admin", Admin);
+					RegisterPlayerPrefab();
 					return "Admin";
 				case "event":
-					Engine.RegisterScene("Event", () =>
-					{
-						GameObject eventClient = Obj("ClientEvent");
-						ClientEvent clientEvent = eventClient.AddComponent<ClientEvent>();
-						eventClient.AddComponent<OptionSetting>();
-						clientEvent.serverIP = ServerHost;
-						clientEvent.serverPort = ServerPort;
-					});
+					Engine.RegisterScene("Event", Event);
 					RegisterPlayerPrefab();
 					return "Event";
 			}

@@ -40,12 +40,12 @@ namespace Game.Tests
 			return dir;
 		}
 
-		/// <summary>Starts `host server` on a fresh store (or the given one) and waits until it accepts logins.</summary>
-		public ServerProcess(string dir = null, string dataDir = null, string waitFor = "Start Server Complete...", Dictionary<string, string> env = null)
+		/// <summary>Starts `host server` (or another build) on a fresh store (or the given one) and waits until it accepts logins.</summary>
+		public ServerProcess(string dir = null, string dataDir = null, string waitFor = "Start Server Complete...", Dictionary<string, string> env = null, string build = "server")
 		{
 			Dir = dir ?? NewDir();
 			Port = FreePort();
-			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" server")
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" " + build)
 			{
 				WorkingDirectory = Dir,
 				RedirectStandardInput = true,
