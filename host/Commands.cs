@@ -27,7 +27,7 @@ namespace Host
 			{
 				switch (words[0])
 				{
-					case "click": Target(words, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
+					case "click": Target(new[] { "click", line.Trim().Substring(5).Trim() }, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
 					case "send": Send(Target(words, 3), words[2], words.Length > 3 ? words[3] : null); break;
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;

@@ -2132,6 +2132,12 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 			return false;
 		}
 		if (isBuying) {
+			//Limit max to 99 before any money is taken
+			StackStorage stack = (itemData.itemType == ItemType.Food ? inventoryData.food : inventoryData.item).Find (x => x.targetID.Contains (itemDataID));
+			float amountFactor = !CheckEventStillActive (0) ? 1 : itemData.itemType == ItemType.Food ? saleEventData.multiplyFactorFoodAmount : saleEventData.multiplyFactorPotionAmount;
+			if ((stack == null ? 0 : stack.amount) + Mathf.CeilToInt (amount * amountFactor) > 99) {
+				return false;
+			}
 			if (CheckEventStillActive (0)) {
 				if (itemData.buyPriceSilver > 0) {
 					if (itemData.itemType == ItemType.Food) {

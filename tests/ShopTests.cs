@@ -1,0 +1,214 @@
+// The shop, coin and theme jobs of the Farm scene: buy and sell items, exchange gold for silver, buy gold (unpaid
+// here, and refused by the server's signature check), change and buy home themes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Prime31;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Client;
+
+namespace Game.Tests
+{
+	public sealed class ShopServer : IDisposable
+	{
+		public readonly ServerProcess Process = new ServerProcess();
+		public void Dispose() { Process.Dispose(); }
+	}
+
+	public class ShopTests : IClassFixture<ShopServer>
+	{
+		readonly ServerProcess server;
+
+		public ShopTests(ShopServer shared) { server = shared.Process; }
+
+		/// <summary>A farm player with this money and these items (id, amount) on the farm, the panel ("shop", "getCoin",
+		/// "theme") opened from the main menu; returns his game id.</summary>
+		static string OnFarm(ServerProcess server, string device, string panel, int silver = 20000, int gold = 500, params (string, int)[] items)
+		{
+			string id = Seed.FarmPlayer(server, device, silver, gold);
+			if (items.Length > 0)
+			{
+				var inventory = new InventoryData();
+				foreach (var i in items) (i.Item1.StartsWith("FD") ? inventory.food : inventory.item).Add(new StackStorage(i.Item1, i.Item2));
+				server.Set("PInv", id, inventory);
+			}
+			Start(server, device);
+			LoginAsGuest("Farm");
+			Do("click " + panel + "MenuButton");
+			RunUntil(() => GameObject.Find("mainMenuUI") == null && !Wall, 10, panel + " panel");
+			return id;
+		}
+
+		static bool Wall { get { return FarmReference.Instance.allScreenWall.activeSelf; } }
+
+		/// <summary>Taps a carousel slot a few frames after it shows: the first tap centres it, a tap on the centred slot acts.</summary>
+		static void Pick(string slot)
+		{
+			Run(0.1);
+			GameObject target = Host.Commands.Find(slot);
+			Assert.NotNull(target);
+			if (target.transform.parent.GetComponent<UICenterOnChild>().centeredObject != target)
+			{
+				Do("click " + slot);
+				RunUntil(() => !Wall, 10, "centring " + slot);
+			}
+			Do("click " + slot);
+		}
+
+		/// <summary>Confirms with OK and waits for the server's answer.</summary>
+		static void Confirm(string okButton)
+		{
+			Do("click " + okButton);
+			RunUntil(() => PlayerLocalData.Instance.isFinishRPC && !Wall, 15, "answer to " + okButton);
+		}
+
+		static int Amount(InventoryData inventory, string id)
+		{
+			return inventory.food.Concat(inventory.item).Where(s => s.targetID == id).Sum(s => s.amount);
+		}
+
+		static string Warning { get { return FarmReference.Instance.warningUI.activeSelf ? FarmReference.Instance.warningLabel.text : null; } }
+
+		static string SlotAmount(Transform grid, string slot)
+		{
+			Transform s = grid.Find(slot);
+			return s == null ? null : s.GetComponent<ItemButtonReference>().itemAmountLabel.text;
+		}
+
+		[Fact]
+		public void BuyFoodWithSilverAndPotionsWithGoldByTheSliderAmount()
+		{
+			string id = OnFarm(server, "shop-buy", "shop");
+			Pick("00Bread Roll");
+			Assert.Contains("How many Bread Roll do you want to buy?", Screen());
+			Do("set shopAmountSlider UISlider.value 0.4");
+			Assert.Equal("200", AnimateShopPanel.Instance.shopPriceLabel.text);
+			Confirm("shopOKButton");
+			Do("click shopItemButton");
+			Pick("B_PT0003");
+			Do("set shopAmountSlider UISlider.value 0.2");
+			Confirm("shopOKButton");
+
+			Assert.Equal(20000 - 10 * 20, server.Get<int>("PSilver", id));
+			Assert.Equal(500 - 5 * 10, server.Get<int>("PGold", id));
+			var inventory = server.Get<InventoryData>("PInv", id);
+			Assert.Equal((10, 5, 5), (Amount(inventory, "FD0001"), Amount(inventory, "PT0003"), Amount(inventory, "FD0056")));
+			Assert.Equal((19800, 450, 10), (Data.silver, Data.gold, Amount(Data.inventoryData, "FD0001")));
+			Assert.Equal("10", SlotAmount(AnimateShopPanel.Instance.shopFoodPlayerGridParent, "00Bread Roll"));
+			Assert.Equal("5", SlotAmount(AnimateShopPanel.Instance.shopItemPlayerGridParent, "B_PT0003"));
+		}
+
+		[Fact]
+		public void SellItemsForTheirSellPrice()
+		{
+			string id = OnFarm(server, "shop-sell", "shop", items: new[] { ("FD0056", 5), ("PT0001", 3) });
+			Do("click shopSellButton");
+			Pick("01Cookies 00");
+			Assert.Contains("How many Cookies S do you want to sell?", Screen());
+			Do("set shopAmountSlider UISlider.value 1");
+			Assert.Equal("x Max", AnimateShopPanel.Instance.shopAmountLabel.text);
+			Confirm("shopOKButton");
+			Do("click shopItemButton");
+			Pick("D_PT0001");
+			Confirm("shopOKButton");
+
+			Assert.Equal(20000 + 5 * 12 + 100, server.Get<int>("PSilver", id));
+			var inventory = server.Get<InventoryData>("PInv", id);
+			Assert.Equal((0, 2), (Amount(inventory, "FD0056"), Amount(inventory, "PT0001")));
+			Assert.Equal((20160, 2), (Data.silver, Amount(Data.inventoryData, "PT0001")));
+			Run(0.2);
+			Assert.Null(SlotAmount(AnimateShopPanel.Instance.shopFoodPlayerGridParent, "01Cookies 00"));
+			Assert.Equal("2", SlotAmount(AnimateShopPanel.Instance.shopItemPlayerGridParent, "D_PT0001"));
+		}
+
+		[Fact]
+		public void ExchangeGoldForSilverWithEachPack()
+		{
+			string id = OnFarm(server, "shop-exchange", "getCoin");
+			Do("click getSilverButton");
+			foreach (string pack in CashItemLocalData.Instance.getSilver)
+			{
+				Pick(pack);
+				CashItemData data = CashItemLocalData.Instance.GetLocalData(pack);
+				Assert.Contains("exchange " + data.buyPriceGold + " gold for " + string.Format("{0:n0}", data.getPriceSilver) + " silver", Screen());
+				Confirm("getCoinOKButton");
+			}
+			Assert.Equal((500 - 160, 20000 + 18500), (server.Get<int>("PGold", id), server.Get<int>("PSilver", id)));
+			Assert.Equal((340, 38500), (Data.gold, Data.silver));
+		}
+
+		/// <summary>A purchase as Google would report it for the gold pack, with a signature nobody's key made.</summary>
+		static GooglePurchase Purchase(string pack, string token)
+		{
+			CashItemData data = CashItemLocalData.Instance.GetLocalData(pack);
+			string json = Facebook.MiniJSON.Json.Serialize(new Dictionary<string, object> { { "orderId", "order-" + token },
+				{ "productId", data.productID.ToLower() }, { "purchaseTime", 1 }, { "purchaseState", 0 }, { "purchaseToken", token },
+				{ "developerPayload", HelperClass.EncodeTo64(data.productID + data.showName + data.itemLocalDataName) } });
+			var purchase = (Dictionary<string, object>)Facebook.MiniJSON.Json.Deserialize(json);
+			purchase["originalJson"] = json;
+			purchase["signature"] = Convert.ToBase64String(new byte[256]);
+			return new GooglePurchase(purchase);
+		}
+
+		[Fact]
+		public void BuyingGoldIsUnpaidAndAReportedPurchaseIsRefusedWithoutAValidSignature()
+		{
+			string id = OnFarm(server, "shop-gold", "getCoin");
+			Pick("GG0001");
+			RunUntil(() => InAppBillingEventListener.Instance.processingIABPurchaseEventCount == 0, 10, "the store's answer");
+
+			GoogleIAB.reportPurchaseForTest(Purchase("GG0002", "token-a"));
+			string kept = Data.id + "IAB";
+			Assert.True(PlayerPrefs.HasKey(kept));
+			RunUntil(() => PlayerLocalData.Instance.isFinishRPC, 15, "the server's answer");
+			Assert.False(PlayerPrefs.HasKey(kept));
+			Assert.Equal((500, 500), (server.Get<int>("PGold", id), Data.gold));
+			Assert.False(server.Has("IABHistory", "token-a"));
+		}
+
+		[Fact]
+		public void APendingPurchaseIsSentAtTheNextLoginAndRefused()
+		{
+			string id = OnFarm(server, "shop-pending", "getCoin");
+			GoogleIAB.reportPurchaseForTest(Purchase("GG0004", "token-b"));
+			string kept = Data.id + "IAB";
+			Start(server, "shop-pending");
+			Assert.True(PlayerPrefs.HasKey(kept));
+
+			// The player comes back as a guest on his own; the kept purchase is sent once the farm starts.
+			RunUntil(() => Application.loadedLevelName == "Farm", 30, "the farm");
+			List<string> before = PlayerLocalData.Instance.iabProcessedReceipt;
+			RunUntil(() => PlayerLocalData.Instance.iabProcessedReceipt != before, 15, "the server's answer");
+
+			Assert.Empty(PlayerLocalData.Instance.iabProcessedReceipt);
+			Assert.Contains("token-b", PlayerPrefs.GetString(kept + "UnProcessed"));
+			Assert.Equal((500, 500), (server.Get<int>("PGold", id), Data.gold));
+			Assert.False(server.Has("IABHistory", "token-b"));
+		}
+
+		[Fact]
+		public void BuyThemesWithSilverAndGoldAndMoveBackHome()
+		{
+			string id = OnFarm(server, "shop-theme", "theme");
+			foreach (string theme in new[] { "TM0002", "TM0005", "TM0001" })
+			{
+				Pick(theme);
+				Do(theme == "TM0001" ? "click themeSetOKButton" : "click themeBuyOKButton");
+				RunUntil(() => PlayerLocalData.Instance.isFinishRPC && Data.currentThemeID == ThemeLocalData.Instance.GetLocalData(theme).themeID, 15, theme);
+				if (theme == "TM0005")
+				{
+					Run(2);
+					Assert.Equal(ThemeLocalData.Instance.GetLocalData(theme).fogColor, RenderSettings.fogColor);
+					Assert.Equal(theme, PlayerPrefs.GetString("CurrentThemeID"));
+				}
+			}
+			ThemeData gold = ThemeLocalData.Instance.GetLocalData("TM0005");
+			Assert.Equal(0, server.Get<int>("PTheme", id));
+			Assert.Equal(new[] { 0, 1, 4 }, server.Get<int[]>("PThemeInv", id));
+			Assert.Equal((20000 - 3000, 500 - gold.buyPriceGold), (server.Get<int>("PSilver", id), server.Get<int>("PGold", id)));
+			Assert.Equal((17000, 500 - gold.buyPriceGold), (Data.silver, Data.gold));
+		}
+	}
+}
