@@ -36,9 +36,20 @@ namespace Game.Tests
 			}
 			Start(server, device);
 			LoginAsGuest("Farm");
+			Open(panel);
+			return id;
+		}
+
+		static void Open(string panel)
+		{
 			Do("click " + panel + "MenuButton");
 			RunUntil(() => GameObject.Find("mainMenuUI") == null && !Wall, 10, panel + " panel");
-			return id;
+		}
+
+		static void Back(string panel)
+		{
+			Do("click " + panel + "BackButton");
+			RunUntil(() => GameObject.Find(panel + "UI") == null && !Wall, 10, "main menu");
 		}
 
 		static bool Wall { get { return FarmReference.Instance.allScreenWall.activeSelf; } }
@@ -98,6 +109,72 @@ namespace Game.Tests
 			Assert.Equal((19800, 450, 10), (Data.silver, Data.gold, Amount(Data.inventoryData, "FD0001")));
 			Assert.Equal("10", SlotAmount(AnimateShopPanel.Instance.shopFoodPlayerGridParent, "00Bread Roll"));
 			Assert.Equal("5", SlotAmount(AnimateShopPanel.Instance.shopItemPlayerGridParent, "B_PT0003"));
+		}
+
+		[Fact]
+		public void DuringASaleTheSalePriceAndAmountApplyAndABuyPast99TakesNoMoney()
+		{
+			string data = ServerProcess.NewDir();
+			foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+			DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(2);
+			File.WriteAllText(Path.Combine(data, "SaleEvent.xml"), "<SaleEvent><Event><EventName>Test Sale</EventName>" +
+				$"<StartDay>{from.Day}</StartDay><StartMonth>{from.Month}</StartMonth><StartYear>{from.Year}</StartYear>" +
+				$"<EndDay>{to.Day}</EndDay><EndMonth>{to.Month}</EndMonth><EndYear>{to.Year}</EndYear>" +
+				"<MultiplyFactorFoodAmount>2</MultiplyFactorFoodAmount><MultiplyFactorFoodPrize>0.5</MultiplyFactorFoodPrize></Event></SaleEvent>");
+			using (var sale = new ServerProcess(dataDir: data))
+			{
+				string id = OnFarm(sale, "shop-sale", "shop", silver: 150, items: new[] { ("FD0056", 90) });
+				// 5 cookies make 10 in a sale: 100 is over the limit, refused before the money is taken.
+				Pick("01Cookies 00");
+				Do("set shopAmountSlider UISlider.value 0.2");
+				Confirm("shopOKButton");
+				Assert.Equal((150, 90), (sale.Get<int>("PSilver", id), Amount(sale.Get<InventoryData>("PInv", id), "FD0056")));
+				// 10 bread rolls at half of 20 silver each, and twice as many: 150 silver is enough (200 would not be).
+				Pick("00Bread Roll");
+				Do("set shopAmountSlider UISlider.value 0.4");
+				Confirm("shopOKButton");
+				Assert.Equal((50, 20), (sale.Get<int>("PSilver", id), Amount(sale.Get<InventoryData>("PInv", id), "FD0001")));
+				Assert.Equal((50, 20), (Data.silver, Amount(Data.inventoryData, "FD0001")));
+			}
+		}
+
+		[Fact]
+		public void NotEnoughMoneyAndAFullStackAreRefused()
+		{
+			string id = OnFarm(server, "shop-refuse", "shop", silver: 100, gold: 5, items: new[] { ("FD0001", 99), ("FD0056", 95) });
+			Pick("00Bread Roll");
+			Assert.Equal("Item is full.", Warning);
+			Pick("Chicken 00");
+			Do("set shopAmountSlider UISlider.value 0.4");
+			Do("click shopOKButton");
+			Assert.Equal("Not enought Silver Coin.", Warning);
+			// 20 cookies picked, but 4 make the stack full.
+			Pick("01Cookies 00");
+			Do("set shopAmountSlider UISlider.value 0.8");
+			Assert.Equal("x 4", AnimateShopPanel.Instance.shopAmountLabel.text);
+			Confirm("shopOKButton");
+			Back("shop");
+
+			Open("getCoin");
+			Do("click getSilverButton");
+			Pick("GS0001");
+			Do("click getCoinOKButton");
+			Assert.Equal("Not enought gold to exchange.", Warning);
+			Back("getCoin");
+
+			Open("theme");
+			Pick("TM0002");
+			Do("click themeBuyOKButton");
+			Assert.Equal("Not enought money to buy this theme.", Warning);
+			Pick("TM0028");
+			Assert.Contains("unlocked after you complete a certain condition", AnimateThemePanel.Instance.confirmTextLabel.text);
+			Assert.True(AnimateThemePanel.Instance.okOnlyButtonGroup.activeSelf);
+			Do("click themeLockedOKButton");
+			Run(1);
+
+			Assert.Equal((0, 5, 0), (server.Get<int>("PSilver", id), server.Get<int>("PGold", id), server.Get<int>("PTheme", id)));
+			var inventory = server.Get<InventoryData>("PInv", id);
+			Assert.Equal((99, 99, 0), (Amount(inventory, "FD0001"), Amount(inventory, "FD0056"), Amount(inventory, "FD0002")));
 		}
 
 		[Fact]
