@@ -18,7 +18,7 @@ public class ThemeConfirmButtonClick : MonoBehaviour {
 			// A theme has a single price, in gold or in silver.
 			if(isBuy && (PlayerLocalData.Instance.data.gold < theme.buyPriceGold || PlayerLocalData.Instance.data.silver < theme.buyPriceSilver))
 			{
-				FarmManager.Instance.showWarningUI("Not enought money to buy this theme.");
+				FarmManager.Instance.showWarningUI("Not enough money to buy this theme.");
 			}
 			else
 			{

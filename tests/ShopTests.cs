@@ -165,12 +165,11 @@ namespace Game.Tests
 			Open("theme");
 			Pick("TM0002");
 			Do("click themeBuyOKButton");
-			Assert.Equal("Not enought money to buy this theme.", Warning);
+			Assert.Equal("Not enough money to buy this theme.", Warning);
 			Pick("TM0028");
 			Assert.Contains("unlocked after you complete a certain condition", AnimateThemePanel.Instance.confirmTextLabel.text);
 			Assert.True(AnimateThemePanel.Instance.okOnlyButtonGroup.activeSelf);
 			Do("click themeLockedOKButton");
-			Run(1);
 
 			Assert.Equal((0, 5, 0), (server.Get<int>("PSilver", id), server.Get<int>("PGold", id), server.Get<int>("PTheme", id)));
 			var inventory = server.Get<InventoryData>("PInv", id);
@@ -195,7 +194,6 @@ namespace Game.Tests
 			var inventory = server.Get<InventoryData>("PInv", id);
 			Assert.Equal((0, 2), (Amount(inventory, "FD0056"), Amount(inventory, "PT0001")));
 			Assert.Equal((20160, 2), (Data.silver, Amount(Data.inventoryData, "PT0001")));
-			Run(0.2);
 			Assert.Null(SlotAmount(AnimateShopPanel.Instance.shopFoodPlayerGridParent, "01Cookies 00"));
 			Assert.Equal("2", SlotAmount(AnimateShopPanel.Instance.shopItemPlayerGridParent, "D_PT0001"));
 		}
@@ -234,6 +232,7 @@ namespace Game.Tests
 		{
 			string id = OnFarm(server, "shop-gold", "getCoin");
 			Pick("GG0001");
+			Assert.Equal(1, InAppBillingEventListener.Instance.processingIABPurchaseEventCount);
 			RunUntil(() => InAppBillingEventListener.Instance.processingIABPurchaseEventCount == 0, 10, "the store's answer");
 
 			GoogleIAB.reportPurchaseForTest(Purchase("GG0002", "token-a"));
@@ -274,12 +273,9 @@ namespace Game.Tests
 				Pick(theme);
 				Do(theme == "TM0001" ? "click themeSetOKButton" : "click themeBuyOKButton");
 				RunUntil(() => PlayerLocalData.Instance.isFinishRPC && Data.currentThemeID == ThemeLocalData.Instance.GetLocalData(theme).themeID, 15, theme);
-				if (theme == "TM0005")
-				{
-					Run(2);
-					Assert.Equal(ThemeLocalData.Instance.GetLocalData(theme).fogColor, RenderSettings.fogColor);
-					Assert.Equal(theme, PlayerPrefs.GetString("CurrentThemeID"));
-				}
+				// The farm changes theme behind the closing walls.
+				RunUntil(() => PlayerPrefs.GetString("CurrentThemeID") == theme, 10, "the farm in " + theme);
+				Assert.Equal(ThemeLocalData.Instance.GetLocalData(theme).fogColor, RenderSettings.fogColor);
 			}
 			ThemeData gold = ThemeLocalData.Instance.GetLocalData("TM0005");
 			Assert.Equal(0, server.Get<int>("PTheme", id));
