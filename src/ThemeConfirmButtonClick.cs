@@ -15,15 +15,7 @@ public class ThemeConfirmButtonClick : MonoBehaviour {
 		if(isOKButton)
 		{
 			ThemeData theme = ThemeLocalData.Instance.GetLocalData(AnimateThemePanel.Instance.centerOnChild.centeredObject.GetComponent<ThemeButtonReference>().themeID);
-			// A theme has a single price, in gold or in silver.
-			if(isBuy && (PlayerLocalData.Instance.data.gold < theme.buyPriceGold || PlayerLocalData.Instance.data.silver < theme.buyPriceSilver))
-			{
-				FarmManager.Instance.showWarningUI("Not enough money to buy this theme.");
-			}
-			else
-			{
-				PlayerLocalData.Instance.SetCurrentTheme(theme.themeDataName, isBuy);
-			}
+			PlayerLocalData.Instance.SetCurrentTheme(theme.themeDataName, isBuy);
 		}
 	}
 }

@@ -165,7 +165,7 @@ namespace Game.Tests
 			Open("theme");
 			Pick("TM0002");
 			Do("click themeBuyOKButton");
-			Assert.Equal("Not enough money to buy this theme.", Warning);
+			RunUntil(() => Warning == "Set theme error.", 15, "the server's refusal");
 			Pick("TM0028");
 			Assert.Contains("unlocked after you complete a certain condition", AnimateThemePanel.Instance.confirmTextLabel.text);
 			Assert.True(AnimateThemePanel.Instance.okOnlyButtonGroup.activeSelf);
