@@ -10,7 +10,7 @@ namespace Host
 	public static class Commands
 	{
 		public const string Help =
-			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
+			"click NAME | tap [NAME] | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
 
 		/// <summary>The active object of that name (scene objects before blank placeholders).</summary>
 		public static GameObject Find(string name)
@@ -27,10 +27,11 @@ namespace Host
 			{
 				switch (words[0])
 				{
-					case "click": Target(words, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
+					case "click": Target(new[] { "click", line.Trim().Substring(5).Trim() }, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
 					case "send": Send(Target(words, 3), words[2], words.Length > 3 ? words[3] : null); break;
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
+					case "tap": Tap(words.Length > 1 ? Target(words, 2).transform.position : (Vector3?)null); break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 					case "screen": Console.Out.Write(Screen()); break;
 					case "quit": Engine.quitRequested = true; break;
@@ -38,6 +39,14 @@ namespace Host
 				}
 			}
 			catch (Exception e) { Console.WriteLine("! " + e.Message); }
+		}
+
+		/// <summary>A touch (the mouse pressed on one frame, released on the next) on the screen's centre or where the main camera sees a point.</summary>
+		static void Tap(Vector3? at)
+		{
+			Vector3 p = at.HasValue ? Camera.main.WorldToScreenPoint(at.Value) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f);
+			Input.SetMouse(true, p);
+			Input.SetMouse(false, p);
 		}
 
 		static GameObject Target(string[] words, int count)

@@ -1,0 +1,170 @@
+// The tutorial: choosing the first monster (NewGameScene), the tutorial farm's four steps (FarmStart), the battle tutorial.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Client;
+
+namespace Game.Tests
+{
+	public sealed class TutorialServer : IDisposable
+	{
+		public readonly ServerProcess Server = new ServerProcess();
+		public readonly string Friends;
+
+		public TutorialServer()
+		{
+			Friends = Path.Combine(Server.Dir, "friends.json");
+			File.WriteAllText(Friends, "[{\"id\":\"11\",\"name\":\"Ann\"},{\"id\":\"12\",\"name\":\"Bob\"}]");
+		}
+
+		public void Dispose() { Server.Dispose(); }
+	}
+
+	public class TutorialTests : IClassFixture<TutorialServer>
+	{
+		readonly ServerProcess server;
+		readonly string friends;
+
+		public TutorialTests(TutorialServer fixture) { server = fixture.Server; friends = fixture.Friends; }
+
+		static bool Active(string name) { return GameObject.Find(name) != null; }
+
+		/// <summary>Taps the screen (going on past the tutorial's messages) until the condition holds.</summary>
+		static void TapUntil(Func<bool> condition, string what)
+		{
+			RunUntil(() => { if (condition()) return true; Do("tap"); Run(0.3); return condition(); }, 60, what);
+		}
+
+		/// <summary>Runs frames until the server's store shows the condition (its files are written a few frames after the reply).</summary>
+		void Saved(Func<bool> condition, string what)
+		{
+			RunUntil(() => { try { return condition(); } catch (Exception) { return false; } }, 30, what);
+		}
+
+		T Get<T>(string bucket, string id) { return server.Get<T>(bucket, id); }
+
+		/// <summary>Chooses the Alpaca on the first screen and names it; returns the game id.</summary>
+		string ChooseFirstMonster(string loginId, string name)
+		{
+			string id = Get<string>("PID", loginId);
+			Do("click Alpaca");
+			Do("send StartPlayManager OnConfirmChooseClick");
+			Do("type nameInput " + name);
+			Do("send StartPlayManager OnInputSubmit");
+			WaitForScene("FarmStart");
+			return id;
+		}
+
+		[Fact]
+		public void ANewPlayerChoosesAndNamesHisFirstMonsterAndComesBackToTheTutorialFarm()
+		{
+			Start(server, "tut-new");
+			LoginAsGuest("NewGameScene");
+			string id = Get<string>("PID", "Gtut-new");
+			Do("click Alpaca");
+			Assert.True(Shows("Do you want [i]Alpaca orca[/i] as your first monster?"));
+			Do("send StartPlayManager OnConfirmChooseClick");
+			Do("type nameInput");
+			Do("send StartPlayManager OnInputSubmit");
+			Run(1);
+			Assert.True(Shows("Name must be between 2 to 20 characters."));
+			Assert.Equal("NewGameScene", Application.loadedLevelName);
+			Assert.Empty(Get<List<MonsterData>>("PMon", id));
+			Do("send StartPlayManager OnErrorClick");
+			Assert.Equal(id, ChooseFirstMonster("Gtut-new", "Fluffy"));
+			Saved(() => Get<int>("PTut", id) == 1 && Get<List<ScoreEntry>>("PMedal", id).Count == 1, "first monster saved");
+			MonsterData monster = Get<List<MonsterData>>("PMon", id).Single();
+			Assert.Equal((MonsterGenus.Alpaca, MonsterSpecies.Orca, "Fluffy"), (monster.genus, monster.species, monster.monsterName));
+			string genus = MonsterParameterLocalData.Instance.GetLocalData(true, (int)MonsterGenus.Alpaca).id;
+			Assert.Equal(genus, Get<List<MyBook>>("PBook", id).Single().genusID);
+			Assert.Equal(genus, Get<List<ScoreEntry>>("PMedal", id).Single().Name);
+			Assert.Equal(55, Get<int>("PGold", id));
+			RunUntil(() => Shows("Welcome to Monster Nursery."), 10, "the tutorial");
+
+			Start(server, "tut-new");
+			WaitForScene("FarmStart");
+			Assert.Equal("Fluffy", Data.monster.Single().monsterName);
+			RunUntil(() => Shows("Welcome to Monster Nursery."), 10, "the tutorial again");
+		}
+
+		[Fact]
+		public void AFacebookPlayerPlaysFeedsGetsAFriendsEggAndHatchesItThenReachesTheFarm()
+		{
+			Start(server, "tut-fb", "901", friends);
+			RunUntil(() => Active("FacebookButton") && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene("NewGameScene");
+			string id = ChooseFirstMonster("F901", "Fluffy");
+			int happiness = Data.monster[0].happiness;
+
+			TapUntil(() => Shows("Firstly, try to play with your first monster."), "step 1");
+			TapUntil(() => Data.tutorialStep == 2, "the tap on the monster");
+			Saved(() => Get<int>("PTut", id) == 2, "step 2 saved");
+			Assert.True(Data.monster[0].happiness > happiness);
+
+			TapUntil(() => Active("feedButton"), "step 2");
+			Do("click feedButton");
+			RunUntil(() => Active("01Cookies 00"), 10, "the item panel");
+			Run(0.5);
+			Do("click 01Cookies 00");
+			Assert.True(Shows("Do you want to feed Cookies S to Fluffy?"));
+			Do("click FeedOKButton");
+			Saved(() => Get<int>("PTut", id) == 3, "step 3 saved");
+			Assert.Equal(4, Get<InventoryData>("PInv", id).food.Single(f => f.targetID == "FD0056").amount);
+			Assert.Equal(600, Get<List<MonsterData>>("PMon", id)[0].satietiesLastEat);
+
+			TapUntil(() => Active("menuButton"), "step 3");
+			Do("click menuButton");
+			Do("click eggGenButton");
+			RunUntil(() => Active("AAnn"), 10, "the friends");
+			Run(0.5);
+			Do("click AAnn");
+			Assert.True(Shows("Do you want to generate an egg from Ann"));
+			Do("click GenEggOKButton");
+			RunUntil(() => Shows("The egg has been sent to Egg Tray."), 10, "the new egg");
+			Assert.Equal("Ann", Get<List<MonsterEgg>>("PEgg", id).Single().genOwner);
+			Do("send eggGenUI OnTutorailConfirmClick");
+			Saved(() => Get<int>("PTut", id) == 4, "step 4 saved");
+
+			TapUntil(() => Active("menuButton"), "step 4");
+			Do("click menuButton");
+			Do("click eggTrayButton");
+			RunUntil(() => Active("00"), 10, "the egg tray");
+			Run(0.5);
+			Do("click HatchButton");
+			Assert.True(Shows("Please drag some egg to the hatching machine first."));
+			Do("send 00 OnPress true");
+			Run(0.2);
+			Do("send 00 OnPress false");
+			Do("click HatchButton");
+			Saved(() => Get<List<MonsterData>>("PMon", id).Count == 2 && Get<List<MonsterEgg>>("PEgg", id).Count == 0, "the hatch");
+			Assert.Equal(5, Get<int>("PTut", id));
+			RunUntil(() => Active("inputNameUIPanel"), 15, "the naming");
+			Do("send eggTrayUI OnSubmitInput");
+			Assert.True(Shows("Do you want to name you pet 'Ann'?"));
+			Do("click NameOKButton");
+			TapUntil(() => Application.loadedLevelName == "Farm", "the farm");
+			Assert.Equal(new[] { "Fluffy", "Ann" }, Get<List<MonsterData>>("PMon", id).Select(m => m.monsterName));
+		}
+
+		[Fact]
+		public void AGuestBackAtTheFeedingStepSkipsTheFriendsEgg()
+		{
+			string id = Seed.FarmPlayer(server, "tut-guest", tutorialStep: 2, monsters: new[] { (MonsterGenus.Mimi, MonsterSpecies.Planus, true) });
+			Start(server, "tut-guest");
+			LoginAsGuest("FarmStart");
+			TapUntil(() => Active("feedButton"), "the feeding step");
+			Do("click feedButton");
+			RunUntil(() => Active("01Cookies 00"), 10, "the item panel");
+			Run(0.5);
+			Do("click 01Cookies 00");
+			Do("click FeedOKButton");
+			Saved(() => Get<int>("PTut", id) == 4, "step 4 saved");
+			TapUntil(() => Shows("Now, let's hatch some eggs."), "the hatching step");
+		}
+	}
+}
