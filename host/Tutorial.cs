@@ -65,15 +65,17 @@ namespace Host
 			foreach (GameObject panel in new[] { threeButtons, bottom, menu, eggGenUI, eggTrayUI, Obj("optionUI") }) panel.SetActive(false);
 		}
 
-		/// <summary>What the code needs of a monster's model: its camera aim point and a collider that taps hit.</summary>
+		/// <summary>What the code needs of a monster's model (a blank Resources stand-in): the camera's aim point "CamAim",
+		/// the body "BodyAttack", and a collider that taps hit. Each is added once.</summary>
 		static void MonsterModel(string path)
 		{
 			GameObject model = Resources.Load<GameObject>(path);
-			if (model.transform.Find("CamAim") != null) return;
+			foreach (string point in new[] { "CamAim", "BodyAttack" })
+				if (model.transform.Find(point) == null) Engine.MakePrefab(Obj(point, model.transform)).transform.localPosition = Vector3.up;
+			if (model.GetComponents<BoxCollider>().Length > 0) return;
 			BoxCollider box = model.GetComponent<BoxCollider>();
-			box.center = new Vector3(0f, 1f, 0f);
+			box.center = Vector3.up;
 			box.size = new Vector3(2f, 2f, 2f);
-			Engine.MakePrefab(Obj("CamAim", model.transform)).transform.localPosition = box.center;
 		}
 
 		static GameObject Switch(string name, GameObject parent, GameObject hide, GameObject show)

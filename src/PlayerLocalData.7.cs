@@ -204,7 +204,12 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 		
 	[RPC]
 	public void HatchEggMonsterResponseFail(){
-		FarmManager.Instance.showWarningUI("Hatching Fail....");
+		if(Application.loadedLevelName.Contains("Start")){
+			FarmStartManager.Instance.showWarningUI("Hatching Fail....");
+		}
+		else{
+			FarmManager.Instance.showWarningUI("Hatching Fail....");
+		}
 		NGUITools.SetActiveSelf(FarmReference.Instance.allScreenWall,false);
 		isFinishRPC = true;
 	}	
@@ -248,6 +253,9 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 				AnimateItemPanel.Instance.finishNamingMonster();
 				FarmManager.Instance.targetMonster.monsterName = data.monster[FarmManager.Instance.targetCameraMonster].monsterName;
 			}
+		}
+		else if(Application.loadedLevelName.Contains("Start")){
+			FarmStartManager.Instance.showWarningUI("Naming monster Fail..");
 		}
 		else{
 			FarmManager.Instance.showWarningUI("Naming monster Fail..");

@@ -166,5 +166,27 @@ namespace Game.Tests
 			Saved(() => Get<int>("PTut", id) == 4, "step 4 saved");
 			TapUntil(() => Shows("Now, let's hatch some eggs."), "the hatching step");
 		}
+
+		/// <summary>Runs on the Farm's battle panel and the BattleTutorial scene of the battle branch (BattleButton, the
+		/// mode carousel mode0.., BattleOKButton, the preview's startBattleButton).</summary>
+		[Fact(Skip = "needs the battle branch's battle panel and BattleTutorial scene")]
+		public void AtStepFiveTheFirstBattleIsTheBattleTutorialWhichSavesStepSix()
+		{
+			string id = Seed.FarmPlayer(server, "tut-battle", tutorialStep: 5);
+			Start(server, "tut-battle");
+			LoginAsGuest("Farm");
+			Do("click BattleButton");
+			RunUntil(() => Active("mode0"), 10, "the battle panel");
+			Run(1);
+			Do("click mode0");
+			Run(1);
+			Do("click mode0");
+			Do("click BattleOKButton");
+			WaitForScene("BattleTutorial");
+			RunUntil(() => Active("startBattleButton"), 10, "the battle preview");
+			Do("click startBattleButton");
+			Saved(() => Get<int>("PTut", id) == 6, "step 6 saved");
+			Assert.Equal(6, Data.tutorialStep);
+		}
 	}
 }
