@@ -156,9 +156,9 @@ namespace Host
 			notice.text = "The egg has been sent to Egg Tray.";
 		}
 
-		/// <summary>The egg tray: 12 slots (named "00".."11" once filled), the lamp in front of them (an egg pressed and
-		/// released on its slot drops into it; awake before the tray first opens), the hatch button (HatchButton), and the naming input (`type
-		/// inputNameUIPanel NAME`, `send eggTrayUI OnSubmitInput`) with its OK (NameOKButton).</summary>
+		/// <summary>The egg tray: 12 slots (named "00".."11" once filled), the lamp in front of them (awake before the tray
+		/// first opens; an egg pressed and released on its slot drops into it), the hatch button (HatchButton), and the
+		/// naming input (`type inputNameUIPanel NAME`, `send eggTrayUI OnSubmitInput`) with its OK (NameOKButton).</summary>
 		static void TutorialEggTray(GameObject eggTrayUI)
 		{
 			EggTrayManager tray = eggTrayUI.AddComponent<EggTrayManager>();
