@@ -12,9 +12,10 @@ namespace Host
 		public const string Help =
 			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
 
-		/// <summary>The active object of that name (scene objects before blank placeholders).</summary>
+		/// <summary>The active object of that name (scene objects before blank placeholders), or of that path (Parent/Child).</summary>
 		public static GameObject Find(string name)
 		{
+			if (name.Contains('/')) return GameObject.Find(name);
 			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
 				.Where(g => g.name == name).OrderBy(g => g.isPlaceholder ? 1 : 0).FirstOrDefault();
 		}

@@ -5,9 +5,35 @@ namespace Host
 {
 	public static partial class Scenes
 	{
+		/// <summary>The friend's monsters (PlayerLocalData.friendMon) beside the player's own; a tap on the info button
+		/// while a friend's monster is in view asks to battle it (-> Battle, which comes back here).</summary>
 		static void FarmFriend()
 		{
-			Camera();
+			Camera().AddComponent<CameraScript>();
+			ClientData();
+			GameObject managerObj = Obj("FriendFarmManager");
+			managerObj.AddComponent<FarmReference>();
+			FriendFarmManager manager = managerObj.AddComponent<FriendFarmManager>();
+			GameObject info = Obj("infoButton", Obj("infoBar").transform);
+			info.AddComponent<InfoButtonClick>();
+			Obj("InfoIcon", info.transform).AddComponent<UISprite>();
+			SocialLabel("InfoLabel", info, "Info");
+			SocialButton("NextMonsterButton", null).AddComponent<NextTargetMonsterButton>().isNext = true;
+			SocialButton("PreviousMonsterButton", null).AddComponent<NextTargetMonsterButton>();
+			manager.battleConfirmUI = SocialHidden("battleConfirmUI", null, p =>
+			{
+				manager.battleConfrimLabel = SocialLabel("BattleConfirmText", p, null);
+				SocialButton("BattleConfirmOK", p).AddComponent<FriendHomeConfirmButtonClick>().isBattleConfirmButton = true;
+				SocialButton("BattleConfirmCancel", p).AddComponent<FriendHomeConfirmButtonClick>().isCancelButton = true;
+			});
+			manager.backHomeConfirmUI = SocialHidden("backHomeConfirmUI", null, p =>
+			{
+				SocialLabel("BackHomeText", p, "Go back to your farm?");
+				SocialButton("BackHomeOK", p).AddComponent<FriendHomeConfirmButtonClick>().isBackHomeConfirmButton = true;
+				SocialButton("BackHomeCancel", p).AddComponent<FriendHomeConfirmButtonClick>().isCancelButton = true;
+			});
+			SocialButton("HomeButton", null).AddComponent<FriendHomButtonClick>();
+			SocialSwitch("OptionButton", null, null, OptionPanel(false));
 		}
 
 		static void BookApp()

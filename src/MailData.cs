@@ -14,10 +14,6 @@ public class MailData
 	public MonsterGenus genusMonster;
 	public MonsterSpecies speciesMonster;
 
-	/// <summary>
-	/// Not written by any serializer, so the read flag is lost in JSON and network copies and
-	/// always comes back false.
-	/// </summary>
 	bool _isAlreadyRead;
 
 
@@ -169,6 +165,9 @@ public class MailData
 		writer.WritePropertyName("speciesMonster");
 		writer.WriteNumber((double)obj.speciesMonster);
 
+		writer.WritePropertyName("isAlreadyRead");
+		writer.WriteBoolean(obj._isAlreadyRead);
+
 		writer.WriteObjectEnd();
 	}
 
@@ -200,6 +199,9 @@ public class MailData
 		reader.ReadPropertyName("speciesMonster");
 		obj.speciesMonster = (MonsterSpecies)reader.ReadNumber();
 
+		reader.ReadPropertyName("isAlreadyRead");
+		obj._isAlreadyRead = reader.ReadBoolean();
+
 		reader.ReadObjectEnd();
 		return obj;
 	}
@@ -216,6 +218,7 @@ public class MailData
 		stream.Write<string>(obj.bodyText);
 		stream.Write<MonsterGenus>(obj.genusMonster);
 		stream.Write<MonsterSpecies>(obj.speciesMonster);
+		stream.Write<bool>(obj._isAlreadyRead);
 	}
 
 	public static object BitStreamDeserializer(uLink.BitStream stream, params object[] codecOptions)
@@ -230,6 +233,7 @@ public class MailData
 		obj.bodyText = stream.Read<string>(obj.bodyText);
 		obj.genusMonster = stream.Read<MonsterGenus>(obj.genusMonster);
 		obj.speciesMonster = stream.Read<MonsterSpecies>(obj.speciesMonster);
+		obj._isAlreadyRead = stream.Read<bool>(obj._isAlreadyRead);
 		return obj;
 	}
 }

@@ -338,7 +338,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
             data.achievementData.Add(achievementIndex);
             if (tmpAchievementData.goldReward != 0)
             {
-                data.UpdateGold(tmpAchievementData.goldReward);
+                data.UpdateGoldServer(tmpAchievementData.goldReward);
             }
             if (!String.IsNullOrEmpty(tmpAchievementData.themeReward))
             {

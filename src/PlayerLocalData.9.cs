@@ -69,11 +69,11 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Marking a mail as read is fire-and-forget: no response RPC, and the client's local read flag
-	/// is left unchanged here.
+	/// Marking a mail as read is fire-and-forget: no response RPC; the client marks its own copy.
 	/// </summary>
 	public void ReadMailAtIndex(int mailIndex, bool isTextMail)
 	{
+		(isTextMail ? data.mailBoxData.textMail : data.mailBoxData.giftMail)[mailIndex].SetAlreadyRead(true);
         networkView.RPC("RecieveReadMailRequest", uLink.RPCMode.Server, mailIndex, isTextMail);
 	}
 	
@@ -289,9 +289,9 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	}
 
     /// <summary>
-    /// Runs where it is called; it writes to the game DB and then sends AddMailResponse to every
-    /// peer. Each list keeps at most 100 mails; at the cap the oldest, at index 0, is dropped
-    /// first.
+    /// Runs where it is called; it writes to the game DB and then sends AddMailResponse to the
+    /// player's own client. Each list keeps at most 100 mails; at the cap the oldest, at index 0,
+    /// is dropped first.
     /// </summary>
     public void AddMailRequest(MailData mailData)
     {
@@ -324,9 +324,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 
         StartCoroutine(data.WriteMailBoxDataToGameDB());
 
-        // RPCMode.All includes this peer, so AddMailResponse runs here as well and adds the same
-        // mail to data.mailBoxData again.
-        networkView.RPC("AddMailResponse", uLink.RPCMode.All, mailData);
+        networkView.RPC("AddMailResponse", uLink.RPCMode.Owner, mailData);
 
         HelperClass.WritePlayerLog("Send Add MailBox Data Response.", data);
     }

@@ -444,6 +444,8 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 				yield return writeDataRequest.WaitUntilDone();	// Waiting until job has done.
 				if (writeDataRequest.isSuccessful)
 				{
+					data.loginID = key;
+					CurrentPlayer.Instance.allPlayerFBID.Add(key);
 					RemoveRequest removeDataRequest = bucket.Remove(guestID);
 					yield return removeDataRequest.WaitUntilDone();
 					if (removeDataRequest.isSuccessful)
