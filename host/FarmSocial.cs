@@ -13,6 +13,8 @@ namespace Host
 		{
 			Transform menu = GameObject.Find("mainMenuUI").transform;
 			GameObject bottom = SocialShared("bottomUI");
+			// The friend buttons ask whether the egg-gen panel (the eggs area's) is open: it must exist, hidden.
+			SocialShared("eggGenUI", true);
 			FarmManager farm = GameObject.Find("FarmManager").GetComponent<FarmManager>();
 			farm.eggMatList = Enumerable.Range(0, 7).Select(i => new Material((Shader)null)).ToList();
 			SocialHidden("dailyGiftUI", null, p =>
@@ -41,10 +43,12 @@ namespace Host
 			SocialSwitch("OptionButton", null, null, OptionPanel(true));
 		}
 
-		/// <summary>An object of that name already built by another area (the Farm base's bars), else a new one.</summary>
-		static GameObject SocialShared(string name)
+		/// <summary>An object of that name already built by another area, else a new one (hidden, for a panel).</summary>
+		static GameObject SocialShared(string name, bool hidden = false)
 		{
-			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && !g.isPlaceholder) ?? Obj(name);
+			GameObject go = Engine.objects.FirstOrDefault(g => g.name == name && !g.isPlaceholder && !g.destroyed);
+			if (go == null && hidden) return SocialHidden(name, null);
+			return go ?? Obj(name);
 		}
 
 		static UILabel SocialLabel(string name, GameObject parent, string text)

@@ -40,7 +40,61 @@ namespace Game.Tests
 			RunUntil(() => Data.mailBoxData.giftMail.Count == n && !AnimateMailPanel.Instance.ResetIconWall.activeSelf, 10, n + " gift mails");
 		}
 
+		/// <summary>Brings the named button of a carousel to its centre (a tap centres it) and waits until it has settled.</summary>
+		static void Centre(UICenterOnChild list, string name)
+		{
+			Func<bool> settled = () => list.centeredObject != null && !FarmReference.Instance.allScreenWall.activeSelf;
+			RunUntil(settled, 10, "carousel");
+			if (list.centeredObject.name == name) return;
+			Do("click " + name);
+			RunUntil(() => settled() && list.centeredObject.name == name, 10, name + " centred");
+		}
+
+		/// <summary>Invites a friend from the open friend panel: centre him, tap him, OK.</summary>
+		static void Invite(string name)
+		{
+			Centre(AnimateFriendPanel.Instance.centerOnChild, "A" + name);
+			Do("click A" + name);
+			Assert.Contains("FriendInviteText: Send " + name + " an invitation?", Screen());
+			Do("click FriendInviteOK");
+		}
+
 		static bool Active(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
+
+		/// <summary>Logs in with the Facebook button on the title screen (the stand-in signs in FB_USER_ID).</summary>
+		static void LoginWithFacebook(string expectedScene)
+		{
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene(expectedScene);
+		}
+
+		/// <summary>A Facebook player past the tutorial: a new player through the game's Facebook login, then the
+		/// tutorial's data (two monsters, theme 3); returns his game id.</summary>
+		string FacebookPlayer(string fbId)
+		{
+			FB.Logout();
+			Start(server, "fb-" + fbId, fbId);
+			LoginWithFacebook("NewGameScene");
+			string id = server.Get<string>("PID", "F" + fbId);
+			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Kappapagos, MonsterSpecies.Algafons, false) };
+			uLink.Network.Disconnect();
+			Run(1);
+			server.Set("PMon", id, monsters);
+			server.Set("PTheme", id, 3);
+			server.Set("PTut", id, 6);
+			server.Set("PMail", id, new MailBoxData());
+			return id;
+		}
+
+		/// <summary>A friends file for the Facebook stand-in: players (installed) and friends to invite.</summary>
+		string Friends(string name, params (string id, string name, bool installed)[] friends)
+		{
+			string file = Path.Combine(server.Dir, name + ".json");
+			File.WriteAllText(file, "[" + string.Join(",", friends.Select(f => "{\"id\":\"" + f.id + "\",\"name\":\"" + f.name + "\",\"installed\":" + (f.installed ? "true" : "false") + "}")) + "]");
+			return file;
+		}
 
 		[Fact]
 		public void MailIsReadEveryGiftIsReceivedAndMailIsDeleted()
@@ -101,6 +155,86 @@ namespace Game.Tests
 			RunUntil(() => Data.mailBoxData.textMail.Count == 1 && Data.mailBoxData.giftMail.Count == 0, 10, "deleted mail on the client");
 			Do("click MailBackButton");
 			RunUntil(() => !FarmReference.Instance.newMailIconObj.activeSelf, 10, "no unread mail");
+		}
+
+		[Fact]
+		public void AFriendsFarmIsVisitedFromTheFriendListAndFromTheRankingAndThePlayerComesHome()
+		{
+			FacebookPlayer("201");
+			FacebookPlayer("101");
+			string friends = Friends("friends-101", ("201", "Ann", true), ("301", "Bob", false));
+			Start(server, "fb-101", "101", friends);
+			LoginWithFacebook("Farm");
+			Do("click FriendButton");
+			RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: Bob"), 10, "friend list");
+			Centre(AnimateFriendPanel.Instance.centerOnChild, "AAnn");
+			Do("click AAnn");
+			Assert.Contains("FriendConfirmText: Do you want to visit Ann?", Screen());
+			Do("click FriendVisitOK");
+			WaitForScene("FarmFriend");
+			Assert.Equal(3, FriendFarmManager.Instance.monsterInFarm.Count);
+			Assert.Equal(MonsterGenus.Kappapagos, PlayerLocalData.Instance.friendMon[1].genus);
+			Do("click NextMonsterButton");
+			Run(0.5);
+			Do("click infoButton");
+			Assert.True(Active("battleConfirmUI"));
+			Do("click BattleConfirmCancel");
+			Do("click HomeButton");
+			Do("click BackHomeOK");
+			WaitForScene("Farm");
+
+			Do("click WorldwideButton");
+			RunUntil(() => Shows("FriendName: Ann"), 10, "ranking");
+			Centre(AnimateWorldwidePanel.Instance.centerOnChildRival, "F201");
+			Do("click F201");
+			Assert.Contains("WorldConfirmText: Do you want to visit Ann?", Screen());
+			Do("click WorldVisitOK");
+			WaitForScene("FarmFriend");
+			Assert.Equal("201", PlayerLocalData.Instance.friendID);
+			Do("click HomeButton");
+			Do("click BackHomeOK");
+			WaitForScene("Farm");
+		}
+
+		[Fact]
+		public void InvitingFriendsStampsTheKappapagosCard()
+		{
+			string id = FacebookPlayer("102");
+			Start(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
+			LoginWithFacebook("Farm");
+			Do("click FriendButton");
+			RunUntil(() => Shows("KappaRemaining: 20") && Shows("FriendName: Cid"), 10, "friend list");
+			Invite("Bob");
+			RunUntil(() => Shows("KappaToGet: 19"), 10, "first stamp");
+			Invite("Cid");
+			RunUntil(() => Shows("KappaRemaining: 18"), 10, "second stamp");
+			Stored<int>("PKapC", id, n => n == 2, "stamps");
+			Stored<int>("PAchIF", id, n => n == 2, "invite count");
+		}
+
+		[Fact]
+		public void MailPushedWhileOnlineArrivesOnce()
+		{
+			string id = FacebookPlayer("103");
+			server.Set("PKapC", id, 19);
+			Start(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
+			LoginWithFacebook("Farm");
+			Assert.False(FarmReference.Instance.newMailIconObj.activeSelf);
+			Do("click FriendButton");
+			RunUntil(() => Shows("FriendName: Bob"), 10, "friend list");
+			Invite("Bob");
+			RunUntil(() => Data.mailBoxData.giftMail.Count == 1 && Shows("KappaNewEgg: You got Kappapagos's egg!"), 10, "Kappapagos egg mail");
+			Assert.True(FarmReference.Instance.newMailIconObj.activeSelf);
+			Do("send friendUI OnClickOkKappaEgg");
+			Stored<int>("PKapC", id, n => n == 0, "card reset");
+			Do("click FriendBackButton");
+			Run(1);
+			Do("click MailButton");
+			RunUntil(() => Shows("Body: You got Kappapagos's egg!"), 10, "mail list");
+			Do("click GiftMails/999/ReadButton");
+			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count(m => m.GetAlreadyRead()) == 1, "mail read");
+			Assert.Single(server.Get<MailBoxData>("PMail", id).giftMail);
+			Assert.Single(Data.mailBoxData.giftMail);
 		}
 	}
 }
