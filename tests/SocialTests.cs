@@ -20,7 +20,7 @@ namespace Game.Tests
 
 		readonly ServerProcess server;
 
-		public SocialTests(Fixture fixture) { server = fixture.Server; File.WriteAllText("/tmp/soc/dir", server.Dir); }
+		public SocialTests(Fixture fixture) { server = fixture.Server; }
 
 		/// <summary>Waits until the server's stored value passes the check (a file being written reads as not yet).</summary>
 		static void Stored<T>(ServerProcess server, string bucket, string key, Func<T, bool> check, string what)
@@ -235,6 +235,37 @@ namespace Game.Tests
 			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count(m => m.GetAlreadyRead()) == 1, "mail read");
 			Assert.Single(server.Get<MailBoxData>("PMail", id).giftMail);
 			Assert.Single(Data.mailBoxData.giftMail);
+		}
+
+		[Fact]
+		public void TheFirstLoginOfADayBringsTheDailyGiftAndTheCareBonus()
+		{
+			string id = Seed.FarmPlayer(server, "daily-1");
+			List<MonsterData> monsters = server.Get<List<MonsterData>>("PMon", id);
+			monsters[0].friendship = 990;
+			monsters[0].lastTimeInteractWithMonster = DateTime.UtcNow;
+			// 980 left alone for 10 days decays by 3 days x 10 to 950, no longer above 950.
+			monsters[1].friendship = 980;
+			monsters[1].lastTimeInteractWithMonster = DateTime.UtcNow.AddDays(-10);
+			server.Set("PMon", id, monsters);
+			server.Set("PDayG", id, DateTime.UtcNow.Date.AddDays(-1));
+			server.Set("PMail", id, new MailBoxData());
+			Start(server, "daily-1");
+			LoginAsGuest("Farm");
+			Assert.Contains("DailyGiftText: A free monster egg is waiting in your mail.", Screen());
+			RunUntil(() => Shows("dailyBonusDetailLabel: It looks like 1 of your monsters have been taken care of very well."), 10, "care bonus");
+			Assert.Contains("dailyBonusAmoungLabel: 1", Screen());
+			Assert.False(Active("dailyGiftUI"));
+			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count == 2 && b.giftMail[0].targetType == MailType.Egg && b.giftMail[1].targetID == "PT0016" && b.giftMail[1].amount == 1, "gift mails");
+			Assert.Equal(DateTime.UtcNow.Date, server.Get<DateTime>("PDayG", id));
+			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
+
+			// The next login of the day (the game logs the guest in by itself) brings nothing more.
+			Start(server, "daily-1");
+			WaitForScene("Farm");
+			Run(1);
+			Assert.False(Active("dailyGiftUI"));
+			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
 		}
 	}
 }
