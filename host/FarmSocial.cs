@@ -15,6 +15,7 @@ namespace Host
 			GameObject bottom = SocialShared("bottomUI");
 			// The friend buttons ask whether the egg-gen panel (the eggs area's) is open: it must exist, hidden.
 			SocialShared("eggGenUI", true);
+			SocialWarning();
 			FarmManager farm = GameObject.Find("FarmManager").GetComponent<FarmManager>();
 			farm.eggMatList = Enumerable.Range(0, 7).Select(i => new Material((Shader)null)).ToList();
 			SocialHidden("dailyGiftUI", null, p =>
@@ -49,6 +50,18 @@ namespace Host
 			GameObject go = Engine.objects.FirstOrDefault(g => g.name == name && !g.isPlaceholder && !g.destroyed);
 			if (go == null && hidden) return SocialHidden(name, null);
 			return go ?? Obj(name);
+		}
+
+		/// <summary>The warning popup every area's messages use (FarmReference.warningUI, its label and its button's
+		/// caption), unless another area has built it.</summary>
+		static void SocialWarning()
+		{
+			if (Engine.objects.Any(g => g.name == "warningUI" && !g.isPlaceholder)) return;
+			SocialHidden("warningUI", null, p =>
+			{
+				SocialLabel("warningLabel", p, null);
+				SocialLabel("warningButtonLabel", Obj("WarningOKButton", p.transform), null);
+			});
 		}
 
 		static UILabel SocialLabel(string name, GameObject parent, string text)

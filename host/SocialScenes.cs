@@ -33,6 +33,7 @@ namespace Host
 				SocialButton("BackHomeCancel", p).AddComponent<FriendHomeConfirmButtonClick>().isCancelButton = true;
 			});
 			SocialButton("HomeButton", null).AddComponent<FriendHomButtonClick>();
+			SocialWarning();
 			SocialSwitch("OptionButton", null, null, OptionPanel(false));
 		}
 

@@ -267,5 +267,32 @@ namespace Game.Tests
 			Assert.False(Active("dailyGiftUI"));
 			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
 		}
+
+		[Fact]
+		public void ASupportMailReachesTheSupportLogOnceInFiveMinutes()
+		{
+			Seed.FarmPlayer(server, "support-1");
+			Start(server, "support-1");
+			LoginAsGuest("Farm");
+			Do("click OptionButton");
+			Do("click SupportButton");
+			Do("click SupportSendButton");
+			Assert.Contains("warningLabel: Please fill in your email, subject and message.", Screen());
+			Do("type SupportEmail ann@example.com");
+			Do("type SupportSubject Lost egg");
+			Do("type SupportBody My egg went missing after the battle.");
+			Do("click SupportSendButton");
+			Assert.False(Active("supportUI"));
+			Assert.Contains("warningLabel: Your mail has been sent. Thank you.", Screen());
+			string log = null;
+			RunUntil(() => (log = Directory.GetFiles(server.Dir).FirstOrDefault(f => f.Contains("mail_") && f.Contains("support-1"))) != null, 10, "support log");
+			string text = File.ReadAllText(log);
+			Assert.Contains("Sender Email : ann@example.com", text);
+			Assert.Contains("Subject : Lost egg", text);
+			Assert.Contains("Body : My egg went missing after the battle.", text);
+			Do("click SupportButton");
+			Do("click SupportSendButton");
+			Assert.Contains("warningLabel: Please wait a few minutes before sending another mail.", Screen());
+		}
 	}
 }
