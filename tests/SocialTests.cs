@@ -294,5 +294,32 @@ namespace Game.Tests
 			Do("click SupportSendButton");
 			Assert.Contains("warningLabel: Please wait a few minutes before sending another mail.", Screen());
 		}
+
+		[Fact]
+		public void AGuestLinksHisFarmToFacebookLogsOutAndComesBackWithFacebook()
+		{
+			FB.Logout();
+			string id = Seed.FarmPlayer(server, "link-1");
+			Start(server, "link-1", "104");
+			LoginAsGuest("Farm");
+			Do("click FriendButton");
+			Assert.True(Active("askConnectWithFacebookUI"));
+			Do("send FarmManager OnClickRegisterFacebookButtonWithGuest");
+			RunUntil(() => Shows("warningLabel: Connect to Facebook Account Complete."), 10, "linked");
+			Assert.Equal(id, server.Get<string>("PID", "F104"));
+			Assert.False(server.Has("PID", "Glink-1"));
+			Stored<ScoreEntry>("PMaxLV", id, e => e.Name == "F104", "ranking entry");
+			RunUntil(() => FarmReference.Instance.playerNameLabel.text == "User 104", 10, "Facebook name");
+
+			Do("click OptionButton");
+			Do("click EndGameButton");
+			WaitForScene("MainOnline");
+			Assert.False(FB.IsLoggedIn);
+			LoginWithFacebook("Farm");
+			Assert.Equal(2, Data.monster.Count);
+			Assert.True(OptionSetting.Instance.isLoginWithFB);
+			Do("click FriendButton");
+			RunUntil(() => Active("friendUI"), 10, "friend panel");
+		}
 	}
 }
