@@ -61,6 +61,14 @@ namespace Game.Tests
 
 		static bool Active(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
+		/// <summary>Starts the client as a device whose Facebook session (the stand-in's, kept by this process) is closed,
+		/// as on a new start of the app; fbUser is the user the Facebook stand-in signs in.</summary>
+		static void Open(ServerProcess server, string device, string fbUser = null, string friendsFile = null)
+		{
+			FB.Logout();
+			Start(server, device, fbUser, friendsFile);
+		}
+
 		/// <summary>Logs in with the Facebook button on the title screen (the stand-in signs in FB_USER_ID).</summary>
 		static void LoginWithFacebook(string expectedScene)
 		{
@@ -72,10 +80,11 @@ namespace Game.Tests
 
 		/// <summary>A Facebook player past the tutorial: a new player through the game's Facebook login, then the
 		/// tutorial's data (two monsters, theme 3); returns his game id.</summary>
-		string FacebookPlayer(string fbId)
+		string FacebookPlayer(string fbId) { return FacebookPlayer(server, fbId); }
+
+		static string FacebookPlayer(ServerProcess server, string fbId)
 		{
-			FB.Logout();
-			Start(server, "fb-" + fbId, fbId);
+			Open(server, "fb-" + fbId, fbId);
 			LoginWithFacebook("NewGameScene");
 			string id = server.Get<string>("PID", "F" + fbId);
 			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Kappapagos, MonsterSpecies.Algafons, false) };
@@ -110,7 +119,7 @@ namespace Game.Tests
 			box.giftMail.Add(new MailData(true, "Gold", "A gift.", 30));
 			box.giftMail.Add(new MailData(false, "Old silver", "Unwanted.", 5));
 			server.Set("PMail", id, box);
-			Start(server, "mail-1");
+			Open(server, "mail-1");
 			LoginAsGuest("Farm");
 			Assert.True(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click MailButton");
@@ -163,7 +172,7 @@ namespace Game.Tests
 			FacebookPlayer("201");
 			FacebookPlayer("101");
 			string friends = Friends("friends-101", ("201", "Ann", true), ("301", "Bob", false));
-			Start(server, "fb-101", "101", friends);
+			Open(server, "fb-101", "101", friends);
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: Bob"), 10, "friend list");
@@ -200,7 +209,7 @@ namespace Game.Tests
 		public void InvitingFriendsStampsTheKappapagosCard()
 		{
 			string id = FacebookPlayer("102");
-			Start(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
+			Open(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("KappaRemaining: 20") && Shows("FriendName: Cid"), 10, "friend list");
@@ -217,7 +226,7 @@ namespace Game.Tests
 		{
 			string id = FacebookPlayer("103");
 			server.Set("PKapC", id, 19);
-			Start(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
+			Open(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
 			LoginWithFacebook("Farm");
 			Assert.False(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click FriendButton");
@@ -250,7 +259,7 @@ namespace Game.Tests
 			server.Set("PMon", id, monsters);
 			server.Set("PDayG", id, DateTime.UtcNow.Date.AddDays(-1));
 			server.Set("PMail", id, new MailBoxData());
-			Start(server, "daily-1");
+			Open(server, "daily-1");
 			LoginAsGuest("Farm");
 			Assert.Contains("DailyGiftText: A free monster egg is waiting in your mail.", Screen());
 			RunUntil(() => Shows("dailyBonusDetailLabel: It looks like 1 of your monsters have been taken care of very well."), 10, "care bonus");
@@ -261,7 +270,7 @@ namespace Game.Tests
 			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
 
 			// The next login of the day (the game logs the guest in by itself) brings nothing more.
-			Start(server, "daily-1");
+			Open(server, "daily-1");
 			WaitForScene("Farm");
 			Run(1);
 			Assert.False(Active("dailyGiftUI"));
@@ -272,7 +281,7 @@ namespace Game.Tests
 		public void ASupportMailReachesTheSupportLogOnceInFiveMinutes()
 		{
 			Seed.FarmPlayer(server, "support-1");
-			Start(server, "support-1");
+			Open(server, "support-1");
 			LoginAsGuest("Farm");
 			Do("click OptionButton");
 			Do("click SupportButton");
@@ -298,9 +307,8 @@ namespace Game.Tests
 		[Fact]
 		public void AGuestLinksHisFarmToFacebookLogsOutAndComesBackWithFacebook()
 		{
-			FB.Logout();
 			string id = Seed.FarmPlayer(server, "link-1");
-			Start(server, "link-1", "104");
+			Open(server, "link-1", "104");
 			LoginAsGuest("Farm");
 			Do("click FriendButton");
 			Assert.True(Active("askConnectWithFacebookUI"));
@@ -320,6 +328,34 @@ namespace Game.Tests
 			Assert.True(OptionSetting.Instance.isLoginWithFB);
 			Do("click FriendButton");
 			RunUntil(() => Active("friendUI"), 10, "friend panel");
+		}
+
+		[Fact]
+		public void TheWorldwideRankingShowsRivalsAndTheTopPlayersByMonsterLevel()
+		{
+			string dir;
+			using (var first = new ServerProcess())
+			{
+				dir = first.Dir;
+				foreach (var (fb, level) in new[] { ("101", 5), ("201", 12), ("202", 30) })
+					first.Set("PMaxLV", FacebookPlayer(first, fb), new ScoreEntry("F" + fb, level));
+			}
+			// The top rank is read from the store when the server starts.
+			using (var second = new ServerProcess(dir))
+			{
+				Open(second, "fb-101", "101", Path.Combine(dir, "friends-101.json"));
+				File.WriteAllText(Path.Combine(dir, "friends-101.json"), "[{\"id\":\"201\",\"name\":\"Ann\"}]");
+				LoginWithFacebook("Farm");
+				Do("click WorldwideButton");
+				RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: ไม่มี ชื่อ"), 10, "rivals");
+				Assert.NotNull(GameObject.Find("F202"));
+				Assert.Null(GameObject.Find("F101"));
+				Do("click TopRankButton");
+				RunUntil(() => Active("TopRankScroll") && GameObject.Find("TopRankList/F201") != null && GameObject.Find("TopRankList/F202") != null, 10, "top rank");
+				Assert.False(Active("RivalScroll"));
+				Assert.True(GameObject.Find("TopRankList/F202").transform.localPosition.x < GameObject.Find("TopRankList/F201").transform.localPosition.x);
+				Assert.Null(GameObject.Find("TopRankList/F101"));
+			}
 		}
 	}
 }
