@@ -13,9 +13,12 @@ namespace Host
 		{
 			Transform menu = GameObject.Find("mainMenuUI").transform;
 			GameObject bottom = SocialShared("bottomUI");
-			// The friend buttons ask whether the egg-gen panel (the eggs area's) is open: it must exist, hidden.
+			// The friend buttons and the achievement popup ask whether the egg panels (the eggs area's) are open: they
+			// must exist, hidden.
 			SocialShared("eggGenUI", true);
+			SocialShared("eggTrayUI", true);
 			SocialWarning();
+			SocialAchievementPopup();
 			FarmManager farm = GameObject.Find("FarmManager").GetComponent<FarmManager>();
 			farm.eggMatList = Enumerable.Range(0, 7).Select(i => new Material((Shader)null)).ToList();
 			SocialHidden("dailyGiftUI", null, p =>
@@ -61,6 +64,20 @@ namespace Host
 			{
 				SocialLabel("warningLabel", p, null);
 				SocialLabel("warningButtonLabel", Obj("WarningOKButton", p.transform), null);
+			});
+		}
+
+		/// <summary>The popup that announces an achievement or a medal for two seconds, unless another area has built it.</summary>
+		static void SocialAchievementPopup()
+		{
+			if (Engine.objects.Any(g => g.name == "achievementPopupPanel" && !g.isPlaceholder)) return;
+			SocialHidden("achievementPopupPanel", null, p =>
+			{
+				foreach (string label in new[] { "headPopupTitle", "achievementPopupTitle", "achievementPopupReward" }) SocialLabel(label, p, null);
+				Obj("achievementPopupSprite", Obj("achievementPopupSpriteParent", p.transform).transform).AddComponent<UISprite>();
+				GameObject medal = Obj("medalPopupSpriteParent", p.transform);
+				Obj("medalPopupTypeSprite", medal.transform).AddComponent<UISprite>();
+				Obj("medalPopupGenusSprite", medal.transform).AddComponent<UISprite>();
 			});
 		}
 

@@ -34,6 +34,7 @@ namespace Host
 			});
 			SocialButton("HomeButton", null).AddComponent<FriendHomButtonClick>();
 			SocialWarning();
+			SocialAchievementPopup();
 			SocialSwitch("OptionButton", null, null, OptionPanel(false));
 		}
 

@@ -357,5 +357,31 @@ namespace Game.Tests
 				Assert.Null(GameObject.Find("TopRankList/F101"));
 			}
 		}
+
+		[Fact]
+		public void AchievementsUnlockedOnTheClientAreRewardedSavedAndShownAmongTheTwentySeven()
+		{
+			string id = Seed.FarmPlayer(server, "achieve-1", gold: 500);
+			Open(server, "achieve-1");
+			LoginAsGuest("Farm");
+			Do("click OptionButton");
+			Do("click FanPageButton");
+			RunUntil(() => Shows("achievementPopupTitle: Fan") && Shows("achievementPopupReward: 20 golds"), 5, "fan page popup");
+			Stored<int>("PGold", id, g => g == 520, "fan page gold");
+			Stored<List<int>>("PAch", id, a => a.Contains(20), "fan page achievement");
+			Stored<List<int>>("PThemeInv", id, t => t.Contains(29), "fan page theme");
+			Do("click FanPageButton");
+			Assert.Equal(520, Data.gold);
+			Do("send optionUI OnClickCreditButton");
+			Assert.Contains("CreditVersion: MONSTER NURSERY 0.01", Screen());
+			Stored<List<int>>("PAch", id, a => a.Contains(21), "credits achievement");
+			Stored<List<int>>("PThemeInv", id, t => t.Contains(30), "credits theme");
+			Do("click OptionCloseButton");
+			Do("click AchievementButton");
+			RunUntil(() => Shows("AchievementName: Fernhill") && !Active("AchievementList/button20/Locked"), 10, "achievement panel");
+			Assert.Equal(27, AnimateAchievementPanel.Instance.achievementGridParent.childCount);
+			Assert.True(Active("AchievementList/button5/Locked"));
+			Assert.False(Active("AchievementList/button21/Locked"));
+		}
 	}
 }
