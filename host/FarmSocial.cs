@@ -293,11 +293,25 @@ namespace Host
 			return achievement;
 		}
 
-		static GameObject BookPanel()
+		/// <summary>The parts of a monster book screen, shared by the farm's book panel and the BookApp scene.</summary>
+		class SocialBookParts
 		{
-			GameObject book = Obj("bookUI");
-			AnimateBookPanel panel = book.AddComponent<AnimateBookPanel>();
-			panel.bookPrefab = SocialPrefab("BookItem", p =>
+			public GameObject prefab, overall, names, pages, monster;
+			public UICenterOnChild list;
+			public UILabel count, percent, genus, genusPercent;
+			public Transform[] pageLabels;
+			public Transform[] slots = new Transform[12];
+			public UISprite[] particles = new UISprite[12];
+			public Transform model;
+			public DrawPolygon chart;
+		}
+
+		/// <summary>The books carousel, the collection labels, the pages (number buttons and 12 monster slots), the close-up
+		/// view of a monster with its stat chart, and the back button.</summary>
+		static SocialBookParts SocialBook(GameObject root, int pageCount)
+		{
+			var b = new SocialBookParts { pageLabels = new Transform[pageCount] };
+			b.prefab = SocialPrefab("BookItem", p =>
 			{
 				BookReference r = p.AddComponent<BookReference>();
 				GameObject model = Obj("BookModel", p.transform);
@@ -307,30 +321,55 @@ namespace Host
 				r.genusSprite = Obj("BookGenusSprite", model.transform).AddComponent<UISprite>();
 				p.AddComponent<ManageBookButton>();
 			});
-			panel.centerOnChild = SocialCarousel("Book", book, true);
-			panel.overallCollectionLabelParent = Obj("BookOverall", book.transform);
-			panel.overallCollectionBookCount = SocialLabel("BookCount", panel.overallCollectionLabelParent, null);
-			panel.overallCollectionPercent = SocialLabel("BookPercent", panel.overallCollectionLabelParent, null);
-			panel.monsterGenusSpeciesLabelParent = Obj("BookMonsterName", book.transform);
-			panel.monsterGenusLabel = SocialLabel("BookMonsterGenus", panel.monsterGenusSpeciesLabelParent, null);
-			panel.bookPageParent = SocialHidden("BookPages", book, p =>
+			b.list = SocialCarousel("Book", root, true);
+			b.overall = Obj("BookOverall", root.transform);
+			b.count = SocialLabel("BookCount", b.overall, null);
+			b.percent = SocialLabel("BookPercent", b.overall, null);
+			b.names = Obj("BookMonsterName", root.transform);
+			b.genus = SocialLabel("BookMonsterGenus", b.names, null);
+			b.pages = SocialHidden("BookPages", root, p =>
 			{
-				panel.bookGenusPercent = SocialLabel("BookGenusPercent", p, null);
-				for (int i = 0; i < 16; i++)
+				b.genusPercent = SocialLabel("BookGenusPercent", p, null);
+				for (int i = 0; i < pageCount; i++)
 				{
 					UILabel page = SocialLabel("Page" + (i + 1), p, (i + 1).ToString());
 					page.gameObject.AddComponent<BookPageNumberButtonClick>().pageNumber = i + 1;
-					panel.pageLabelTransform[i] = page.transform;
+					b.pageLabels[i] = page.transform;
 				}
 				for (int i = 0; i < 12; i++)
 				{
-					panel.monsterShowPositionParent[i] = Obj("Slot" + i, p.transform).transform;
-					panel.monsterParticlePosition[i] = Obj("SlotParticle" + i, p.transform).AddComponent<UISprite>();
+					b.slots[i] = Obj("Slot" + i, p.transform).transform;
+					b.particles[i] = Obj("SlotParticle" + i, p.transform).AddComponent<UISprite>();
 				}
 			});
-			panel.afterClickMonsterPanel = SocialHidden("BookMonster", book, p => panel.afterClickMonsterParent = Obj("BookMonsterModel", p.transform).transform);
-			Obj("drawPolygonStat", panel.afterClickMonsterPanel.transform).AddComponent<DrawPolygon>();
-			SocialButton("BookBackButton", book).AddComponent<BackBookUIButtonClick>();
+			b.monster = SocialHidden("BookMonster", root, p =>
+			{
+				b.model = Obj("BookMonsterModel", p.transform).transform;
+				b.chart = Obj("drawPolygonStat", p.transform).AddComponent<DrawPolygon>();
+			});
+			SocialButton("BookBackButton", root).AddComponent<BackBookUIButtonClick>();
+			return b;
+		}
+
+		static GameObject BookPanel()
+		{
+			GameObject book = Obj("bookUI");
+			AnimateBookPanel panel = book.AddComponent<AnimateBookPanel>();
+			SocialBookParts b = SocialBook(book, 16);
+			panel.bookPrefab = b.prefab;
+			panel.centerOnChild = b.list;
+			panel.overallCollectionLabelParent = b.overall;
+			panel.overallCollectionBookCount = b.count;
+			panel.overallCollectionPercent = b.percent;
+			panel.monsterGenusSpeciesLabelParent = b.names;
+			panel.monsterGenusLabel = b.genus;
+			panel.bookPageParent = b.pages;
+			panel.bookGenusPercent = b.genusPercent;
+			panel.pageLabelTransform = b.pageLabels;
+			panel.monsterShowPositionParent = b.slots;
+			panel.monsterParticlePosition = b.particles;
+			panel.afterClickMonsterPanel = b.monster;
+			panel.afterClickMonsterParent = b.model;
 			book.SetActive(false);
 			return book;
 		}

@@ -38,9 +38,30 @@ namespace Host
 			SocialSwitch("OptionButton", null, null, OptionPanel(false));
 		}
 
+		/// <summary>Every genus's book with every species in it; no network.</summary>
 		static void BookApp()
 		{
 			Camera();
+			Data.Holder<MonsterParameterLocalData>();
+			Data.Holder<MonsterPrefabsLocalData>();
+			GameObject root = Obj("BookAppManager");
+			BookAppManager manager = root.AddComponent<BookAppManager>();
+			SocialBookParts b = SocialBook(root, 15);
+			manager.bookPrefab = b.prefab;
+			manager.centerOnChild = b.list;
+			manager.overallCollectionLabelParent = b.overall;
+			manager.overallCollectionBookCount = b.count;
+			manager.overallCollectionPercent = b.percent;
+			manager.monsterGenusSpeciesLabelParent = b.names;
+			manager.monsterGenusLabel = b.genus;
+			manager.bookPageParent = b.pages;
+			manager.bookGenusPercent = b.genusPercent;
+			manager.pageLabelTransform = b.pageLabels;
+			manager.monsterShowPositionParent = b.slots;
+			manager.monsterParticlePosition = b.particles;
+			manager.afterClickMonsterPanel = b.monster;
+			manager.afterClickMonsterParent = b.model;
+			manager.drawPolygonStat = b.chart;
 		}
 	}
 }

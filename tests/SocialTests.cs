@@ -43,7 +43,7 @@ namespace Game.Tests
 		/// <summary>Brings the named button of a carousel to its centre (a tap centres it) and waits until it has settled.</summary>
 		static void Centre(UICenterOnChild list, string name)
 		{
-			Func<bool> settled = () => list.centeredObject != null && !FarmReference.Instance.allScreenWall.activeSelf;
+			Func<bool> settled = () => list.centeredObject != null && (FarmReference.Instance == null || !FarmReference.Instance.allScreenWall.activeSelf);
 			RunUntil(settled, 10, "carousel");
 			if (list.centeredObject.name == name) return;
 			Do("click " + name);
@@ -382,6 +382,68 @@ namespace Game.Tests
 			Assert.Equal(27, AnimateAchievementPanel.Instance.achievementGridParent.childCount);
 			Assert.True(Active("AchievementList/button5/Locked"));
 			Assert.False(Active("AchievementList/button21/Locked"));
+		}
+
+		static MyBook Book(string genus, params string[] species)
+		{
+			var book = new MyBook(genus);
+			book.speciesID.AddRange(species);
+			return book;
+		}
+
+		[Fact]
+		public void TheMonsterBookTurnsPagesAndShowsAMonstersStatChart()
+		{
+			string id = Seed.FarmPlayer(server, "book-1");
+			// Species 1001 and 2005 are on page 1 (slots 0 and 8), 2010 on page 2 (slot 1).
+			server.Set("PBook", id, new List<MyBook> { Book("1001", "1001", "2005", "2010"), Book("1002", "1001") });
+			Open(server, "book-1");
+			LoginAsGuest("Farm");
+			Do("click BookButton");
+			RunUntil(() => Shows("BookCount: 2 Books"), 10, "books");
+			Assert.Contains("BookPercent: 0.04 % Completed", Screen());
+			Centre(AnimateBookPanel.Instance.centerOnChild, "1001");
+			Do("click 1001");
+			RunUntil(() => Shows("BookGenusPercent: Mimi 3/189 species. (1.59%)"), 5, "open book");
+			Transform[] slots = AnimateBookPanel.Instance.monsterShowPositionParent;
+			RunUntil(() => slots[0].GetComponentInChildren<MonsterFromBookButtonClick>() != null, 5, "page 1");
+			Assert.NotNull(slots[8].GetComponentInChildren<MonsterFromBookButtonClick>());
+			Assert.Null(slots[1].GetComponentInChildren<MonsterFromBookButtonClick>());
+			Assert.Equal(Color.white, GameObject.Find("Page2").GetComponent<UILabel>().color);
+			Assert.NotEqual(Color.white, GameObject.Find("Page3").GetComponent<UILabel>().color);
+			Do("click Page2");
+			RunUntil(() => AnimateBookPanel.Instance.currentPageIndex == 2 && slots[1].GetComponentInChildren<MonsterFromBookButtonClick>() != null, 5, "page 2");
+			Assert.Null(slots[0].GetComponentInChildren<MonsterFromBookButtonClick>());
+			// A tap on the monster in slot 1 (the touch's raycast) opens its close-up with the stat chart.
+			Do("send bookUI afterClickMonsterAnimation 1");
+			MonsterAttribute genus = MonsterParameterLocalData.Instance.GetLocalData(true, "1001"), species = MonsterParameterLocalData.Instance.GetLocalData(false, "2010");
+			Assert.Contains("BookMonsterGenus: Mimi " + ((MonsterSpecies)MonsterParameterLocalData.Instance.GetIntCompareData(false, "2010")).ToString().ToLower(), Screen());
+			Assert.Equal(genus.speed * species.speed, FarmReference.Instance.drawPolygonStat.statValues[0]);
+			Assert.Equal(genus.skill * species.skill, FarmReference.Instance.drawPolygonStat.statValues[7]);
+			Do("click BookBackButton");
+			Assert.False(Active("BookMonster"));
+			Do("click BookBackButton");
+			RunUntil(() => Shows("BookCount: 2 Books") && !Active("BookPages"), 5, "book closed");
+			Do("click BookBackButton");
+			RunUntil(() => !Active("bookUI"), 5, "book panel closed");
+		}
+
+		[Fact]
+		public void TheStandaloneBookAppShowsEveryGenusAndSpecies()
+		{
+			uLink.Network.Disconnect();
+			UnityEngine.Engine.Reset();
+			Host.Scenes.Register("book");
+			UnityEngine.Engine.LoadScene("BookApp");
+			RunUntil(() => Shows("BookCount: 69 Books"), 10, "books");
+			Centre(BookAppManager.Instance.centerOnChild, "1001");
+			Do("click 1001");
+			RunUntil(() => BookAppManager.Instance.monsterShowPositionParent.All(t => t.GetComponentInChildren<MonsterFromBookButtonClick>() != null), 5, "page 1");
+			Do("click Page15");
+			RunUntil(() => BookAppManager.Instance.currentPageIndex == 15, 5, "page 15");
+			Do("send BookAppManager afterClickMonsterAnimation 0");
+			Assert.True(Active("BookMonster"));
+			Assert.NotEqual(0f, BookAppManager.Instance.drawPolygonStat.statValues[0]);
 		}
 	}
 }
