@@ -445,5 +445,30 @@ namespace Game.Tests
 			Assert.True(Active("BookMonster"));
 			Assert.NotEqual(0f, BookAppManager.Instance.drawPolygonStat.statValues[0]);
 		}
+
+		[Fact]
+		public void MusicAndSoundVolumesAreSavedOnTheDevice()
+		{
+			Seed.FarmPlayer(server, "option-1");
+			Open(server, "option-1");
+			LoginAsGuest("Farm");
+			Do("click OptionButton");
+			Do("set BGMSlider UISlider.value 0.25");
+			Do("set SFXSlider UISlider.value 0.5");
+			Assert.Equal(0.25f, FarmReference.Instance.bgmAudioSource1.volume);
+			Assert.Equal(0.5f, FarmReference.Instance.sfxAudioSource.volume);
+			Assert.Equal(0.25f, PlayerPrefs.GetFloat("BGMVolumn"));
+			Do("click OptionCloseButton");
+			Assert.False(Active("optionUI"));
+
+			// The next start of the game on this device (it logs the guest in by itself).
+			Open(server, "option-1");
+			WaitForScene("Farm");
+			Assert.Equal(0.5f, OptionSetting.Instance.SFXVolumn);
+			Assert.Equal(0.25f, FarmReference.Instance.bgmAudioSource1.volume);
+			Do("click OptionButton");
+			Assert.Equal(0.25f, GameObject.Find("BGMSlider").GetComponent<UISlider>().value);
+			Assert.Equal(0.5f, GameObject.Find("SFXSlider").GetComponent<UISlider>().value);
+		}
 	}
 }
