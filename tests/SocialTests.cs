@@ -470,5 +470,50 @@ namespace Game.Tests
 			Assert.Equal(0.25f, GameObject.Find("BGMSlider").GetComponent<UISlider>().value);
 			Assert.Equal(0.5f, GameObject.Find("SFXSlider").GetComponent<UISlider>().value);
 		}
+
+		[Fact]
+		public void RefusedRequestsSayWhyAndChangeNothing()
+		{
+			// An egg mail waits while the egg tray (12 eggs) is full.
+			string id = Seed.FarmPlayer(server, "refuse-1");
+			server.Set("PEgg", id, Enumerable.Range(0, 12).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
+			var box = new MailBoxData();
+			box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
+			server.Set("PMail", id, box);
+			Open(server, "refuse-1");
+			LoginAsGuest("Farm");
+			Do("click MailButton");
+			RunUntil(() => Shows("Body: Hatch it!"), 10, "mail list");
+			Do("click GiftMails/999/RecieveButton");
+			Assert.Contains("warningLabel: Egg tray is full.", Screen());
+			Run(1);
+			Assert.Single(Data.mailBoxData.giftMail);
+			Assert.Single(server.Get<MailBoxData>("PMail", id).giftMail);
+
+			// A Facebook account that already has a farm can't take a guest's farm.
+			string owner = FacebookPlayer("105");
+			string guest = Seed.FarmPlayer(server, "refuse-2");
+			Open(server, "refuse-2", "105");
+			LoginAsGuest("Farm");
+			Do("click OptionButton");
+			Do("send optionUI OnFacebookConnectButtonClick");
+			RunUntil(() => Shows("warningLabel: This Facebook ID already registered."), 10, "link refused");
+			Assert.Equal(owner, server.Get<string>("PID", "F105"));
+			Assert.Equal(guest, server.Get<string>("PID", "Grefuse-2"));
+			Assert.False(OptionSetting.Instance.isLoginWithFB);
+
+			// A friend who plays but has no farm yet can't be visited.
+			FacebookPlayer("106");
+			Open(server, "fb-106", "106", Friends("friends-106", ("401", "Dan", true)));
+			LoginWithFacebook("Farm");
+			Do("click FriendButton");
+			RunUntil(() => Shows("FriendName: Dan"), 10, "friend list");
+			Centre(AnimateFriendPanel.Instance.centerOnChild, "ADan");
+			Do("click ADan");
+			Do("click FriendVisitOK");
+			RunUntil(() => Shows("warningLabel: Visit Friend Fail.. |  Please try again later."), 10, "visit refused");
+			Run(1);
+			Assert.Equal("Farm", Application.loadedLevelName);
+		}
 	}
 }
