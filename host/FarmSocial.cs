@@ -1,7 +1,6 @@
 // The farm's social panels and buttons: mail, friends, worldwide ranking, achievements and medals, monster book,
 // options, credits, the support form, the daily gift popups and the ask-to-connect-Facebook popup.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -47,19 +46,23 @@ namespace Host
 			SocialSwitch("OptionButton", null, null, OptionPanel(true));
 		}
 
+		/// <summary>The scene object of that name (shown or hidden) another area has built, or null.</summary>
+		static GameObject SocialBuilt(string name)
+		{
+			return Engine.objects.FirstOrDefault(g => g.name == name && !g.isPlaceholder && !g.destroyed);
+		}
+
 		/// <summary>An object of that name already built by another area, else a new one (hidden, for a panel).</summary>
 		static GameObject SocialShared(string name, bool hidden = false)
 		{
-			GameObject go = Engine.objects.FirstOrDefault(g => g.name == name && !g.isPlaceholder && !g.destroyed);
-			if (go == null && hidden) return SocialHidden(name, null);
-			return go ?? Obj(name);
+			return SocialBuilt(name) ?? (hidden ? SocialHidden(name, null) : Obj(name));
 		}
 
 		/// <summary>The warning popup every area's messages use (FarmReference.warningUI, its label and its button's
 		/// caption), unless another area has built it.</summary>
 		static void SocialWarning()
 		{
-			if (Engine.objects.Any(g => g.name == "warningUI" && !g.isPlaceholder)) return;
+			if (SocialBuilt("warningUI") != null) return;
 			SocialHidden("warningUI", null, p =>
 			{
 				SocialLabel("warningLabel", p, null);
@@ -70,7 +73,7 @@ namespace Host
 		/// <summary>The popup that announces an achievement or a medal for two seconds, unless another area has built it.</summary>
 		static void SocialAchievementPopup()
 		{
-			if (Engine.objects.Any(g => g.name == "achievementPopupPanel" && !g.isPlaceholder)) return;
+			if (SocialBuilt("achievementPopupPanel") != null) return;
 			SocialHidden("achievementPopupPanel", null, p =>
 			{
 				foreach (string label in new[] { "headPopupTitle", "achievementPopupTitle", "achievementPopupReward" }) SocialLabel(label, p, null);
@@ -83,15 +86,15 @@ namespace Host
 
 		static UILabel SocialLabel(string name, GameObject parent, string text)
 		{
-			UILabel label = (parent == null ? Obj(name) : Obj(name, parent.transform)).AddComponent<UILabel>();
+			UILabel label = SocialButton(name, parent).AddComponent<UILabel>();
 			if (text != null) label.text = text;
 			return label;
 		}
 
-		/// <summary>A button the player taps (NGUI's collider stands in as a plain object).</summary>
+		/// <summary>A button the player taps (NGUI's collider stands in as a plain object), or any object under parent.</summary>
 		static GameObject SocialButton(string name, GameObject parent)
 		{
-			return parent == null ? Obj(name) : Obj(name, parent.transform);
+			return Obj(name, parent == null ? null : parent.transform);
 		}
 
 		static ChangeUIButtonClick SocialSwitch(string name, Transform parent, GameObject hide, GameObject show, bool facebookOnly = false)
@@ -106,7 +109,7 @@ namespace Host
 		/// <summary>A panel or popup that starts hidden; the builder's callback fills it first.</summary>
 		static GameObject SocialHidden(string name, GameObject parent, Action<GameObject> fill = null)
 		{
-			GameObject go = parent == null ? Obj(name) : Obj(name, parent.transform);
+			GameObject go = SocialButton(name, parent);
 			if (fill != null) fill(go);
 			go.SetActive(false);
 			return go;
