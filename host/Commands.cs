@@ -10,7 +10,7 @@ namespace Host
 	public static class Commands
 	{
 		public const string Help =
-			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
+			"click NAME | drag NAME ONTO | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
 
 		/// <summary>The active object of that name (scene objects before blank placeholders).</summary>
 		public static GameObject Find(string name)
@@ -28,6 +28,7 @@ namespace Host
 				switch (words[0])
 				{
 					case "click": Target(words, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
+					case "drag": Drag(Target(words, 3), Find(words[2]) ?? throw new ArgumentException("no active object named " + words[2])); break;
 					case "send": Send(Target(words, 3), words[2], words.Length > 3 ? words[3] : null); break;
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
@@ -46,6 +47,17 @@ namespace Host
 			GameObject go = Find(words[1]);
 			if (go == null) throw new ArgumentException("no active object named " + words[1]);
 			return go;
+		}
+
+		/// <summary>A drag as NGUI's UICamera turns one into messages: a press on the object, the pointer's move (in screen
+		/// pixels) from it onto the other object, the release, then OnDrop on the other object.</summary>
+		static void Drag(GameObject from, GameObject onto)
+		{
+			Vector3 move = (onto.transform.position - from.transform.position) / UIRoot.GetPixelSizeAdjustment(from);
+			from.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			from.SendMessage("OnDrag", new Vector2(move.x, move.y), SendMessageOptions.DontRequireReceiver);
+			from.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			onto.SendMessage("OnDrop", from, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>Calls a method as a scene's EventDelegate would, converting the argument to its parameter type.</summary>

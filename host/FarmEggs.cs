@@ -1,4 +1,7 @@
-// The farm's eggs panels and buttons.
+// The farm's eggs panels and buttons: the egg tray (with its lamp and bin), the egg-gen panel (an egg from a Facebook
+// friend) and the gasha panel, each opened from the main menu. Their objects are set on the panels' fields by hand
+// (names of their own, so the other panels' fields of the same names don't take them).
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -6,6 +9,129 @@ namespace Host
 	public static partial class Scenes
 	{
 		static void FarmEggs()
+		{
+			Transform menu = GameObject.Find("mainMenuUI").transform;
+			EggTray(menu);
+			EggGenPanel(menu);
+			GashaPanel(menu);
+		}
+
+		/// <summary>A panel a player opens: inactive, with the main menu's button that opens it (ChangeUIButtonClick).</summary>
+		static GameObject Panel(string name, Transform menu, string button, bool fbOnly = false)
+		{
+			GameObject panel = Obj(name);
+			panel.SetActive(false);
+			ChangeUIButtonClick open = Obj(button, menu).AddComponent<ChangeUIButtonClick>();
+			open.hideUI = menu.gameObject;
+			open.showUI = panel;
+			open.isNotChangeWhenGuest = fbOnly;
+			return panel;
+		}
+
+		static GameObject Hidden(string name, Transform parent)
+		{
+			GameObject go = Obj(name, parent);
+			go.SetActive(false);
+			return go;
+		}
+
+		static UILabel Label(string name, Transform parent) { return Obj(name, parent).AddComponent<UILabel>(); }
+
+		static T Button<T>(string name, Transform parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
+
+		/// <summary>A box the drag's raycast hits (NGUI's drag scripts raycast from the egg along z).</summary>
+		static GameObject Target(string name, float x, float y)
+		{
+			GameObject go = Obj(name);
+			go.transform.position = new Vector3(x, y, 0f);
+			go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 100f);
+			return go;
+		}
+
+		/// <summary>The egg tray: 12 slots a page (each with its "sprite" and "banner"), the lamp and the bin the eggs are
+		/// dragged onto, the hatch, refill and page buttons and their confirm panels.</summary>
+		static void EggTray(Transform menu)
+		{
+			// The lamp's LampButtonClick wakes with the scene, before the tray's OnEnable reads LampButtonClick.Instance.
+			GameObject lamp = Target("EggLamp", 600f, 0f);
+			lamp.AddComponent<LampButtonClick>();
+			GameObject bin = Target("EggBin", 600f, -300f);
+			bin.AddComponent<Animation>();
+
+			GameObject tray = Panel("eggTrayUI", menu, "EggTrayButton");
+			Transform t = tray.transform;
+			EggTrayManager m = tray.AddComponent<EggTrayManager>();
+			m.lampObj = lamp;
+			m.eggInLamp = Obj("EggInLamp", lamp.transform);
+			m.trashObj = bin;
+			m.eggParent = Obj("EggSlots", t).transform;
+			UIGrid grid = m.eggParent.gameObject.AddComponent<UIGrid>();
+			grid.maxPerLine = 4;
+			grid.cellWidth = grid.cellHeight = 100f;
+			for (int i = 0; i < 12; i++)
+			{
+				GameObject slot = Obj("box", m.eggParent);
+				slot.AddComponent<EggInTrayButtonClick>();
+				Obj("sprite", slot.transform);
+				Obj("banner", slot.transform).AddComponent<UISprite>();
+			}
+			m.eggObjPrefab = EggPrefab();
+			m.eggMat = new List<Material>(new Material[8]);
+			m.hatchButtonClick = Button<HatchButtonClick>("HatchButton", t);
+			Button<EggEnergyRefilButtonClick>("EggEnergyRefilButton", t);
+			Button<ArrowInTrayButtonClick>("TrayLeftButton", t).isLeftButton = true;
+			Button<ArrowInTrayButtonClick>("TrayRightButton", t);
+			m.trayNumberLabel = Label("TrayNumberLabel", t);
+			m.reChargeTimeLabel = Label("RechargeTimeLabel", t);
+
+			m.confirmRechargePanel = Hidden("RechargePanel", t);
+			EnergyRefilConfirmButtonClick ok = Button<EnergyRefilConfirmButtonClick>("RechargeOKButton", m.confirmRechargePanel.transform);
+			ok.isOKButton = ok.isEnergyRefilButton = true;
+			m.confirmRechargeCantWaitPanel = Hidden("RechargeCantWaitPanel", t);
+			Button<EnergyRefilConfirmButtonClick>("CantWaitRefillButton", m.confirmRechargeCantWaitPanel.transform).isEnergyRefilCantWaitButton = true;
+			m.removeEggConfirmPanel = Hidden("RemoveEggPanel", t);
+			ok = Button<EnergyRefilConfirmButtonClick>("RemoveEggOKButton", m.removeEggConfirmPanel.transform);
+			ok.isOKButton = ok.isRemoveEggButton = true;
+			Button<EnergyRefilConfirmButtonClick>("RemoveEggCancelButton", m.removeEggConfirmPanel.transform).isRemoveEggButton = true;
+			m.confirmBuyTrayPanel = Hidden("BuyTrayPanel", t);
+			m.confirmBuyTrayLabel = Label("BuyTrayLabel", m.confirmBuyTrayPanel.transform);
+			ok = Button<EnergyRefilConfirmButtonClick>("BuyTrayOKButton", m.confirmBuyTrayPanel.transform);
+			ok.isOKButton = ok.isBuyTrayButton = true;
+			Hatching(m, t, "Tray");
+		}
+
+		/// <summary>The hatch show of the tray or the egg-gen panel: the monster's labels, the share button and the naming
+		/// input (its parent opens when the show ends) with its confirm and error panels.</summary>
+		static void Hatching(dynamic panel, Transform parent, string prefix)
+		{
+			GameObject show = Hidden(prefix + "HatchShow", parent);
+			panel.eggHatchParent = show;
+			panel.genusHatchLabel = Label(prefix + "GenusLabel", show.transform);
+			panel.speciesHatchLabel = Label(prefix + "SpeciesLabel", show.transform);
+			panel.shareButton = Hidden(prefix + "ShareButton", show.transform);
+			Transform naming = Hidden(prefix + "Naming", show.transform).transform;
+			panel.inputNameUIPanel = Obj(prefix + "NameInput", naming);
+			((GameObject)panel.inputNameUIPanel).AddComponent<UIInput>();
+			panel.confirmNamePanel = Hidden(prefix + "NameConfirm", naming);
+			panel.confirmNameLabel = Label(prefix + "NameConfirmLabel", ((GameObject)panel.confirmNamePanel).transform);
+			Button<NamingMonsterConfirmButtonClick>(prefix + "NameOKButton", ((GameObject)panel.confirmNamePanel).transform).isOKButton = true;
+			panel.errorNamePanel = Hidden(prefix + "NameError", naming);
+			Button<NamingMonsterConfirmButtonClick>(prefix + "NameErrorOKButton", ((GameObject)panel.errorNamePanel).transform).isNamingError = true;
+		}
+
+		/// <summary>The egg model a tray slot holds: its idle-rotation child and its art are placeholders.</summary>
+		static GameObject EggPrefab()
+		{
+			var egg = new GameObject("egg") { isPlaceholder = true };
+			new GameObject("model") { isPlaceholder = true }.transform.parent = egg.transform;
+			return Engine.MakePrefab(egg);
+		}
+
+		static void EggGenPanel(Transform menu)
+		{
+		}
+
+		static void GashaPanel(Transform menu)
 		{
 		}
 	}
