@@ -63,6 +63,7 @@ namespace Host
 			EggTrayManager m = tray.AddComponent<EggTrayManager>();
 			m.lampObj = lamp;
 			m.eggInLamp = Obj("EggInLamp", lamp.transform);
+			m.eggInLamp.transform.localPosition = Vector3.zero;
 			m.trashObj = bin;
 			m.eggParent = Obj("EggSlots", t).transform;
 			UIGrid grid = m.eggParent.gameObject.AddComponent<UIGrid>();

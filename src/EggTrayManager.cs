@@ -1034,11 +1034,12 @@ public class EggTrayManager : MonoBehaviour
 		{
 			//move egg back
 			string tempEggObjName = string.Empty;
-			// Finds the slot by the zero-padded name given at layout time.
-			if (trashEggIndex < 10)
-				tempEggObjName = "0" + trashEggIndex.ToString();
+			// Finds the slot by the zero-padded name given at layout time (trashEggIndex counts the pages before).
+			int slotIndex = trashEggIndex - 12*(currentPage-1);
+			if (slotIndex < 10)
+				tempEggObjName = "0" + slotIndex.ToString();
 			else
-				tempEggObjName = trashEggIndex.ToString();
+				tempEggObjName = slotIndex.ToString();
 			
 			for (int i = 0; i < eggParent.childCount; i++)
 			{

@@ -105,7 +105,7 @@ public class LampButtonClick : MonoBehaviour
 
 				} else if (targetCollider != null && targetCollider.gameObject == EggTrayManager.Instance.trashObj) {
 						NGUITools.SetActiveSelf (EggTrayManager.Instance.removeEggConfirmPanel, true);
-						EggTrayManager.Instance.trashEggIndex = EggTrayManager.Instance.hatchButtonClick.eggIndex;
+						EggTrayManager.Instance.trashEggIndex = (EggTrayManager.Instance.currentPage - 1) * 12 + EggTrayManager.Instance.hatchButtonClick.eggIndex;
 						eggObjInLamp.transform.position = EggTrayManager.Instance.trashObj.transform.position;
 					
 						Vector3 tempLocal = eggObjInLamp.transform.localPosition;

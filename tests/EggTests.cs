@@ -103,5 +103,29 @@ namespace Game.Tests
 			Stored<List<MonsterEgg>>("PEgg", id, e => Dates(e).SequenceEqual(Dates(eggs)));
 			Stored<int>("PEggEn", id, e => e == 8);
 		}
+
+		[Fact]
+		public void ThrowEggsAwayFromTheTrayAndTheLampOnPagesOneAndTwo()
+		{
+			string id = Player("trash-a", 17);
+			List<MonsterEgg> eggs = Eggs(id);
+			OpenTray();
+			foreach (var (drag, index) in new[] { ("drag 02 EggBin", 2), ("drag 04 EggLamp|drag EggLamp EggBin", 4), ("click TrayRightButton|drag 01 EggBin", 13), ("drag 00 EggLamp|drag EggLamp EggBin", 12) })
+			{
+				foreach (string command in drag.Split('|')) Do(command);
+				Assert.True(GameObject.Find("RemoveEggPanel") != null, drag);
+				Do("click RemoveEggOKButton");
+				eggs.RemoveAt(index);
+				RunUntil(() => Data.monsterEggs.Count == eggs.Count, 10, "egg removed");
+				Stored<List<MonsterEgg>>("PEgg", id, e => Dates(e).SequenceEqual(Dates(eggs)));
+				Run(0.5);
+			}
+			// Put back: the egg goes back to its slot, nothing is sent.
+			Do("drag 00 EggBin");
+			Do("click RemoveEggCancelButton");
+			Run(1);
+			Assert.Equal(new Vector3(0, 0, -50), GameObject.Find("00").transform.GetChild(2).localPosition);
+			Assert.Equal(Dates(eggs), Dates(Data.monsterEggs));
+		}
 	}
 }
