@@ -127,5 +127,70 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(0, 0, -50), GameObject.Find("00").transform.GetChild(2).localPosition);
 			Assert.Equal(Dates(eggs), Dates(Data.monsterEggs));
 		}
+
+		[Fact]
+		public void RefillHatchEnergyWithGold()
+		{
+			string id = Player("energy-a", 1, trays: 1, gold: 17, energy: 8);
+			OpenTray();
+			for (int i = 1; i <= 2; i++)
+			{
+				Do("click EggEnergyRefilButton");
+				Do("click RechargeOKButton");
+				RunUntil(() => Data.eggHatchEnergy == 8 + i && Data.gold == 17 - 5 * i, 10, "refill");
+				Stored<int>("PEggEn", id, e => e == 8 + i);
+				Stored<int>("PGold", id, g => g == 17 - 5 * i);
+			}
+			Do("click EggEnergyRefilButton");
+			Assert.True(Shows("warningLabel: Energy full"));
+			Assert.Null(GameObject.Find("RechargePanel"));
+		}
+
+		[Fact]
+		public void BuyEggTraysAtDoublingPrices()
+		{
+			string id = Player("tray-a", 1, trays: 1, gold: 60);
+			OpenTray();
+			foreach (var (price, trays) in new[] { (16, 2), (32, 3) })
+			{
+				Do("click TrayRightButton");
+				Assert.True(Shows("BuyTrayLabel: Do you want to spend " + price + " G for a new tray?"));
+				Do("click BuyTrayOKButton");
+				RunUntil(() => Shows("TrayNumberLabel: " + trays + "/" + trays), 10, "new tray");
+				Stored<int>("PEggTN", id, n => n == trays);
+			}
+			Stored<int>("PGold", id, g => g == 12);
+			Do("click TrayRightButton");
+			Do("click BuyTrayOKButton");
+			RunUntil(() => Shows("warningLabel: Not enought Gold Coin."), 10, "refusal");
+			Assert.Equal(3, Data.maximumEggTrays);
+		}
+
+		[Fact]
+		public void HatchingIsRefusedWithoutAnEggInTheLampWithTenMonstersOrWithoutEnergy()
+		{
+			string id = Player("refuse-a", 1, trays: 10, energy: 0, monsters: 10);
+			OpenTray();
+			Do("click HatchButton");
+			Assert.True(Shows("warningLabel: Please drag some egg to the hatching machine first."));
+			Do("drag 00 EggLamp");
+			Do("click HatchButton");
+			Assert.True(Shows("warningLabel: Your home is already full."));
+			for (int page = 2; page <= 10; page++) Do("click TrayRightButton");
+			Do("click TrayRightButton");
+			Assert.True(Shows("TrayNumberLabel: 10/10") && GameObject.Find("BuyTrayPanel") == null, "no eleventh tray");
+
+			id = Player("refuse-b", 1, energy: 0);
+			OpenTray();
+			Do("drag 00 EggLamp");
+			Do("click HatchButton");
+			Assert.NotNull(GameObject.Find("RechargeCantWaitPanel"));
+			Do("click CantWaitRefillButton");
+			Do("click RechargeOKButton");
+			RunUntil(() => Data.eggHatchEnergy == 1, 10, "refill");
+			Do("click HatchButton");
+			RunUntil(() => Data.monster.Count == 3 && Data.eggHatchEnergy == 0, 10, "hatch");
+			Stored<List<MonsterData>>("PMon", id, m => m.Count == 3);
+		}
 	}
 }
