@@ -132,8 +132,38 @@ namespace Host
 		{
 		}
 
+		/// <summary>The gasha panel: a spin button per mode (Egg, Golden, and Festival on the festival's tab) and amount (1, 5,
+		/// 10), the confirm panel, the full-tray and no-gold panels, the coupon badge; the egg shows are placeholder prefabs.</summary>
 		static void GashaPanel(Transform menu)
 		{
+			GameObject gasha = Panel("gashaUI", menu, "GashaButton");
+			Transform t = gasha.transform;
+			AnimateGashaPanel p = gasha.AddComponent<AnimateGashaPanel>();
+			p.confirmPanel = Hidden("GashaConfirmPanel", t);
+			p.confirmTextLabel = Label("GashaConfirmLabel", p.confirmPanel.transform);
+			Button<GashaConfirmButtonClick>("GashaOKButton", p.confirmPanel.transform).isOkButton = true;
+			Button<GashaConfirmButtonClick>("GashaCancelButton", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = Hidden("GashaFullTrayPanel", t);
+			Button<BackGashaButtonClick>("GashaVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askVisitGetCoinPanel = Hidden("GashaNoGoldPanel", t);
+			Button<BackGashaButtonClick>("GashaGetGoldButton", p.askVisitGetCoinPanel.transform).isAskVisitGetGoldButton = true;
+			Button<BackGashaButtonClick>("GashaBackButton", t).isBackButton = true;
+			p.freeWithCouponObj = Obj("GashaCouponBadge", t);
+			p.freeWithCouponAmount = Label("GashaCouponLabel", p.freeWithCouponObj.transform);
+			p.eventGashaTab = Obj("FestivalGashaTab", t);
+			p.gashaAnim = new List<Animation>(new Animation[3]);
+			p.gashaAnimObj = new List<GameObject>();
+			string[] modes = { "Egg", "Golden", "Festival" };
+			foreach (int amount in new[] { 1, 5, 10 })
+			{
+				p.gashaAnimObj.Add(Engine.MakePrefab(new GameObject("GashaShow" + amount) { isPlaceholder = true }));
+				for (int mode = 0; mode < 3; mode++)
+				{
+					GashaSpinButtonClick spin = Button<GashaSpinButtonClick>("Gasha" + modes[mode] + amount, mode == 2 ? p.eventGashaTab.transform : t);
+					spin.gashaMode = mode;
+					spin.spinAmount = amount;
+				}
+			}
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace Game.Tests
 		static readonly MonsterGenus[] Genera = { MonsterGenus.Mimi, MonsterGenus.Alpaca, MonsterGenus.Teddi };
 
 		/// <summary>A guest past the tutorial with these eggs (genus by turns, so each egg is told by its genus and date).</summary>
-		string Player(string device, int eggs, int trays = 2, int gold = 500, int energy = 10, int monsters = 2)
+		string Player(string device, int eggs, int trays = 2, int gold = 500, int energy = 10, int monsters = 2, int coupon = 0)
 		{
 			string id = Seed.FarmPlayer(server, device, gold: gold, monsters: Enumerable.Repeat((MonsterGenus.Mimi, MonsterSpecies.Planus, true), monsters).ToArray());
 			var list = new List<MonsterEgg>();
@@ -47,6 +47,7 @@ namespace Game.Tests
 			server.Set("PEgg", id, list);
 			server.Set("PEggTN", id, trays);
 			server.Set("PEggEn", id, energy);
+			server.Set("PGashaCP", id, coupon);
 			Start(server, device);
 			LoginAsGuest("Farm");
 			return id;
@@ -191,6 +192,43 @@ namespace Game.Tests
 			Do("click HatchButton");
 			RunUntil(() => Data.monster.Count == 3 && Data.eggHatchEnergy == 0, 10, "hatch");
 			Stored<List<MonsterData>>("PMon", id, m => m.Count == 3);
+		}
+
+		[Fact]
+		public void GashaSpinsNormalWithACouponThenGoldGoldenAndFestival()
+		{
+			string id = Player("gasha-a", 0, trays: 5, gold: 1774, coupon: 1);
+			Do("click GashaButton");
+			RunUntil(() => GameObject.Find("GashaEgg1") != null, 10, "gasha panel");
+			Run(1);
+			int gold = 1774, eggs = 0;
+			foreach (var (spin, price, text) in new[] { ("Egg1", 0, "1 Gasha Token for Egg Gashapon"), ("Egg1", 5, "5 Gold for Egg Gashapon"),
+				("Egg5", 22, "22 Gold for 5 Egg Gashapon"), ("Egg10", 40, "40 Gold for 10 Egg Gashapon"),
+				("Golden1", 100, "100 Gold for Golden Gashapon"), ("Golden5", 450, "450 Gold for 5 Golden"), ("Golden10", 800, "800 Gold for 10 Golden"),
+				("Festival1", 25, "25 Gold for Festival"), ("Festival5", 112, "112 Gold for 5 Festival"), ("Festival10", 200, "200 Gold for 10 Festival") })
+			{
+				Do("click Gasha" + spin);
+				Assert.True(Shows("GashaConfirmLabel: Do you want to spend " + text), spin);
+				Do("click GashaOKButton");
+				gold -= price;
+				string amount = new string(spin.Where(char.IsDigit).ToArray());
+				eggs += int.Parse(amount);
+				RunUntil(() => Data.gold == gold && Data.monsterEggs.Count == eggs, 10, spin);
+				Assert.NotNull(GameObject.Find("GashaShow" + amount + "(Clone)"));
+			}
+			// The shows wait for a tap on the screen.
+			Run(8.5);
+			Do("tap");
+			RunUntil(() => !AnimateGashaPanel.Instance.GetComponentsInChildren<Transform>().Any(x => x.name.StartsWith("GashaShow")) && Shows("warningLabel: The egg has been sent to Egg Tray."), 10, "shows end");
+			var festival = new[] { "6003", "6004" }.Select(g => (MonsterGenus)MonsterParameterLocalData.Instance.GetIntCompareData(true, g));
+			Assert.All(Data.monsterEggs.Skip(eggs - 16), e => Assert.Contains(e.genus, festival));
+			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == eggs && e.All(x => x.genOwner == "Gashapon"));
+			Stored<int>("PGold", id, g => g == 20);
+			Stored<int>("PGashaCP", id, c => c == 0);
+			Do("click GashaEgg5");
+			Do("click GashaOKButton");
+			Assert.NotNull(GameObject.Find("GashaNoGoldPanel"));
+			Assert.Equal(20, Data.gold);
 		}
 	}
 }

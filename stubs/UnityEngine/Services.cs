@@ -146,7 +146,7 @@ namespace UnityEngine
 
 	public enum KeyCode { None, A, G, X, Z, Escape }
 
-	/// <summary>The device stand-in: the host turns typed commands into key presses; there are no touches.</summary>
+	/// <summary>The device stand-in: the host turns typed commands into key presses and taps (the mouse's left button).</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>();
@@ -157,10 +157,16 @@ namespace UnityEngine
 		/// <summary>Makes GetKeyUp (and GetKeyDown, GetKey) true for the next frame.</summary>
 		public static void PressKey(KeyCode key) { lock (queued) queued.Add(key); }
 
+		static bool tapQueued;
+		static int mouseFrames;
+
+		/// <summary>A tap: the mouse's left button (touch 0) goes down on the next frame and up on the frame after.</summary>
+		public static void Tap() { lock (queued) tapQueued = true; }
+
 		internal static void NextFrame()
 		{
 			up.Clear();
-			lock (queued) { up.UnionWith(queued); queued.Clear(); }
+			lock (queued) { up.UnionWith(queued); queued.Clear(); mouseFrames = tapQueued ? 2 : Math.Max(mouseFrames - 1, 0); tapQueued = false; }
 		}
 
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -175,11 +181,11 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && mouseFrames == 2; }
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseFrames == 2; }
 
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseFrames == 1; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
