@@ -128,8 +128,42 @@ namespace Host
 			return Engine.MakePrefab(egg);
 		}
 
+		/// <summary>The egg-gen panel (Facebook players only): the friends' carousel (a scroll view whose grid centres a
+		/// friend button), the confirm, full-tray and hatch-now panels, and its hatch show.</summary>
 		static void EggGenPanel(Transform menu)
 		{
+			GameObject gen = Panel("eggGenUI", menu, "EggGenButton", true);
+			Transform t = gen.transform;
+			AnimateEggGenPanel p = gen.AddComponent<AnimateEggGenPanel>();
+			GameObject view = Obj("FriendScrollView", t);
+			view.AddComponent<UIPanel>();
+			view.AddComponent<UIScrollView>();
+			p.centerOnChild = Obj("FriendGrid", view.transform).AddComponent<UICenterOnChild>();
+			p.buttonPrefabs = FriendButtonPrefab();
+			p.eggRarityMat = new List<Material>(new Material[8]);
+			p.confirmPanel = Hidden("EggGenConfirmPanel", t);
+			p.confirmTextLabel = Label("EggGenConfirmLabel", p.confirmPanel.transform);
+			Button<EggGenConfirmButtonClick>("EggGenOKButton", p.confirmPanel.transform).isOKButton = true;
+			Button<EggGenConfirmButtonClick>("EggGenCancelButton", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = Hidden("EggGenFullTrayPanel", t);
+			Button<EggGenConfirmButtonClick>("EggGenVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askHatchPanel = Hidden("AskHatchPanel", t);
+			EggGenConfirmButtonClick ok = Button<EggGenConfirmButtonClick>("HatchNowButton", p.askHatchPanel.transform);
+			ok.isOKButton = ok.isAskHatchButton = true;
+			Button<EggGenConfirmButtonClick>("HatchLaterButton", p.askHatchPanel.transform).isAskHatchButton = true;
+			Hatching(p, t, "Gen");
+		}
+
+		/// <summary>A friend's button in the carousel: its look (the first child, scaled when centred), name and picture.</summary>
+		static GameObject FriendButtonPrefab()
+		{
+			var button = new GameObject("FriendEggButton");
+			Obj("Look", button.transform);
+			EggGenButtonReference r = button.AddComponent<EggGenButtonReference>();
+			r.label = Label("Name", button.transform);
+			r.sprite = Obj("Picture", button.transform);
+			button.AddComponent<ManageScaleFacebookButton>();
+			return Engine.MakePrefab(button);
 		}
 
 		/// <summary>The gasha panel: a spin button per mode (Egg, Golden, and Festival on the festival's tab) and amount (1, 5,

@@ -472,7 +472,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			HelperClass.WritePlayerLog("Send Gen Egg From FB ID Response (Successful). FBID : "+fbID, data);
 		}
 		else{
-			networkView.RPC("GenEggFromFBIDResponse", info.sender, false, null);
+			networkView.RPC("GenEggFromFBIDResponse", info.sender, false, new MonsterEgg());
 			HelperClass.WritePlayerLogError("Send Gen Egg From FB ID Response (Fail). FBID : "+fbID, data);
 		}
 	}
@@ -503,7 +503,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			HelperClass.WritePlayerLog("Send Gen Egg From FB ID Response (Turotial) Successful. FBID : "+fbID, data);
 		}
 		else{
-			networkView.RPC("GenEggFromFBIDTutorialResponse", info.sender, false, null);
+			networkView.RPC("GenEggFromFBIDTutorialResponse", info.sender, false, new MonsterEgg());
 			HelperClass.WritePlayerLogError("Send Gen Egg From FB ID Response (Tutorial) Fail. FBID : "+fbID, data);
 		}
 	}
@@ -609,11 +609,11 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			
 			
 			if(data.gold < egg){
-				networkView.RPC ("GenEggFromGashaResponse", info.sender, false, null, gashaMode);
+				networkView.RPC ("GenEggFromGashaResponse", info.sender, false, new MonsterEgg[0], gashaMode);
 				HelperClass.WritePlayerLogError("Send Gen Egg From Gasha Response (Fail) Error : Not enought Gold Coin. Mode : "+gashaMode+" Amount : "+gashaAmount, data);
 			}
 			else if(gashaMode == 2 && !data.CheckEventStillActive(1)){
-				networkView.RPC ("GenEggFromGashaResponse", info.sender, false, null, gashaMode);	
+				networkView.RPC ("GenEggFromGashaResponse", info.sender, false, new MonsterEgg[0], gashaMode);	
 				HelperClass.WritePlayerLogError("Send Gen Egg From Gasha Response (Fail) Error : Event end. Mode : "+gashaMode+" Amount : "+gashaAmount, data);
 			}
 			else{

@@ -230,5 +230,98 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("GashaNoGoldPanel"));
 			Assert.Equal(20, Data.gold);
 		}
+
+		/// <summary>A Facebook player past the tutorial, friends with Ann and Bob, with these eggs.</summary>
+		string FbPlayer(string device, string fbId, int eggs, int gold = 50)
+		{
+			string friends = Path.Combine(server.Dir, "friends.json");
+			File.WriteAllText(friends, "[{\"id\":\"11\",\"name\":\"Ann\"},{\"id\":\"12\",\"name\":\"Bob\"}]");
+			Start(server, device, fbUser: fbId, friendsFile: friends);
+			FbLogin("NewGameScene");
+			string id = server.Get<string>("PID", "F" + fbId);
+			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, false) };
+			uLink.Network.Disconnect();
+			Run(1);
+			server.Set("PMon", id, monsters);
+			server.Set("PTut", id, 6);
+			server.Set("PGold", id, gold);
+			server.Set("PEgg", id, Enumerable.Range(0, eggs).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
+			Start(server, device, fbUser: fbId, friendsFile: friends);
+			FbLogin("Farm");
+			return id;
+		}
+
+		static void FbLogin(string scene)
+		{
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene(scene);
+		}
+
+		[Fact]
+		public void EggsFromFacebookFriendsHatchNowAndShare()
+		{
+			string id = FbPlayer("fb-a", "501", 0);
+			Do("click EggGenButton");
+			RunUntil(() => GameObject.Find("ABob") != null, 10, "friends");
+			Run(1);
+			foreach (string friend in new[] { "Ann", "Bob" })
+			{
+				if (friend == "Bob")
+				{
+					// The first tap brings Bob to the centre, the second picks him.
+					Do("click ABob");
+					RunUntil(() => AnimateEggGenPanel.Instance.eggGenButtonReference.facebookID == "Bob", 10, "Bob centred");
+				}
+				Do("click A" + friend);
+				RunUntil(() => GameObject.Find("EggGenConfirmPanel") != null, 10, "confirm");
+				Do("click EggGenOKButton");
+				RunUntil(() => GameObject.Find("AskHatchPanel") != null, 10, "ask to hatch");
+				Assert.Equal(friend, Data.monsterEggs.Last().genOwner);
+				Stored<List<MonsterEgg>>("PEgg", id, e => e.Count > 0 && e.Last().genOwner == friend && e.Last().genFrom == 1);
+				if (friend == "Ann") Do("click HatchLaterButton");
+			}
+			MonsterEgg egg = Data.monsterEggs.Last();
+			Do("click HatchNowButton");
+			RunUntil(() => Data.monster.Count == 3 && Shows("GenGenusLabel: " + egg.genus), 15, "hatch");
+			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == 1 && e[0].genOwner == "Ann");
+			Stored<List<MonsterData>>("PMon", id, m => m.Count == 3 && m[2].genus == egg.genus && m[2].species == egg.species);
+
+			// Share the monster on the player's wall.
+			string picture = MonsterParameterLocalData.Instance.GetLocalData(true, (int)egg.genus).id + "_" + MonsterParameterLocalData.Instance.GetLocalData(false, (int)egg.species).id + ".jpg";
+			var log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try { Do("send eggGenUI shareButtonClick"); Run(0.5); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("[FB] Feed \"" + egg.genus + " " + egg.species + "\"", log.ToString());
+			Assert.Contains("/" + picture, log.ToString());
+			Assert.Contains("{\"id\":\"501_", log.ToString());
+		}
+
+		[Fact]
+		public void AFullTrayOrTooLittleGoldIsRefusedAndTheServerAnswersTheRefusal()
+		{
+			string id = FbPlayer("fb-b", "502", 12, gold: 3);
+			Do("click EggGenButton");
+			RunUntil(() => GameObject.Find("AAnn") != null, 10, "friends");
+			Run(1);
+			Do("click AAnn");
+			Assert.NotNull(GameObject.Find("EggGenFullTrayPanel"));
+			// The server refuses too (it used to send a null egg, which can't be sent, so no answer came).
+			PlayerLocalData.Instance.GenEggFromFBID("Ann");
+			RunUntil(() => Shows("warningLabel: Cannot Generate monster's egg!"), 10, "refusal");
+			Do("click EggGenVisitTrayButton");
+			RunUntil(() => GameObject.Find("RemoveEggCancelButton") == null && GameObject.Find("00") != null, 10, "egg tray");
+			Run(1);
+			Do("drag 00 EggBin");
+			Do("click RemoveEggOKButton");
+			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == 11);
+			PlayerLocalData.Instance.GenEggFromGasha(0, 1);
+			RunUntil(() => Shows("warningLabel: Error Occur. Generate Egg From Gasha Fail.."), 10, "refusal");
+			Assert.Equal(11, Data.monsterEggs.Count);
+			Assert.Equal(3, Data.gold);
+		}
 	}
 }
