@@ -253,6 +253,7 @@ namespace Game.Tests
 
 		static void FbLogin(string scene)
 		{
+			FB.Logout(); // the stand-in's sign-in is static: a new client process starts signed out
 			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
 			Run(1.5);
 			Do("click FacebookButton");
