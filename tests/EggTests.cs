@@ -197,11 +197,11 @@ namespace Game.Tests
 		[Fact]
 		public void GashaSpinsNormalWithACouponThenGoldGoldenAndFestival()
 		{
-			string id = Player("gasha-a", 0, trays: 5, gold: 1774, coupon: 1);
+			string id = Player("gasha-a", 6, trays: 5, gold: 1774, coupon: 1);
 			Do("click GashaButton");
 			RunUntil(() => GameObject.Find("GashaEgg1") != null, 10, "gasha panel");
 			Run(1);
-			int gold = 1774, eggs = 0;
+			int gold = 1774, eggs = 6;
 			foreach (var (spin, price, text) in new[] { ("Egg1", 0, "1 Gasha Token for Egg Gashapon"), ("Egg1", 5, "5 Gold for Egg Gashapon"),
 				("Egg5", 22, "22 Gold for 5 Egg Gashapon"), ("Egg10", 40, "40 Gold for 10 Egg Gashapon"),
 				("Golden1", 100, "100 Gold for Golden Gashapon"), ("Golden5", 450, "450 Gold for 5 Golden"), ("Golden10", 800, "800 Gold for 10 Golden"),
@@ -222,9 +222,11 @@ namespace Game.Tests
 			RunUntil(() => !AnimateGashaPanel.Instance.GetComponentsInChildren<Transform>().Any(x => x.name.StartsWith("GashaShow")) && Shows("warningLabel: The egg has been sent to Egg Tray."), 10, "shows end");
 			var festival = new[] { "6003", "6004" }.Select(g => (MonsterGenus)MonsterParameterLocalData.Instance.GetIntCompareData(true, g));
 			Assert.All(Data.monsterEggs.Skip(eggs - 16), e => Assert.Contains(e.genus, festival));
-			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == eggs && e.All(x => x.genOwner == "Gashapon"));
+			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == eggs && e.Skip(6).All(x => x.genOwner == "Gashapon"));
 			Stored<int>("PGold", id, g => g == 20);
 			Stored<int>("PGashaCP", id, c => c == 0);
+			Do("click GashaEgg10");
+			Assert.NotNull(GameObject.Find("GashaFullTrayPanel"));
 			Do("click GashaEgg5");
 			Do("click GashaOKButton");
 			Assert.NotNull(GameObject.Find("GashaNoGoldPanel"));
