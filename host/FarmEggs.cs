@@ -1,4 +1,7 @@
-// The farm's eggs panels and buttons.
+// The farm's eggs panels and buttons: the egg tray (with its lamp and bin), the egg-gen panel (an egg from a Facebook
+// friend) and the gasha panel, each opened from the main menu. Their objects are set on the panels' fields by hand
+// (names of their own, so the other panels' fields of the same names don't take them).
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -7,6 +10,194 @@ namespace Host
 	{
 		static void FarmEggs()
 		{
+			Transform menu = GameObject.Find("mainMenuUI").transform;
+			EggTray(menu);
+			EggGenPanel(menu);
+			GashaPanel(menu);
+		}
+
+		/// <summary>A panel a player opens: inactive, with the main menu's button that opens it (ChangeUIButtonClick).</summary>
+		static GameObject EggPanel(string name, Transform menu, string button, bool fbOnly = false)
+		{
+			GameObject panel = Obj(name);
+			panel.SetActive(false);
+			ChangeUIButtonClick open = Obj(button, menu).AddComponent<ChangeUIButtonClick>();
+			open.hideUI = menu.gameObject;
+			open.showUI = panel;
+			open.isNotChangeWhenGuest = fbOnly;
+			return panel;
+		}
+
+		static GameObject EggHidden(string name, Transform parent)
+		{
+			GameObject go = Obj(name, parent);
+			go.SetActive(false);
+			return go;
+		}
+
+		static UILabel EggLabel(string name, Transform parent) { return Obj(name, parent).AddComponent<UILabel>(); }
+
+		static T EggButton<T>(string name, Transform parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
+
+		/// <summary>A box the drag's raycast hits (NGUI's drag scripts raycast from the egg along z).</summary>
+		static GameObject EggDropTarget(string name, float x, float y)
+		{
+			GameObject go = Obj(name);
+			go.transform.position = new Vector3(x, y, 0f);
+			go.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 100f);
+			return go;
+		}
+
+		/// <summary>The egg tray: 12 slots a page (each with its "sprite" and "banner"), the lamp and the bin the eggs are
+		/// dragged onto, the hatch, refill and page buttons and their confirm panels.</summary>
+		static void EggTray(Transform menu)
+		{
+			// The lamp's LampButtonClick wakes with the scene, before the tray's OnEnable reads LampButtonClick.Instance.
+			GameObject lamp = EggDropTarget("EggLamp", 600f, 0f);
+			lamp.AddComponent<LampButtonClick>();
+			GameObject bin = EggDropTarget("EggBin", 600f, -300f);
+			bin.AddComponent<Animation>();
+
+			GameObject tray = EggPanel("eggTrayUI", menu, "EggTrayButton");
+			Transform t = tray.transform;
+			EggTrayManager m = tray.AddComponent<EggTrayManager>();
+			m.lampObj = lamp;
+			m.eggInLamp = Obj("EggInLamp", lamp.transform);
+			m.eggInLamp.transform.localPosition = Vector3.zero;
+			m.trashObj = bin;
+			m.eggParent = Obj("EggSlots", t).transform;
+			UIGrid grid = m.eggParent.gameObject.AddComponent<UIGrid>();
+			grid.maxPerLine = 4;
+			grid.cellWidth = grid.cellHeight = 100f;
+			for (int i = 0; i < 12; i++)
+			{
+				GameObject slot = Obj("box", m.eggParent);
+				slot.AddComponent<EggInTrayButtonClick>();
+				Obj("sprite", slot.transform);
+				Obj("banner", slot.transform).AddComponent<UISprite>();
+			}
+			m.eggObjPrefab = EggPrefab();
+			m.eggMat = new List<Material>(new Material[8]);
+			m.hatchButtonClick = EggButton<HatchButtonClick>("HatchButton", t);
+			EggButton<EggEnergyRefilButtonClick>("EggEnergyRefilButton", t);
+			EggButton<ArrowInTrayButtonClick>("TrayLeftButton", t).isLeftButton = true;
+			EggButton<ArrowInTrayButtonClick>("TrayRightButton", t);
+			m.trayNumberLabel = EggLabel("TrayNumberLabel", t);
+			m.reChargeTimeLabel = EggLabel("RechargeTimeLabel", t);
+
+			m.confirmRechargePanel = EggHidden("RechargePanel", t);
+			EnergyRefilConfirmButtonClick ok = EggButton<EnergyRefilConfirmButtonClick>("RechargeOKButton", m.confirmRechargePanel.transform);
+			ok.isOKButton = ok.isEnergyRefilButton = true;
+			m.confirmRechargeCantWaitPanel = EggHidden("RechargeCantWaitPanel", t);
+			EggButton<EnergyRefilConfirmButtonClick>("CantWaitRefillButton", m.confirmRechargeCantWaitPanel.transform).isEnergyRefilCantWaitButton = true;
+			m.removeEggConfirmPanel = EggHidden("RemoveEggPanel", t);
+			ok = EggButton<EnergyRefilConfirmButtonClick>("RemoveEggOKButton", m.removeEggConfirmPanel.transform);
+			ok.isOKButton = ok.isRemoveEggButton = true;
+			EggButton<EnergyRefilConfirmButtonClick>("RemoveEggCancelButton", m.removeEggConfirmPanel.transform).isRemoveEggButton = true;
+			m.confirmBuyTrayPanel = EggHidden("BuyTrayPanel", t);
+			m.confirmBuyTrayLabel = EggLabel("BuyTrayLabel", m.confirmBuyTrayPanel.transform);
+			ok = EggButton<EnergyRefilConfirmButtonClick>("BuyTrayOKButton", m.confirmBuyTrayPanel.transform);
+			ok.isOKButton = ok.isBuyTrayButton = true;
+			EggHatching(m, t, "Tray");
+		}
+
+		/// <summary>The hatch show of the tray or the egg-gen panel: the monster's labels, the share button and the naming
+		/// input (its parent opens when the show ends) with its confirm and error panels.</summary>
+		static void EggHatching(dynamic panel, Transform parent, string prefix)
+		{
+			GameObject show = EggHidden(prefix + "HatchShow", parent);
+			panel.eggHatchParent = show;
+			panel.genusHatchLabel = EggLabel(prefix + "GenusLabel", show.transform);
+			panel.speciesHatchLabel = EggLabel(prefix + "SpeciesLabel", show.transform);
+			panel.shareButton = EggHidden(prefix + "ShareButton", show.transform);
+			Transform naming = EggHidden(prefix + "Naming", show.transform).transform;
+			panel.inputNameUIPanel = Obj(prefix + "NameInput", naming);
+			((GameObject)panel.inputNameUIPanel).AddComponent<UIInput>();
+			panel.confirmNamePanel = EggHidden(prefix + "NameConfirm", naming);
+			panel.confirmNameLabel = EggLabel(prefix + "NameConfirmLabel", ((GameObject)panel.confirmNamePanel).transform);
+			EggButton<NamingMonsterConfirmButtonClick>(prefix + "NameOKButton", ((GameObject)panel.confirmNamePanel).transform).isOKButton = true;
+			panel.errorNamePanel = EggHidden(prefix + "NameError", naming);
+			EggButton<NamingMonsterConfirmButtonClick>(prefix + "NameErrorOKButton", ((GameObject)panel.errorNamePanel).transform).isNamingError = true;
+		}
+
+		/// <summary>The egg model a tray slot holds: its idle-rotation child and its art are placeholders.</summary>
+		static GameObject EggPrefab()
+		{
+			var egg = new GameObject("egg") { isPlaceholder = true };
+			new GameObject("model") { isPlaceholder = true }.transform.parent = egg.transform;
+			return Engine.MakePrefab(egg);
+		}
+
+		/// <summary>The egg-gen panel (Facebook players only): the friends' carousel (a scroll view whose grid centres a
+		/// friend button), the confirm, full-tray and hatch-now panels, and its hatch show.</summary>
+		static void EggGenPanel(Transform menu)
+		{
+			GameObject gen = EggPanel("eggGenUI", menu, "EggGenButton", true);
+			Transform t = gen.transform;
+			AnimateEggGenPanel p = gen.AddComponent<AnimateEggGenPanel>();
+			GameObject view = Obj("FriendScrollView", t);
+			view.AddComponent<UIPanel>();
+			view.AddComponent<UIScrollView>();
+			p.centerOnChild = Obj("FriendGrid", view.transform).AddComponent<UICenterOnChild>();
+			p.buttonPrefabs = EggFriendButtonPrefab();
+			p.eggRarityMat = new List<Material>(new Material[8]);
+			p.confirmPanel = EggHidden("EggGenConfirmPanel", t);
+			p.confirmTextLabel = EggLabel("EggGenConfirmLabel", p.confirmPanel.transform);
+			EggButton<EggGenConfirmButtonClick>("EggGenOKButton", p.confirmPanel.transform).isOKButton = true;
+			EggButton<EggGenConfirmButtonClick>("EggGenCancelButton", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = EggHidden("EggGenFullTrayPanel", t);
+			EggButton<EggGenConfirmButtonClick>("EggGenVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askHatchPanel = EggHidden("AskHatchPanel", t);
+			EggGenConfirmButtonClick ok = EggButton<EggGenConfirmButtonClick>("HatchNowButton", p.askHatchPanel.transform);
+			ok.isOKButton = ok.isAskHatchButton = true;
+			EggButton<EggGenConfirmButtonClick>("HatchLaterButton", p.askHatchPanel.transform).isAskHatchButton = true;
+			EggHatching(p, t, "Gen");
+		}
+
+		/// <summary>A friend's button in the carousel: its look (the first child, scaled when centred), name and picture.</summary>
+		static GameObject EggFriendButtonPrefab()
+		{
+			var button = new GameObject("FriendEggButton");
+			Obj("Look", button.transform);
+			EggGenButtonReference r = button.AddComponent<EggGenButtonReference>();
+			r.label = EggLabel("Name", button.transform);
+			r.sprite = Obj("Picture", button.transform);
+			button.AddComponent<ManageScaleFacebookButton>();
+			return Engine.MakePrefab(button);
+		}
+
+		/// <summary>The gasha panel: a spin button per mode (Egg, Golden, and Festival on the festival's tab) and amount (1, 5,
+		/// 10), the confirm panel, the full-tray and no-gold panels, the coupon badge; the egg shows are placeholder prefabs.</summary>
+		static void GashaPanel(Transform menu)
+		{
+			GameObject gasha = EggPanel("gashaUI", menu, "GashaButton");
+			Transform t = gasha.transform;
+			AnimateGashaPanel p = gasha.AddComponent<AnimateGashaPanel>();
+			p.confirmPanel = EggHidden("GashaConfirmPanel", t);
+			p.confirmTextLabel = EggLabel("GashaConfirmLabel", p.confirmPanel.transform);
+			EggButton<GashaConfirmButtonClick>("GashaOKButton", p.confirmPanel.transform).isOkButton = true;
+			EggButton<GashaConfirmButtonClick>("GashaCancelButton", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = EggHidden("GashaFullTrayPanel", t);
+			EggButton<BackGashaButtonClick>("GashaVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askVisitGetCoinPanel = EggHidden("GashaNoGoldPanel", t);
+			EggButton<BackGashaButtonClick>("GashaGetGoldButton", p.askVisitGetCoinPanel.transform).isAskVisitGetGoldButton = true;
+			EggButton<BackGashaButtonClick>("GashaBackButton", t).isBackButton = true;
+			p.freeWithCouponObj = Obj("GashaCouponBadge", t);
+			p.freeWithCouponAmount = EggLabel("GashaCouponLabel", p.freeWithCouponObj.transform);
+			p.eventGashaTab = Obj("FestivalGashaTab", t);
+			p.gashaAnim = new List<Animation>(new Animation[3]);
+			p.gashaAnimObj = new List<GameObject>();
+			string[] modes = { "Egg", "Golden", "Festival" };
+			foreach (int amount in new[] { 1, 5, 10 })
+			{
+				p.gashaAnimObj.Add(Engine.MakePrefab(new GameObject("GashaShow" + amount) { isPlaceholder = true }));
+				for (int mode = 0; mode < 3; mode++)
+				{
+					GashaSpinButtonClick spin = EggButton<GashaSpinButtonClick>("Gasha" + modes[mode] + amount, mode == 2 ? p.eventGashaTab.transform : t);
+					spin.gashaMode = mode;
+					spin.spinAmount = amount;
+				}
+			}
 		}
 	}
 }
