@@ -28,12 +28,27 @@ namespace Host
 		/// like its FarmReference field, so the manager's references find it.</summary>
 		static void Farm()
 		{
-			Camera().AddComponent<CameraScript>();
+			CameraScript cameraScript = Camera().AddComponent<CameraScript>();
+			cameraScript.monsterDefaultFov = 40f;
+			cameraScript.monsterZoominFov = 20f;
+			cameraScript.monsterZoomoutFov = 60f;
 			ClientData();
 			GameObject manager = Obj("FarmManager");
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmManager>();
 			Obj("mainMenuUI");
+			Obj("bottomUI");
+			Obj("optionUI").SetActive(false);
+			// The warning popup: its text, and the caption of its button.
+			GameObject warning = Obj("warningUI");
+			warning.SetActive(false);
+			Obj("warningLabel", warning.transform).AddComponent<UILabel>();
+			Obj("warningButtonLabel", Obj("warningButton", warning.transform).transform).AddComponent<UILabel>();
+			// The achievement popup: its title and reward.
+			GameObject popup = Obj("achievementPopupPanel");
+			popup.SetActive(false);
+			Obj("achievementPopupTitle", popup.transform).AddComponent<UILabel>();
+			Obj("achievementPopupReward", popup.transform).AddComponent<UILabel>();
 			FarmCare();
 			FarmEggs();
 			FarmShop();

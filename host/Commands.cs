@@ -10,7 +10,7 @@ namespace Host
 	public static class Commands
 	{
 		public const string Help =
-			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
+			"click NAME | tap NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
 
 		/// <summary>The active object of that name (scene objects before blank placeholders).</summary>
 		public static GameObject Find(string name)
@@ -27,7 +27,8 @@ namespace Host
 			{
 				switch (words[0])
 				{
-					case "click": Target(words, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
+					case "click": Target(new[] { "click", line.Trim().Substring(5).Trim() }, 2).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break;
+					case "tap": Tap(Target(words, 2)); break;
 					case "send": Send(Target(words, 3), words[2], words.Length > 3 ? words[3] : null); break;
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
@@ -46,6 +47,15 @@ namespace Host
 			GameObject go = Find(words[1]);
 			if (go == null) throw new ArgumentException("no active object named " + words[1]);
 			return go;
+		}
+
+		/// <summary>A finger on the screen where the main camera sees the object (its box's centre), lifted a frame later.</summary>
+		static void Tap(GameObject go)
+		{
+			BoxCollider box = go.GetComponents<BoxCollider>().FirstOrDefault();
+			Vector3 point = Camera.main.WorldToScreenPoint(box != null ? go.transform.TransformPoint(box.center) : go.transform.position);
+			Input.SetMouse(true, point);
+			Input.SetMouse(false, point);
 		}
 
 		/// <summary>Calls a method as a scene's EventDelegate would, converting the argument to its parameter type.</summary>

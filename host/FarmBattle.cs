@@ -7,6 +7,8 @@ namespace Host
 	{
 		static void FarmBattle()
 		{
+			// Stand-in (care branch) until the battle area lands: the battle tab, closed.
+			Obj("battleUI").SetActive(false);
 		}
 	}
 }

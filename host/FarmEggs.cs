@@ -7,6 +7,9 @@ namespace Host
 	{
 		static void FarmEggs()
 		{
+			// Stand-in (care branch) until the eggs area lands: the egg panels, closed.
+			Obj("eggTrayUI").SetActive(false);
+			Obj("eggGenUI").SetActive(false);
 		}
 	}
 }

@@ -146,21 +146,30 @@ namespace UnityEngine
 
 	public enum KeyCode { None, A, G, X, Z, Escape }
 
-	/// <summary>The device stand-in: the host turns typed commands into key presses; there are no touches.</summary>
+	/// <summary>The device stand-in: the host turns typed commands into key presses and mouse states; there are no touches.</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+		static readonly Queue<KeyValuePair<bool, Vector3>> mouseQueue = new Queue<KeyValuePair<bool, Vector3>>();
+		static bool mouseDown, mouseWasDown;
+		static Vector3 mouse;
 
 		public static bool multiTouchEnabled;
 
 		/// <summary>Makes GetKeyUp (and GetKeyDown, GetKey) true for the next frame.</summary>
 		public static void PressKey(KeyCode key) { lock (queued) queued.Add(key); }
 
+		/// <summary>Stand-in only: the left button's state and the pointer's position from the next frame on (each call
+		/// queued takes one frame, so a press and a release make a tap).</summary>
+		public static void SetMouse(bool down, Vector3 position) { lock (mouseQueue) mouseQueue.Enqueue(new KeyValuePair<bool, Vector3>(down, position)); }
+
 		internal static void NextFrame()
 		{
 			up.Clear();
 			lock (queued) { up.UnionWith(queued); queued.Clear(); }
+			mouseWasDown = mouseDown;
+			lock (mouseQueue) if (mouseQueue.Count > 0) { var m = mouseQueue.Dequeue(); mouseDown = m.Key; mouse = m.Value; }
 		}
 
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -173,13 +182,13 @@ namespace UnityEngine
 
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "no touches on this device"); }
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return mouse; } }
 
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown && !mouseWasDown; }
 
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseDown && mouseWasDown; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
