@@ -48,13 +48,14 @@ namespace Host
 				return d;
 			}
 
-			// Monster info: ten hearts and a slot per skill (collider, Background, Selected).
+			// Monster info: ten hearts and a slot per skill (collider, Background, Selected; a tap sets the skill).
 			Hearts("heartGroup", null);
 			Transform skills = Obj("skillGroup").transform;
 			for (int i = 0; i < 24; i++)
 			{
 				GameObject s = Obj("skill" + i, skills);
 				s.AddComponent<BoxCollider>();
+				s.AddComponent<SkillSlotButtonClick>().skillIndex = i;
 				Obj("Background", s.transform).AddComponent<UISprite>();
 				Obj("Selected", s.transform);
 			}

@@ -1617,6 +1617,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 				addHappiness (currentIndex, -5);
 			}
 		}
+		StartCoroutine (WriteMonsterToGameDB ());
 	}
 	
 	void addHappiness (int currentIndex, int value)

@@ -283,7 +283,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("ReleaseMonsterResponse", info.sender, true, monsterIndex);
@@ -331,7 +331,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("FreezeMonsterResponse", info.sender, true, monsterIndex, data.monsterInFreezer[data.monsterInFreezer.Count - 1]);
@@ -384,7 +384,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("MeltMonsterResponse", info.sender, true, monsterIndex, targetMon);

@@ -660,7 +660,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
         }
 
         if (data.loginID.StartsWith("F"))
-            if (data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count - 1].Score)
+            if (CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count - 1].Score)
             {
                 CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
             }
