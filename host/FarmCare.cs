@@ -119,7 +119,9 @@ namespace Host
 			training.uiRootTrainingResult = Obj("trainingResultRoot", trainingUI.transform).transform;
 			Button<ResultTrainingButtonClick>("ResultButton", Child("trainingResultScreen", training.uiRootTrainingResult, false).transform);
 			training.resultTrainSuccessPanel = Child("trainingSucceeded", training.uiRootTrainingResult, false);
+			Label("trainingSucceededLabel", training.resultTrainSuccessPanel.transform).text = "Succeeded!";
 			training.resultTrainFailPanel = Child("trainingFailed", training.uiRootTrainingResult, false);
+			Label("trainingFailedLabel", training.resultTrainFailPanel.transform).text = "Failed...";
 			training.statusParent = Child("trainingStats", training.uiRootTrainingResult, false);
 			Transform stats = training.statusParent.transform;
 			training.strengthLabel = Label("resultStrength", stats);
@@ -193,7 +195,8 @@ namespace Host
 			}
 			Button<MonsterBreedingButtonClick>("BreedButton", breedingUI.transform);
 			breeding.confirmPanel = Dialog<BreedingConfrimButtonClick>("breedConfirmPanel", breedingUI.transform, out breeding.confirmTextLabel, "BreedOKButton", "BreedCancelButton", (b, ok) => b.isOKButton = ok);
-			breeding.visitEggTrayPanel = Dialog<BreedingConfrimButtonClick>("trayFullPanel", breedingUI.transform, out _, "TrayFullOKButton", "VisitTrayButton", (b, ok) => { b.isOKButton = ok; b.isVisitEggTrayButton = true; });
+			breeding.visitEggTrayPanel = Dialog<BreedingConfrimButtonClick>("trayFullPanel", breedingUI.transform, out UILabel trayFull, "TrayFullOKButton", "VisitTrayButton", (b, ok) => { b.isOKButton = ok; b.isVisitEggTrayButton = true; });
+			trayFull.text = "Your Egg Tray is full now. Do you want to visit it?";
 			breeding.eggRarityMat = Enumerable.Range(0, 8).Select(i => new Material((Shader)null)).ToList();
 			Switch("BreedingMenuButton", menu, menu.gameObject, breedingUI);
 			Switch("BreedingCloseButton", breedingUI.transform, breedingUI, menu.gameObject);
