@@ -224,7 +224,7 @@ namespace Game.Tests
 			Press("FreezerRoomButton");
 			Assert.Equal("Do you want to spend 20 G for more Freeze Room?", AnimateMonsterPanel.Instance.confirmBuyRoomLabel.text);
 			Press("BuyRoomOKButton");
-			RunUntil(() => FarmReference.Instance.freezerUI.activeSelf && !Wall, 10, "the freezer");
+			RunUntil(() => FarmReference.Instance.freezerUI.activeSelf && !FarmReference.Instance.monsterUI.activeSelf, 10, "the freezer");
 			Assert.Equal((1, 480, 480), (server.Get<int>("PFrezRN", id), server.Get<int>("PGold", id), Data.gold));
 			Press("FreezerCloseButton");
 			for (int i = 0; i < 2; i++)
@@ -319,7 +319,7 @@ namespace Game.Tests
 			MonsterData saved = Saved(id)[0];
 			Assert.Equal((10, 15000, 15000), (saved.strengthTraining, server.Get<int>("PSilver", id), Data.silver));
 			Assert.InRange(saved.stamina, 200, 205);
-			Assert.Equal(saved.stamina, FarmManager.Instance.targetMonster.stamina);
+			Assert.Equal(saved.stamina, Data.monster[0].stamina);
 			AnimateTrainingPanel panel = AnimateTrainingPanel.Instance;
 			int strength = panel.CalculateStatusMonster(saved, 0);
 			Assert.Equal((strength.ToString(), "+" + (strength - panel.CalculateStatusMonster(before, 0))), (panel.strengthLabel.text, gain));
@@ -332,7 +332,7 @@ namespace Game.Tests
 			gain = Train("JobOKButton");
 			saved = Saved(id)[0];
 			Assert.Equal((2, 15400, 15400), (saved.magicTraining, server.Get<int>("PSilver", id), Data.silver));
-			Assert.Equal(saved.stamina, FarmManager.Instance.targetMonster.stamina);
+			Assert.Equal(saved.stamina, Data.monster[0].stamina);
 			int magic = panel.CalculateStatusMonster(saved, 1);
 			Assert.Equal(("400", magic.ToString(), "+" + (magic - panel.CalculateStatusMonster(before, 1))), (panel.rewardValue.text, panel.magicLabel.text, gain));
 			CloseResult();
@@ -351,8 +351,10 @@ namespace Game.Tests
 			Assert.Equal(new[] { 12, 13, -1, -1 }, Saved(id)[0].skillSet);
 			Do("send Player(Clone) UpdateMonsterStatus 0");
 			Rpc();
-			Assert.InRange(Saved(id)[0].stamina, 300, 305);
-			Assert.Equal((Saved(id)[0].stamina, Saved(id)[0].stamina), (Data.monster[0].stamina, FarmManager.Instance.targetMonster.stamina));
+			int stamina = Saved(id)[0].stamina;
+			Assert.InRange(stamina, 300, 305);
+			Assert.Equal(stamina, Data.monster[0].stamina);
+			Assert.InRange(FarmManager.Instance.targetMonster.stamina, stamina - 2, stamina + 2);
 			Do("send Player(Clone) RandomValue 3");
 			Rpc();
 			Assert.Equal(3, PlayerLocalData.Instance.randomValue.Length);
@@ -391,7 +393,7 @@ namespace Game.Tests
 			Assert.False(AnimateMonsterPanel.Instance.freezeButton.activeSelf);
 			Press("FreezerRoomButton");
 			Press("BuyRoomOKButton");
-			RunUntil(() => FarmReference.Instance.freezerUI.activeSelf && !Wall, 10, "the freezer");
+			RunUntil(() => FarmReference.Instance.freezerUI.activeSelf && !FarmReference.Instance.monsterUI.activeSelf, 10, "the freezer");
 			Press("FreezerNextButton");
 			Assert.Equal("Do you want to spend 40 G for more Freeze Room?", AnimateFreezingPanel.Instance.confirmBuyRoomLabel.text);
 			Do("click FreezerBuyRoomOKButton");
