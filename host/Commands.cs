@@ -33,7 +33,7 @@ namespace Host
 					case "send": Send(Target(words, 3), words[2], words.Length > 3 ? words[3] : null); break;
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
-					case "tap": Tap(words.Length > 1 ? Target(words, 2).transform.position : (Vector3?)null); break;
+					case "tap": Tap(words.Length > 1 ? Target(words, 2) : null); break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 					case "screen": Console.Out.Write(Screen()); break;
 					case "quit": Engine.quitRequested = true; break;
@@ -43,10 +43,12 @@ namespace Host
 			catch (Exception e) { Console.WriteLine("! " + e.Message); }
 		}
 
-		/// <summary>A touch (the mouse pressed on one frame, released on the next) on the screen's centre or where the main camera sees a point.</summary>
-		static void Tap(Vector3? at)
+		/// <summary>A finger on the screen's centre, or where the main camera sees the object (its box's centre), lifted a frame later.</summary>
+		static void Tap(GameObject go)
 		{
-			Vector3 p = at.HasValue ? Camera.main.WorldToScreenPoint(at.Value) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f);
+			BoxCollider box = go == null ? null : go.GetComponents<BoxCollider>().FirstOrDefault();
+			Vector3 p = go == null ? new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f)
+				: Camera.main.WorldToScreenPoint(box != null ? go.transform.TransformPoint(box.center) : go.transform.position);
 			Input.SetMouse(true, p);
 			Input.SetMouse(false, p);
 		}

@@ -291,7 +291,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("ReleaseMonsterResponse", info.sender, true, monsterIndex);
@@ -339,7 +339,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("FreezeMonsterResponse", info.sender, true, monsterIndex, data.monsterInFreezer[data.monsterInFreezer.Count - 1]);
@@ -392,7 +392,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			StartCoroutine(data.WriteMonsterMaxLevelToGameDB());
 			
 			if(data.loginID.StartsWith("F"))
-				if(data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
+				if(CurrentPlayer.Instance.TopRankPlayerID.Count == 0 || data.maxMonsterlevel.Score > CurrentPlayer.Instance.TopRankPlayerID[CurrentPlayer.Instance.TopRankPlayerID.Count-1].Score)
 					CurrentPlayer.Instance.ReCalculateRank(data.maxMonsterlevel);
 			
 			networkView.RPC ("MeltMonsterResponse", info.sender, true, monsterIndex, targetMon);
