@@ -33,13 +33,7 @@ namespace Game.Tests
 			seed?.Invoke(id);
 			Start(server, device, fbUser);
 			if (fbUser == null) LoginAsGuest("Farm");
-			else
-			{
-				RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-				Run(1.5);
-				Do("click FacebookButton");
-				WaitForScene("Farm");
-			}
+			else LoginWithFacebook("Farm");
 			RunUntil(() => FarmManager.Instance != null && FarmManager.Instance.targetMonster != null && !FarmReference.Instance.itemUI.activeSelf, 30, "the farm");
 			return id;
 		}
@@ -48,10 +42,7 @@ namespace Game.Tests
 		string FacebookFarmPlayer(string device, string fbUser, (MonsterGenus, MonsterSpecies, bool)[] monsters)
 		{
 			Start(server, device, fbUser);
-			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene("NewGameScene");
+			LoginWithFacebook("NewGameScene");
 			string id = server.Get<string>("PID", "F" + fbUser);
 			List<MonsterData> list = monsters.Select(m => new MonsterData(m.Item1, m.Item2, m.Item3)).ToList();
 			uLink.Network.Disconnect();

@@ -239,7 +239,7 @@ namespace Game.Tests
 			string friends = Path.Combine(server.Dir, "friends.json");
 			File.WriteAllText(friends, "[{\"id\":\"11\",\"name\":\"Ann\"},{\"id\":\"12\",\"name\":\"Bob\"}]");
 			Start(server, device, fbUser: fbId, friendsFile: friends);
-			FbLogin("NewGameScene");
+			LoginWithFacebook("NewGameScene");
 			string id = server.Get<string>("PID", "F" + fbId);
 			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, false) };
 			uLink.Network.Disconnect();
@@ -249,17 +249,8 @@ namespace Game.Tests
 			server.Set("PGold", id, gold);
 			server.Set("PEgg", id, Enumerable.Range(0, eggs).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
 			Start(server, device, fbUser: fbId, friendsFile: friends);
-			FbLogin("Farm");
+			LoginWithFacebook("Farm");
 			return id;
-		}
-
-		static void FbLogin(string scene)
-		{
-			FB.Logout(); // the stand-in's sign-in is static: a new client process starts signed out
-			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene(scene);
 		}
 
 		[Fact]

@@ -161,6 +161,7 @@ namespace Game.Tests
 		public static void Start(ServerProcess server, string device = null, string fbUser = null, string friendsFile = null, int port = 0)
 		{
 			uLink.Network.Disconnect();
+			FB.Logout();
 			Engine.Reset();
 			Environment.SetEnvironmentVariable("SERVER_PORT", (port != 0 ? port : server.Port).ToString());
 			Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", device ?? "device-" + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -203,11 +204,17 @@ namespace Game.Tests
 		}
 
 		/// <summary>Taps the guest login on the title screen and waits for the scene the saved tutorial step leads to.</summary>
-		public static void LoginAsGuest(string expectedScene)
+		public static void LoginAsGuest(string expectedScene) { Login("GuestButton", expectedScene); }
+
+		/// <summary>Taps the Facebook login (the stand-in signs in FB_USER_ID) and waits for the scene the step leads to.</summary>
+		public static void LoginWithFacebook(string expectedScene) { Login("FacebookButton", expectedScene); }
+
+		static void Login(string button, string expectedScene)
 		{
-			RunUntil(() => GameObject.Find("GuestButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			RunUntil(() => GameObject.Find(button) != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
 			Run(1.5);
-			if (PlayerPrefs.GetInt("FBLOGINBF") != 2) Do("click GuestButton");
+			// A device that last played as a guest (2) or with Facebook (1) logs in again by itself.
+			if (PlayerPrefs.GetInt("FBLOGINBF") == 0) Do("click " + button);
 			WaitForScene(expectedScene);
 		}
 

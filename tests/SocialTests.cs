@@ -61,22 +61,6 @@ namespace Game.Tests
 
 		static bool Active(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
-		/// <summary>Starts the client as a device whose Facebook session (the stand-in's, kept by this process) is closed,
-		/// as on a new start of the app; fbUser is the user the Facebook stand-in signs in.</summary>
-		static void Open(ServerProcess server, string device, string fbUser = null, string friendsFile = null)
-		{
-			FB.Logout();
-			Start(server, device, fbUser, friendsFile);
-		}
-
-		/// <summary>Logs in with the Facebook button on the title screen (the stand-in signs in FB_USER_ID).</summary>
-		static void LoginWithFacebook(string expectedScene)
-		{
-			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene(expectedScene);
-		}
 
 		/// <summary>A Facebook player past the tutorial: a new player through the game's Facebook login, then the
 		/// tutorial's data (two monsters, theme 3); returns his game id.</summary>
@@ -84,7 +68,7 @@ namespace Game.Tests
 
 		static string FacebookPlayer(ServerProcess server, string fbId)
 		{
-			Open(server, "fb-" + fbId, fbId);
+			Start(server, "fb-" + fbId, fbId);
 			LoginWithFacebook("NewGameScene");
 			string id = server.Get<string>("PID", "F" + fbId);
 			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Kappapagos, MonsterSpecies.Algafons, false) };
@@ -119,7 +103,7 @@ namespace Game.Tests
 			box.giftMail.Add(new MailData(true, "Gold", "A gift.", 30));
 			box.giftMail.Add(new MailData(false, "Old silver", "Unwanted.", 5));
 			server.Set("PMail", id, box);
-			Open(server, "mail-1");
+			Start(server, "mail-1");
 			LoginAsGuest("Farm");
 			Assert.True(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click MailButton");
@@ -172,7 +156,7 @@ namespace Game.Tests
 			FacebookPlayer("201");
 			FacebookPlayer("101");
 			string friends = Friends("friends-101", ("201", "Ann", true), ("301", "Bob", false));
-			Open(server, "fb-101", "101", friends);
+			Start(server, "fb-101", "101", friends);
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: Bob"), 10, "friend list");
@@ -209,7 +193,7 @@ namespace Game.Tests
 		public void InvitingFriendsStampsTheKappapagosCard()
 		{
 			string id = FacebookPlayer("102");
-			Open(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
+			Start(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("KappaRemaining: 20") && Shows("FriendName: Cid"), 10, "friend list");
@@ -226,7 +210,7 @@ namespace Game.Tests
 		{
 			string id = FacebookPlayer("103");
 			server.Set("PKapC", id, 19);
-			Open(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
+			Start(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
 			LoginWithFacebook("Farm");
 			Assert.False(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click FriendButton");
@@ -259,7 +243,7 @@ namespace Game.Tests
 			server.Set("PMon", id, monsters);
 			server.Set("PDayG", id, DateTime.UtcNow.Date.AddDays(-1));
 			server.Set("PMail", id, new MailBoxData());
-			Open(server, "daily-1");
+			Start(server, "daily-1");
 			LoginAsGuest("Farm");
 			Assert.Contains("DailyGiftText: A free monster egg is waiting in your mail.", Screen());
 			RunUntil(() => Shows("dailyBonusDetailLabel: It looks like 1 of your monsters have been taken care of very well."), 10, "care bonus");
@@ -270,7 +254,7 @@ namespace Game.Tests
 			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
 
 			// The next login of the day (the game logs the guest in by itself) brings nothing more.
-			Open(server, "daily-1");
+			Start(server, "daily-1");
 			WaitForScene("Farm");
 			Run(1);
 			Assert.False(Active("dailyGiftUI"));
@@ -281,7 +265,7 @@ namespace Game.Tests
 		public void ASupportMailReachesTheSupportLogOnceInFiveMinutes()
 		{
 			Seed.FarmPlayer(server, "support-1");
-			Open(server, "support-1");
+			Start(server, "support-1");
 			LoginAsGuest("Farm");
 			Do("click OptionButton");
 			Do("click SupportButton");
@@ -308,7 +292,7 @@ namespace Game.Tests
 		public void AGuestLinksHisFarmToFacebookLogsOutAndComesBackWithFacebook()
 		{
 			string id = Seed.FarmPlayer(server, "link-1");
-			Open(server, "link-1", "104");
+			Start(server, "link-1", "104");
 			LoginAsGuest("Farm");
 			Do("click FriendButton");
 			Assert.True(Active("askConnectWithFacebookUI"));
@@ -343,7 +327,7 @@ namespace Game.Tests
 			// The top rank is read from the store when the server starts.
 			using (var second = new ServerProcess(dir))
 			{
-				Open(second, "fb-101", "101", Path.Combine(dir, "friends-101.json"));
+				Start(second, "fb-101", "101", Path.Combine(dir, "friends-101.json"));
 				File.WriteAllText(Path.Combine(dir, "friends-101.json"), "[{\"id\":\"201\",\"name\":\"Ann\"}]");
 				LoginWithFacebook("Farm");
 				Do("click WorldwideButton");
@@ -362,7 +346,7 @@ namespace Game.Tests
 		public void AchievementsUnlockedOnTheClientAreRewardedSavedAndShownAmongTheTwentySeven()
 		{
 			string id = Seed.FarmPlayer(server, "achieve-1", gold: 500);
-			Open(server, "achieve-1");
+			Start(server, "achieve-1");
 			LoginAsGuest("Farm");
 			Do("click OptionButton");
 			Do("click FanPageButton");
@@ -397,7 +381,7 @@ namespace Game.Tests
 			string id = Seed.FarmPlayer(server, "book-1");
 			// Species 1001 and 2005 are on page 1 (slots 0 and 8), 2010 on page 2 (slot 1).
 			server.Set("PBook", id, new List<MyBook> { Book("1001", "1001", "2005", "2010"), Book("1002", "1001") });
-			Open(server, "book-1");
+			Start(server, "book-1");
 			LoginAsGuest("Farm");
 			Do("click BookButton");
 			RunUntil(() => Shows("BookCount: 2 Books"), 10, "books");
@@ -450,7 +434,7 @@ namespace Game.Tests
 		public void MusicAndSoundVolumesAreSavedOnTheDevice()
 		{
 			Seed.FarmPlayer(server, "option-1");
-			Open(server, "option-1");
+			Start(server, "option-1");
 			LoginAsGuest("Farm");
 			Do("click OptionButton");
 			Do("set BGMSlider UISlider.value 0.25");
@@ -462,7 +446,7 @@ namespace Game.Tests
 			Assert.False(Active("optionUI"));
 
 			// The next start of the game on this device (it logs the guest in by itself).
-			Open(server, "option-1");
+			Start(server, "option-1");
 			WaitForScene("Farm");
 			Assert.Equal(0.5f, OptionSetting.Instance.SFXVolumn);
 			Assert.Equal(0.25f, FarmReference.Instance.bgmAudioSource1.volume);
@@ -480,7 +464,7 @@ namespace Game.Tests
 			var box = new MailBoxData();
 			box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
 			server.Set("PMail", id, box);
-			Open(server, "refuse-1");
+			Start(server, "refuse-1");
 			LoginAsGuest("Farm");
 			Do("click MailButton");
 			RunUntil(() => Shows("Body: Hatch it!"), 10, "mail list");
@@ -493,7 +477,7 @@ namespace Game.Tests
 			// A Facebook account that already has a farm can't take a guest's farm.
 			string owner = FacebookPlayer("105");
 			string guest = Seed.FarmPlayer(server, "refuse-2");
-			Open(server, "refuse-2", "105");
+			Start(server, "refuse-2", "105");
 			LoginAsGuest("Farm");
 			Do("click OptionButton");
 			Do("send optionUI OnFacebookConnectButtonClick");
@@ -504,7 +488,7 @@ namespace Game.Tests
 
 			// A friend who plays but has no farm yet can't be visited.
 			FacebookPlayer("106");
-			Open(server, "fb-106", "106", Friends("friends-106", ("401", "Dan", true)));
+			Start(server, "fb-106", "106", Friends("friends-106", ("401", "Dan", true)));
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("FriendName: Dan"), 10, "friend list");

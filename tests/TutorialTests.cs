@@ -94,10 +94,7 @@ namespace Game.Tests
 		public void AFacebookPlayerPlaysFeedsGetsAFriendsEggAndHatchesItThenReachesTheFarm()
 		{
 			Start(server, "tut-fb", "901", friends);
-			RunUntil(() => Active("FacebookButton") && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene("NewGameScene");
+			LoginWithFacebook("NewGameScene");
 			string id = ChooseFirstMonster("F901", "Fluffy");
 			int happiness = Data.monster[0].happiness;
 
