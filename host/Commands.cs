@@ -10,7 +10,7 @@ namespace Host
 	public static class Commands
 	{
 		public const string Help =
-			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
+			"click NAME | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | tap | screen | quit";
 
 		/// <summary>The active object of that name (scene objects before blank placeholders).</summary>
 		public static GameObject Find(string name)
@@ -32,6 +32,7 @@ namespace Host
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+					case "tap": Input.Tap(); break;
 					case "screen": Console.Out.Write(Screen()); break;
 					case "quit": Engine.quitRequested = true; break;
 					default: Console.WriteLine(Help); break;

@@ -50,7 +50,7 @@ public class CenterObjectControl : MonoBehaviour {
 	        	centerPosition = centerObj.transform.localPosition;
 	        	// Depth shrinks as the fighters move apart: a distance of 1 gives -3.5, a distance
 	        	// of 13 gives -3.5 - 12*6.5/12 = -10.
-	        	centerPosition.z = -3.5f - ((distancePlayer-1)*6.5f/12f);
+	        	centerPosition.z = -3.5f - (distancePlayer*6.5f/12f);
 	        	centerObj.transform.localPosition = centerPosition;
         	}
 

@@ -632,6 +632,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 						}
 					}
 				}	
+				StartCoroutine(data.WriteInventoryDataToGameDB());
 			}
 			else
 			{
@@ -665,8 +666,11 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
                     HelperClass.WritePlayerLog("Send Battle Result Response. Lose in round : " + loseInRound, data);
                 }
             }
-            networkView.RPC("sendBattleResultSurvivalResponse", info.sender, battleReward);
-            HelperClass.WritePlayerLog("Send Battle Result Response. Lose in round : " + loseInRound, data);
+            else
+            {
+                networkView.RPC("sendBattleResultSurvivalResponse", info.sender, battleReward);
+                HelperClass.WritePlayerLog("Send Battle Result Response. Lose in round : " + loseInRound, data);
+            }
         }
         else
         {

@@ -528,6 +528,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
                 this.data.inventoryData.food.Add(new StackStorage(foodDataID, 12));
             }
           }
+          this.StartCoroutine(this.data.WriteInventoryDataToGameDB());
         }
         else
         {
@@ -546,6 +547,9 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
     [UnityEngine.RPC]
     private void survivalNextRoundResponse(MonsterData monData, int mode, int playerIndex, int round)
     {
+      // The same round means the player stopped: the server kept the reward of the rounds won, as after a loss.
+      if (round == this.battleRound)
+        this.sendBattleResultResponse(this.battleReward, false);
       this.enemyData = monData;
       this.battleMode = mode;
       this.battleRound = round;

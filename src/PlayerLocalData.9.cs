@@ -521,25 +521,21 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns one AI level per team slot, keeping slot positions. Empty slots get 2, so the
-	/// result's indices line up with enemyBattleTeam even though the enemy queue skips those slots.
+	/// Returns one AI level per enemy, skipping empty team slots as SetEnemyForMission does, so the
+	/// result's indices line up with the enemy queue.
 	/// </summary>
 	private int[] GetEnemyAILevelForMission(string missionID)
 	{
 		MissionData missionData = MissionLocalData.Instance.GetLocalData(missionID);
-		int[] result = new int[missionData.enemyBattleTeam.Length];
+		List<int> result = new List<int>();
 		for (int i = 0; i < missionData.enemyBattleTeam.Length; i++)
 		{
-			if (string.IsNullOrEmpty(missionData.enemyBattleTeam[i]))
+			if (!string.IsNullOrEmpty(missionData.enemyBattleTeam[i]))
 			{
-				result[i] = 2;
-			}
-			else
-			{
-				result[i] = (int)BattleTeamLocalData.Instance.GetLocalData(missionData.enemyBattleTeam[i]).difficultRarity;
+				result.Add((int)BattleTeamLocalData.Instance.GetLocalData(missionData.enemyBattleTeam[i]).difficultRarity);
 			}
 		}
-		return result;
+		return result.ToArray();
 	}
 	
 	public void SendNotice(string noticeText)

@@ -146,13 +146,17 @@ namespace UnityEngine
 
 	public enum KeyCode { None, A, G, X, Z, Escape }
 
-	/// <summary>The device stand-in: the host turns typed commands into key presses; there are no touches.</summary>
+	/// <summary>The device stand-in: the host turns typed commands into key presses and taps (a mouse click); there are no touches.</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+		static bool tapQueued, mouseDown, mouseUp;
 
 		public static bool multiTouchEnabled;
+
+		/// <summary>A tap on the screen: the left mouse button goes down next frame and up the frame after.</summary>
+		public static void Tap() { lock (queued) tapQueued = true; }
 
 		/// <summary>Makes GetKeyUp (and GetKeyDown, GetKey) true for the next frame.</summary>
 		public static void PressKey(KeyCode key) { lock (queued) queued.Add(key); }
@@ -160,7 +164,8 @@ namespace UnityEngine
 		internal static void NextFrame()
 		{
 			up.Clear();
-			lock (queued) { up.UnionWith(queued); queued.Clear(); }
+			mouseUp = mouseDown;
+			lock (queued) { up.UnionWith(queued); queued.Clear(); mouseDown = tapQueued; tapQueued = false; }
 		}
 
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -175,11 +180,11 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
