@@ -175,8 +175,9 @@ public class MonsterBattleControl : MonoBehaviour {
                 BattleManager.Instance.SetNoInput(false);
             }
             
+            // The attack phase belongs to the attacker (SetAttack starts it, AnimateMonsterAttack ends
+            // it): a hurt sequence that starts late, after an arrival animation, must not reopen it.
             if (isBeingDamage && !isAttacking) {
-                BattleManager.Instance.isAtkPhase = true;
                 BattleManager.Instance.SetNoInput(true);
                 yield return StartCoroutine(AnimateMonsterBeingDamage());
                 BattleManager.Instance.SetNoInput(false);

@@ -56,16 +56,19 @@ namespace Game.Tests
 			Run(0.5);
 		}
 
-		/// <summary>Starts the battle from its preview and plays it until it ends, tapping Attack whenever the monster
-		/// can while attack() says so.</summary>
+		/// <summary>Starts the battle from its preview and plays it until it ends, tapping Attack whenever the screen takes
+		/// a tap (no attack running, the input wall down, the enemy landed) while attack() says so.</summary>
 		public static void Fight(Func<bool> attack)
 		{
 			RunUntil(() => Application.loadedLevelName == "Battle" && GameObject.Find("startBattleButton") != null, 30, "battle preview");
 			Do("click startBattleButton");
+			GameObject enemy = null;
+			float arrived = 0;
 			RunUntil(() =>
 			{
 				BattleManager b = BattleManager.Instance;
-				if (b.isAllowBattleInput && !b.isAtkPhase && !b.isEndBattle && attack()) Do("click AttackButton");
+				if (b.obj2 != enemy) { enemy = b.obj2; arrived = Time.time; }
+				if (b.isAllowBattleInput && !b.isAtkPhase && !b.wallInputCollider.enabled && Time.time > arrived + 2.5f && attack()) Do("click AttackButton");
 				return b.isEndBattle;
 			}, 60, "end of battle");
 		}
@@ -116,9 +119,147 @@ namespace Game.Tests
 			id = Login(server, "one-loss", false);
 			OpenMode(0);
 			Do("click BattleOKButton");
-			Fight(() => true);
+			Fight(() => false);
 			Assert.False(BattleManager.Instance.isObj1Win);
 			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void ContinualBattleFightsTheNextOpponentOrKeepsTheReward()
+		{
+			string id = Login(server, "next-win", true);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Assert.Contains("You defeated 1 monster. | Do you want to fight with next opponent?", Screen());
+			BattleManager round1 = BattleManager.Instance;
+			Do("click FightNextYesButton");
+			RunUntil(() => BattleManager.Instance != null && !ReferenceEquals(BattleManager.Instance, round1), 20, "round 2");
+			Assert.Equal(2, PlayerLocalData.Instance.battleRound);
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Assert.Contains("You defeated 2 monsters.", Screen());
+			Do("click FightNextNoButton");
+			RunUntil(() => GameObject.Find("battleRewardPanel") != null, 10, "reward");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 2 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "next-loss", false);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void EndlessSurvivalLoadsEnemiesInFivesAndRewardsByRound()
+		{
+			string id = Login(server, "endless-win", true);
+			OpenMode(3);
+			Do("click BattleOKButton");
+			RunUntil(() => BattleManager.Instance != null, 20, "battle");
+			Assert.Equal(10, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
+			Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 5);
+			Assert.Equal(15, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 5 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "endless-loss", false);
+			OpenMode(3);
+			Do("click BattleOKButton");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		static string Pick(int monster) { return GameObject.Find("mon" + monster).GetComponent<TeamSelectButtonClick>().highlightLabel.text; }
+
+		[Fact]
+		public void TeamBattleTakesExactlyThreeMonsters()
+		{
+			string id = Login(server, "team-win", true, true, true);
+			OpenMode(4);
+			RunUntil(() => GameObject.Find("mon2") != null, 10, "team select");
+			Do("click mon0");
+			Do("click mon1");
+			Do("click startTeamBattle");
+			Run(1);
+			Assert.Null(GameObject.Find("startTeamBattle"));
+			Assert.NotNull(GameObject.Find("startTeamBattleNotReady"));
+			Do("click mon2");
+			Do("click mon1");
+			Do("click mon1");
+			Assert.Equal(new[] { "1", "3", "2" }, new[] { Pick(0), Pick(1), Pick(2) });
+			Do("click startTeamBattle");
+			Fight(() => true);
+			Assert.True(BattleManager.Instance.isObj1Win);
+			Assert.Equal(new[] { 0, 2, 1 }, PlayerLocalData.Instance.playerMonTeamIndex);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("rewardDetailLabel: You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "team-loss", false, false, false);
+			OpenMode(4);
+			RunUntil(() => GameObject.Find("mon2") != null, 10, "team select");
+			Do("click mon0");
+			Do("click mon1");
+			Do("click mon2");
+			Do("click startTeamBattle");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void MissionBattleUnlocksTheNextMissionAndPaysLessOnRepeats()
+		{
+			string id = Login(server, "mission-win", true);
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
+			Assert.Contains("missionNameLabel: First Steps", Screen());
+			Do("click 9998");
+			Fight(() => true);
+			TapResult("battleRewardPanel");
+			Assert.Contains("rewardDetailLabel: You got 500 Silver reward.", Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
+			Assert.Equal(new[] { "0001" }, server.Get<List<string>>("PCompletedMis", id));
+			Assert.Equal(20500, server.Get<int>("PSilver", id));
+
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9997") != null, 10, "missions");
+			Assert.Contains("missionNameLabel: Arena Debut", Screen());
+			Do("click 9998");
+			Fight(() => true);
+			TapResult("battleRewardPanel");
+			Assert.Contains("rewardDetailLabel: You got 100 Silver reward.", Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
+			Assert.Equal(20600, server.Get<int>("PSilver", id));
+			Assert.Equal(20600, Data.silver);
+
+			id = Login(server, "mission-loss", false);
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
+			Do("click 9998");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal("0001", server.Get<string>("PCMisNo", id));
 			Assert.Equal(20000, server.Get<int>("PSilver", id));
 		}
 	}
