@@ -2,7 +2,9 @@
 // own BattleManager/MonsterBattleControl/MonsterAI on the engine clock, the result and reward from the server.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Client;
@@ -34,9 +36,17 @@ namespace Game.Tests
 
 		/// <summary>A farm player with these monsters (strong or weak), logged in on the farm. He owns the 8-bit theme, so
 		/// a lucky drop is gold, not the theme.</summary>
-		public static string Login(ServerProcess server, string device, params bool[] strong)
+		public static string Login(ServerProcess server, string device, params bool[] strong) { return Login(server, device, null, strong); }
+
+		/// <summary>As Login, with the player at this mission (the ones before it done).</summary>
+		public static string Login(ServerProcess server, string device, string mission, params bool[] strong)
 		{
 			string id = Seed.FarmPlayer(server, device, monsters: strong.Select(_ => (MonsterGenus.Mimi, MonsterSpecies.Planus, true)).ToArray());
+			if (mission != null)
+			{
+				server.Set("PCMisNo", id, mission);
+				server.Set("PCompletedMis", id, Enumerable.Range(1, int.Parse(mission) - 1).Select(i => i.ToString("0000")).ToList());
+			}
 			server.Set("PMon", id, server.Get<List<MonsterData>>("PMon", id).Select((m, i) => Train(m, strong[i])).ToList());
 			server.Set("PThemeInv", id, server.Get<List<int>>("PThemeInv", id).Append(33).ToList());
 			Start(server, device);
@@ -58,7 +68,7 @@ namespace Game.Tests
 
 		/// <summary>Starts the battle from its preview and plays it until it ends, tapping Attack whenever the screen takes
 		/// a tap (no attack running, the input wall down, the enemy landed) while attack() says so.</summary>
-		public static void Fight(Func<bool> attack)
+		public static void Fight(Func<bool> attack, Func<bool> until = null)
 		{
 			RunUntil(() => Application.loadedLevelName == "Battle" && GameObject.Find("startBattleButton") != null, 30, "battle preview");
 			Do("click startBattleButton");
@@ -69,12 +79,12 @@ namespace Game.Tests
 				BattleManager b = BattleManager.Instance;
 				if (b.obj2 != enemy) { enemy = b.obj2; arrived = Time.time; }
 				if (b.isAllowBattleInput && !b.isAtkPhase && !b.wallInputCollider.enabled && Time.time > arrived + 2.5f && attack()) Do("click AttackButton");
-				return b.isEndBattle;
+				return until != null ? until() : b.isEndBattle;
 			}, 60, "end of battle");
 		}
 
 		/// <summary>Taps the result away and waits for the panel that shows (or the farm when there is none).</summary>
-		static void TapResult(string panel)
+		public static void TapResult(string panel)
 		{
 			RunUntil(() => GameObject.Find("miniLoadingUI") == null || !BattleManager.Instance.miniLoadingUI.activeSelf, 10, "result");
 			Run(2);
@@ -95,7 +105,7 @@ namespace Game.Tests
 			else Assert.Contains(server.Get<InventoryData>("PInv", id).item, s => s.targetID == reward.targetID);
 		}
 
-		static string Shown(StackStorage reward)
+		public static string Shown(StackStorage reward)
 		{
 			return string.Format("{0:n0} {1} reward.", reward.amount, reward.targetID == "gold" ? "Silver" : reward.targetID == "cash" ? "Gold" : reward.GetItemData().showName);
 		}
@@ -261,6 +271,95 @@ namespace Game.Tests
 			TapResult("Farm");
 			Assert.Equal("0001", server.Get<string>("PCMisNo", id));
 			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void PauseKeepsTheTimeScaleAndGivingUpKeepsTheRoundsWon()
+		{
+			string id = Login(server, "give-up", true);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Do("click FightNextYesButton");
+			RunUntil(() => PlayerLocalData.Instance.battleRound == 2 && GameObject.Find("startBattleButton") != null, 20, "round 2");
+			Do("click startBattleButton");
+			RunUntil(() => BattleManager.Instance.isAllowBattleInput, 10, "fight");
+			Do("send BattleManager OnPauseButtonClick");
+			float paused = Time.time;
+			int frames = 0;
+			RunUntil(() => ++frames > 60, 10);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(paused, Time.time);
+			Do("send pausePanelUI OnResumeButtonClick");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Null(GameObject.Find("pausePanelUI"));
+			Do("send BattleManager OnPauseButtonClick");
+			Do("send BattleManager OnGiveUpButtonClick");
+			Assert.Equal(1f, Time.timeScale);
+			RunUntil(() => BattleManager.Instance.isEndBattle, 10, "give up");
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 1 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+		}
+	}
+
+	/// <summary>A server on a copy of the data with a festival running today and a mission whose team has an empty
+	/// slot before a Rare enemy.</summary>
+	public class EventBattleTests : IClassFixture<EventBattleTests.EventServer>
+	{
+		public class EventServer : IDisposable
+		{
+			public readonly ServerProcess Server;
+
+			public EventServer()
+			{
+				string data = ServerProcess.NewDir();
+				foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+				DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(2);
+				string xml = File.ReadAllText(Path.Combine(data, "FestivalEvent.xml"));
+				foreach (var (tag, value) in new[] { ("StartDay", from.Day), ("StartMonth", from.Month), ("StartYear", from.Year), ("EndDay", to.Day), ("EndMonth", to.Month), ("EndYear", to.Year) })
+					xml = Regex.Replace(xml, "<" + tag + ">\\d+</" + tag + ">", "<" + tag + ">" + value + "</" + tag + ">");
+				File.WriteAllText(Path.Combine(data, "FestivalEvent.xml"), xml);
+				string missions = File.ReadAllText(Path.Combine(data, "MissionLocalData.json"));
+				File.WriteAllText(Path.Combine(data, "MissionLocalData.json"), missions.Replace("\"BT0002\", \"\", \"BT0004\"", "\"BT0002\", \"\", \"BT0005\""));
+				Server = new ServerProcess(dataDir: data);
+			}
+
+			public void Dispose() { Server.Dispose(); }
+		}
+
+		readonly ServerProcess server;
+		public EventBattleTests(EventServer shared) { server = shared.Server; }
+
+		[Fact]
+		public void FestivalSurvivalAddsTheRewardOnce()
+		{
+			string id = BattleTests.Login(server, "festival", true);
+			Assert.True(Data.isNowFestivalEvent);
+			BattleTests.OpenMode(3);
+			Do("click BattleOKButton");
+			BattleTests.Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 1);
+			BattleTests.TapResult(PlayerLocalData.Instance.EventEggRarity != -1 ? "battleRewardEventEggPanel" : "battleRewardPanel");
+			Assert.Equal(server.Get<int>("PSilver", id), Data.silver);
+			Assert.Equal(server.Get<int>("PGold", id), Data.gold);
+			Assert.Equal(server.Get<InventoryData>("PInv", id).item.Sum(s => s.amount), Data.inventoryData.item.Sum(s => s.amount));
+			Assert.NotEqual("null", PlayerLocalData.Instance.battleReward.targetID);
+		}
+
+		[Fact]
+		public void MissionEnemyAfterAnEmptySlotFightsAtItsOwnLevel()
+		{
+			BattleTests.Login(server, "mission-gap", "0003", true);
+			BattleTests.OpenMode(5);
+			RunUntil(() => GameObject.Find("9996") != null, 10, "missions");
+			Do("click 9996");
+			BattleTests.Fight(() => true, () => BattleManager.Instance.obj2.GetComponents<MonsterAI>().Length > 0 && BattleManager.Instance.enemyCurrentQueueIndex == 1);
+			Assert.Equal(Rarity.Rare, BattleManager.Instance.obj2.GetComponents<MonsterAI>().Single().difficultyRarity);
 		}
 	}
 }
