@@ -83,14 +83,17 @@ namespace Game.Tests
 			}, 60, "end of battle");
 		}
 
-		/// <summary>Taps the result away and waits for the panel that shows (or the farm when there is none).</summary>
+		/// <summary>Taps the result away (until the battle takes the tap) and waits for the panel that shows next, or the
+		/// farm when there is none.</summary>
 		public static void TapResult(string panel)
 		{
-			RunUntil(() => GameObject.Find("miniLoadingUI") == null || !BattleManager.Instance.miniLoadingUI.activeSelf, 10, "result");
-			Run(2);
-			Do("tap");
-			if (panel == "Farm") WaitForScene("Farm");
-			else RunUntil(() => GameObject.Find(panel) != null, 10, panel);
+			int frame = 0;
+			RunUntil(() =>
+			{
+				if (++frame % 15 == 0 && !Application.isLoadingLevel) Do("tap");
+				return panel.StartsWith("Farm") ? Application.loadedLevelName == panel : GameObject.Find(panel) != null;
+			}, 20, panel);
+			if (panel.StartsWith("Farm")) WaitForScene(panel);
 		}
 
 		/// <summary>The reward is in the server's store and in the client's data.</summary>
@@ -306,6 +309,74 @@ namespace Game.Tests
 			WaitForScene("Farm");
 			AssertSaved(id, reward, 20000, 500);
 		}
+		/// <summary>A Facebook player with these monsters (made through the game's Facebook login); returns his game id.</summary>
+		string FacebookPlayer(string fbId, Func<MonsterData[]> monsters)
+		{
+			FB.Logout();
+			Start(server, "fb-" + fbId, fbId);
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene("NewGameScene");
+			string id = server.Get<string>("PID", "F" + fbId);
+			List<MonsterData> list = monsters().ToList();
+			uLink.Network.Disconnect();
+			Run(1);
+			server.Set("PMon", id, list);
+			server.Set("PTut", id, 6);
+			server.Set("PMail", id, new MailBoxData());
+			return id;
+		}
+
+		/// <summary>Needs the social area's friend list (FriendButton, FriendVisitOK) and FarmFriend scene (NextMonsterButton,
+		/// infoButton, BattleConfirmOK): remove the Skip once both are merged.</summary>
+		[Fact(Skip = "needs the social area's friend list and FarmFriend scene")]
+		public void AFriendsMonsterIsBattledOnHisFarm()
+		{
+			FacebookPlayer("501", () => new[]
+			{
+				new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, "Nibbles"),
+				new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, "Goliath") { strengthTraining = 3000, magicTraining = 3000, speedTraining = 3000, accuracyTraining = 3000 },
+			});
+			string id = FacebookPlayer("502", () => new[] { Train(new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), true) });
+			string friends = Path.Combine(server.Dir, "friends-502.json");
+			File.WriteAllText(friends, "[{\"id\":\"501\",\"name\":\"Ann\",\"installed\":true}]");
+			FB.Logout();
+			Start(server, "fb-502", "502", friends);
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene("Farm");
+			Do("click FriendButton");
+			UICenterOnChild list = AnimateFriendPanel.Instance.centerOnChild;
+			RunUntil(() => Shows("FriendName: Ann") && list.centeredObject != null && !FarmReference.Instance.allScreenWall.activeSelf, 10, "friend list");
+			if (list.centeredObject.name != "AAnn") Do("click AAnn");
+			RunUntil(() => list.centeredObject.name == "AAnn" && !FarmReference.Instance.allScreenWall.activeSelf, 10, "Ann centred");
+			Do("click AAnn");
+			Do("click FriendVisitOK");
+			WaitForScene("FarmFriend");
+
+			Do("click NextMonsterButton");
+			Run(0.5);
+			Do("click infoButton");
+			Assert.Contains("Do you want Champ to battle with Nibbles?", Screen());
+			Do("click BattleConfirmOK");
+			Fight(() => true);
+			Assert.True(BattleManager.Instance.isObj1Win);
+			Assert.Equal("Nibbles", BattleManager.Instance.obj2Status.monsterName);
+			TapResult("FarmFriend");
+			Assert.Superset(new HashSet<int> { 1, 9 }, new HashSet<int>(server.Get<List<int>>("PAch", id)));
+
+			Do("click NextMonsterButton");
+			Do("click NextMonsterButton");
+			Run(0.5);
+			Do("click infoButton");
+			Assert.Contains("Do you want Champ to battle with Goliath?", Screen());
+			Do("click BattleConfirmOK");
+			Fight(() => false);
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("FarmFriend");
+		}
 	}
 
 	/// <summary>A server on a copy of the data with a festival running today and a mission whose team has an empty
@@ -344,6 +415,7 @@ namespace Game.Tests
 			BattleTests.OpenMode(3);
 			Do("click BattleOKButton");
 			BattleTests.Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 1);
+			RunUntil(() => PlayerLocalData.Instance.isFinishRPC, 10, "result");
 			BattleTests.TapResult(PlayerLocalData.Instance.EventEggRarity != -1 ? "battleRewardEventEggPanel" : "battleRewardPanel");
 			Assert.Equal(server.Get<int>("PSilver", id), Data.silver);
 			Assert.Equal(server.Get<int>("PGold", id), Data.gold);
