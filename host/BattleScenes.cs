@@ -39,7 +39,9 @@ namespace Host
 			battle.playerPreviewSkillSprites = BattleSprites("playerPreviewSkillSprite");
 			battle.enemyPreviewSkillSprite = BattleSprites("enemyPreviewSkillSprite");
 			Obj("EffectReference").AddComponent<EffectReference>();
-			Obj("pausePanelUI").AddComponent<AnimatePausePanel>();
+			GameObject pause = Obj("pausePanelUI");
+			pause.AddComponent<AnimatePausePanel>();
+			Obj("pauseLabel", pause.transform).AddComponent<UILabel>().text = "Paused";
 
 			Obj("startBattleButton", Obj("monsterStatusPanel").transform).AddComponent<StartBattleButtonClick>().gameObject.SetActive(false);
 			GameObject controls = Obj("defaultUIPanel");
