@@ -54,6 +54,25 @@ namespace Host
 		{
 			DataHolders();
 			Data.Holder<MonsterPrefabsLocalData>();
+			MonsterModels();
+		}
+
+		/// <summary>What a monster model prefab holds that the code looks up: its name, a box that taps hit (monsters are on
+		/// layer 9, "RaycastHitLayer"), and the points the camera aims at, attacks hit and emotions rise from.</summary>
+		static void MonsterModels()
+		{
+			LayerMask.SetLayerName(9, "RaycastHitLayer");
+			foreach (MonsterPrefabs prefabs in UnityEngine.Object.FindObjectsOfType<MonsterPrefabs>())
+				foreach (string path in prefabs.data.prefab.prefabResourcePath)
+				{
+					GameObject model = Resources.Load<GameObject>(path);
+					if (model.transform.Find("CamAim") != null) continue;
+					model.name = path.Substring(path.LastIndexOf('/') + 1);
+					BoxCollider box = model.AddComponent<BoxCollider>();
+					box.center = Vector3.up;
+					box.size = new Vector3(2f, 2f, 2f);
+					foreach (string point in new[] { "CamAim", "BodyAttack", "emotion_emit" }) Engine.MakePrefab(Obj(point, model.transform)).transform.localPosition = Vector3.up;
+				}
 		}
 	}
 }

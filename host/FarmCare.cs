@@ -9,8 +9,6 @@ namespace Host
 	{
 		static void FarmCare()
 		{
-			LayerMask.SetLayerName(9, "RaycastHitLayer");
-			MonsterModels();
 			Transform bottom = GameObject.Find("bottomUI").transform, menu = GameObject.Find("mainMenuUI").transform;
 
 			GameObject Child(string name, Transform parent, bool active = true) { GameObject go = Obj(name, parent); go.SetActive(active); return go; }
@@ -200,22 +198,6 @@ namespace Host
 			breeding.eggRarityMat = Enumerable.Range(0, 8).Select(i => new Material((Shader)null)).ToList();
 			Switch("BreedingMenuButton", menu, menu.gameObject, breedingUI);
 			Switch("BreedingCloseButton", breedingUI.transform, breedingUI, menu.gameObject);
-		}
-
-		/// <summary>What a monster model holds besides its art (Resources.Load gives blank placeholders): the points the
-		/// farm looks up by name (CamAim for the camera, BodyAttack, emotion_emit for effects) and a box to tap.</summary>
-		static void MonsterModels()
-		{
-			foreach (MonsterPrefabs prefabs in Object.FindObjectsOfType<MonsterPrefabs>())
-				foreach (string path in prefabs.data.prefab.prefabResourcePath)
-				{
-					GameObject model = Resources.Load<GameObject>(path);
-					if (model.transform.Find("CamAim") != null) continue;
-					model.name = path.Substring(path.LastIndexOf('/') + 1);
-					model.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
-					foreach (string point in new[] { "CamAim", "BodyAttack", "emotion_emit" }) Obj(point, model.transform).transform.localPosition = new Vector3(0f, 0.5f, 0f);
-					Engine.MakePrefab(model);
-				}
 		}
 	}
 }

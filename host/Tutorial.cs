@@ -42,11 +42,8 @@ namespace Host
 		/// eggTrayButton). Tutorial messages go on with a tap anywhere.</summary>
 		static void FarmStart()
 		{
-			LayerMask.SetLayerName(9, "RaycastHitLayer");
 			Camera().AddComponent<CameraScript>();
 			ClientData();
-			foreach (MonsterPrefabs prefabs in Object.FindObjectsOfType<MonsterPrefabs>())
-				foreach (string path in prefabs.data.prefab.prefabResourcePath) MonsterModel(path);
 			GameObject manager = Obj("FarmStartManager");
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmStartManager>();
@@ -63,19 +60,6 @@ namespace Host
 			TutorialEggGenPanel(eggGenUI);
 			TutorialEggTray(eggTrayUI);
 			foreach (GameObject panel in new[] { threeButtons, bottom, menu, eggGenUI, eggTrayUI, Obj("optionUI") }) panel.SetActive(false);
-		}
-
-		/// <summary>What the code needs of a monster's model (a blank Resources stand-in): the camera's aim point "CamAim",
-		/// the body "BodyAttack", and a collider that taps hit. Each is added once.</summary>
-		static void MonsterModel(string path)
-		{
-			GameObject model = Resources.Load<GameObject>(path);
-			foreach (string point in new[] { "CamAim", "BodyAttack" })
-				if (model.transform.Find(point) == null) Engine.MakePrefab(Obj(point, model.transform)).transform.localPosition = Vector3.up;
-			if (model.GetComponents<BoxCollider>().Length > 0) return;
-			BoxCollider box = model.GetComponent<BoxCollider>();
-			box.center = Vector3.up;
-			box.size = new Vector3(2f, 2f, 2f);
 		}
 
 		static GameObject Switch(string name, GameObject parent, GameObject hide, GameObject show)

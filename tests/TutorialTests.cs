@@ -164,9 +164,7 @@ namespace Game.Tests
 			TapUntil(() => Shows("Now, let's hatch some eggs."), "the hatching step");
 		}
 
-		/// <summary>Runs on the Farm's battle panel and the BattleTutorial scene of the battle branch (BattleButton, the
-		/// mode carousel mode0.., BattleOKButton, the preview's startBattleButton).</summary>
-		[Fact(Skip = "needs the battle branch's battle panel and BattleTutorial scene")]
+		[Fact]
 		public void AtStepFiveTheFirstBattleIsTheBattleTutorialWhichSavesStepSix()
 		{
 			string id = Seed.FarmPlayer(server, "tut-battle", tutorialStep: 5);

@@ -1,0 +1,435 @@
+// The battle jobs: from the farm's battle panel into the Battle scene and back, the fight played out by the game's
+// own BattleManager/MonsterBattleControl/MonsterAI on the engine clock, the result and reward from the server.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Client;
+
+namespace Game.Tests
+{
+	public class BattleTests : IClassFixture<BattleTests.SharedServer>
+	{
+		public class SharedServer : IDisposable
+		{
+			public readonly ServerProcess Server = new ServerProcess();
+			public void Dispose() { Server.Dispose(); }
+		}
+
+		readonly ServerProcess server;
+		public BattleTests(SharedServer shared) { server = shared.Server; }
+
+		/// <summary>The server scales a random enemy to the sum of the monster's training points, so strength comes from
+		/// how they are spread. Strong: strength and accuracy, with a negative magic keeping the sum (and its enemies)
+		/// at nothing; it hits for sure and kills in two hits. Weak: only skill, so its enemies are far above its
+		/// defenses, which are below an untrained monster's.</summary>
+		static MonsterData Train(MonsterData m, bool strong)
+		{
+			m.monsterName = strong ? "Champ" : "Pushover";
+			if (strong) { m.strengthTraining = 1000; m.accuracyTraining = 1000; m.magicTraining = -2000; m.skillSet = new[] { 4, 5, -1, -1 }; }
+			else { m.skillTraining = 3000; m.defenseTraining = -15; m.immunityTraining = -15; m.evasionTraining = -15; }
+			return m;
+		}
+
+		/// <summary>A farm player with these monsters (strong or weak), logged in on the farm. He owns the 8-bit theme, so
+		/// a lucky drop is gold, not the theme.</summary>
+		public static string Login(ServerProcess server, string device, params bool[] strong) { return Login(server, device, null, strong); }
+
+		/// <summary>As Login, with the player at this mission (the ones before it done).</summary>
+		public static string Login(ServerProcess server, string device, string mission, params bool[] strong)
+		{
+			string id = Seed.FarmPlayer(server, device, monsters: strong.Select(_ => (MonsterGenus.Mimi, MonsterSpecies.Planus, true)).ToArray());
+			if (mission != null)
+			{
+				server.Set("PCMisNo", id, mission);
+				server.Set("PCompletedMis", id, Enumerable.Range(1, int.Parse(mission) - 1).Select(i => i.ToString("0000")).ToList());
+			}
+			server.Set("PMon", id, server.Get<List<MonsterData>>("PMon", id).Select((m, i) => Train(m, strong[i])).ToList());
+			server.Set("PThemeInv", id, server.Get<List<int>>("PThemeInv", id).Append(33).ToList());
+			Start(server, device);
+			LoginAsGuest("Farm");
+			return id;
+		}
+
+		/// <summary>Opens the farm's battle tab and the mode: a tap centres it, a tap on the centred mode opens it.</summary>
+		public static void OpenMode(int mode)
+		{
+			Do("click BattleButton");
+			RunUntil(() => AnimateBattlePanel.Instance != null && AnimateBattlePanel.Instance.gameObject.activeInHierarchy, 10, "battle panel");
+			Run(1);
+			Do("click mode" + mode);
+			Run(1);
+			Do("click mode" + mode);
+			Run(0.5);
+		}
+
+		/// <summary>Starts the battle from its preview and plays it until it ends, tapping Attack whenever the screen takes
+		/// a tap (no attack running, the input wall down, the enemy landed) while attack() says so.</summary>
+		public static void Fight(Func<bool> attack, Func<bool> until = null)
+		{
+			RunUntil(() => Application.loadedLevelName == "Battle" && GameObject.Find("startBattleButton") != null, 30, "battle preview");
+			Do("click startBattleButton");
+			GameObject enemy = null;
+			float arrived = 0;
+			RunUntil(() =>
+			{
+				BattleManager b = BattleManager.Instance;
+				if (b.obj2 != enemy) { enemy = b.obj2; arrived = Time.time; }
+				if (b.isAllowBattleInput && !b.isAtkPhase && !b.wallInputCollider.enabled && Time.time > arrived + 2.5f && attack()) Do("click AttackButton");
+				return until != null ? until() : b.isEndBattle;
+			}, 60, "end of battle");
+		}
+
+		/// <summary>Taps the result away (until the battle takes the tap) and waits for the panel that shows next, or the
+		/// farm when there is none.</summary>
+		public static void TapResult(string panel)
+		{
+			int frame = 0;
+			RunUntil(() =>
+			{
+				if (++frame % 15 == 0 && !Application.isLoadingLevel) Do("tap");
+				return panel.StartsWith("Farm") ? Application.loadedLevelName == panel : GameObject.Find(panel) != null;
+			}, 20, panel);
+			if (panel.StartsWith("Farm")) WaitForScene(panel);
+		}
+
+		/// <summary>The reward is in the server's store and in the client's data.</summary>
+		void AssertSaved(string id, StackStorage reward, int silver, int gold)
+		{
+			if (reward.targetID == "gold")
+			{
+				Assert.Equal(silver + reward.amount, server.Get<int>("PSilver", id));
+				Assert.Equal(silver + reward.amount, Data.silver);
+			}
+			else if (reward.targetID == "cash") Assert.Equal(gold + reward.amount, server.Get<int>("PGold", id));
+			else Assert.Contains(server.Get<InventoryData>("PInv", id).item, s => s.targetID == reward.targetID);
+		}
+
+		public static string Shown(StackStorage reward)
+		{
+			return string.Format("{0:n0} {1} reward.", reward.amount, reward.targetID == "gold" ? "Silver" : reward.targetID == "cash" ? "Gold" : reward.GetItemData().showName);
+		}
+
+		[Fact]
+		public void OneOnOneBattleRewardsByRemainingHp()
+		{
+			string id = Login(server, "one-win", true);
+			OpenMode(0);
+			Assert.Contains("Do you want Champ to enter the battle?", Screen());
+			Do("click BattleOKButton");
+			Fight(() => true);
+			Assert.True(BattleManager.Instance.isObj1Win);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("rewardDetailLabel: You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "one-loss", false);
+			OpenMode(0);
+			Do("click BattleOKButton");
+			Fight(() => false);
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void ContinualBattleFightsTheNextOpponentOrKeepsTheReward()
+		{
+			string id = Login(server, "next-win", true);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Assert.Contains("You defeated 1 monster. | Do you want to fight with next opponent?", Screen());
+			BattleManager round1 = BattleManager.Instance;
+			Do("click FightNextYesButton");
+			RunUntil(() => BattleManager.Instance != null && !ReferenceEquals(BattleManager.Instance, round1), 20, "round 2");
+			Assert.Equal(2, PlayerLocalData.Instance.battleRound);
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Assert.Contains("You defeated 2 monsters.", Screen());
+			Do("click FightNextNoButton");
+			RunUntil(() => GameObject.Find("battleRewardPanel") != null, 10, "reward");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 2 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "next-loss", false);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void EndlessSurvivalLoadsEnemiesInFivesAndRewardsByRound()
+		{
+			string id = Login(server, "endless-win", true);
+			OpenMode(3);
+			Do("click BattleOKButton");
+			RunUntil(() => BattleManager.Instance != null, 20, "battle");
+			Assert.Equal(10, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
+			Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 5);
+			Assert.Equal(15, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 5 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "endless-loss", false);
+			OpenMode(3);
+			Do("click BattleOKButton");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		static string Pick(int monster) { return GameObject.Find("mon" + monster).GetComponent<TeamSelectButtonClick>().highlightLabel.text; }
+
+		[Fact]
+		public void TeamBattleTakesExactlyThreeMonsters()
+		{
+			string id = Login(server, "team-win", true, true, true);
+			OpenMode(4);
+			RunUntil(() => GameObject.Find("mon2") != null, 10, "team select");
+			Do("click mon0");
+			Do("click mon1");
+			Do("click startTeamBattle");
+			Run(1);
+			Assert.Null(GameObject.Find("startTeamBattle"));
+			Assert.NotNull(GameObject.Find("startTeamBattleNotReady"));
+			Do("click mon2");
+			Do("click mon1");
+			Do("click mon1");
+			Assert.Equal(new[] { "1", "3", "2" }, new[] { Pick(0), Pick(1), Pick(2) });
+			Do("click startTeamBattle");
+			Fight(() => true);
+			Assert.True(BattleManager.Instance.isObj1Win);
+			Assert.Equal(new[] { 0, 2, 1 }, PlayerLocalData.Instance.playerMonTeamIndex);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("rewardDetailLabel: You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+
+			id = Login(server, "team-loss", false, false, false);
+			OpenMode(4);
+			RunUntil(() => GameObject.Find("mon2") != null, 10, "team select");
+			Do("click mon0");
+			Do("click mon1");
+			Do("click mon2");
+			Do("click startTeamBattle");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void MissionBattleUnlocksTheNextMissionAndPaysLessOnRepeats()
+		{
+			string id = Login(server, "mission-win", true);
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
+			Assert.Contains("missionNameLabel: First Steps", Screen());
+			Do("click 9998");
+			Fight(() => true);
+			TapResult("battleRewardPanel");
+			Assert.Contains("rewardDetailLabel: You got 500 Silver reward.", Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
+			Assert.Equal(new[] { "0001" }, server.Get<List<string>>("PCompletedMis", id));
+			Assert.Equal(20500, server.Get<int>("PSilver", id));
+
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9997") != null, 10, "missions");
+			Assert.Contains("missionNameLabel: Arena Debut", Screen());
+			Do("click 9998");
+			Fight(() => true);
+			TapResult("battleRewardPanel");
+			Assert.Contains("rewardDetailLabel: You got 100 Silver reward.", Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
+			Assert.Equal(20600, server.Get<int>("PSilver", id));
+			Assert.Equal(20600, Data.silver);
+
+			id = Login(server, "mission-loss", false);
+			OpenMode(5);
+			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
+			Do("click 9998");
+			Fight(() => false);
+			TapResult("Farm");
+			Assert.Equal("0001", server.Get<string>("PCMisNo", id));
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
+		}
+
+		[Fact]
+		public void PauseKeepsTheTimeScaleAndGivingUpKeepsTheRoundsWon()
+		{
+			string id = Login(server, "give-up", true);
+			OpenMode(1);
+			Do("click BattleOKButton");
+			Fight(() => true);
+			TapResult("fightNextSurvivalPanel");
+			Do("click FightNextYesButton");
+			RunUntil(() => PlayerLocalData.Instance.battleRound == 2 && GameObject.Find("startBattleButton") != null, 20, "round 2");
+			Do("click startBattleButton");
+			RunUntil(() => BattleManager.Instance.isAllowBattleInput, 10, "fight");
+			Do("send BattleManager OnPauseButtonClick");
+			float paused = Time.time;
+			int frames = 0;
+			RunUntil(() => ++frames > 60, 10);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(paused, Time.time);
+			Do("send pausePanelUI OnResumeButtonClick");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Null(GameObject.Find("pausePanelUI"));
+			Do("send BattleManager OnPauseButtonClick");
+			Do("send BattleManager OnGiveUpButtonClick");
+			Assert.Equal(1f, Time.timeScale);
+			RunUntil(() => BattleManager.Instance.isEndBattle, 10, "give up");
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("battleRewardPanel");
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains("You defeated 1 monsters. | You got " + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
+			AssertSaved(id, reward, 20000, 500);
+		}
+		/// <summary>A Facebook player with these monsters (made through the game's Facebook login); returns his game id.</summary>
+		string FacebookPlayer(string fbId, Func<MonsterData[]> monsters)
+		{
+			FB.Logout();
+			Start(server, "fb-" + fbId, fbId);
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene("NewGameScene");
+			string id = server.Get<string>("PID", "F" + fbId);
+			List<MonsterData> list = monsters().ToList();
+			uLink.Network.Disconnect();
+			Run(1);
+			server.Set("PMon", id, list);
+			server.Set("PTut", id, 6);
+			server.Set("PMail", id, new MailBoxData());
+			return id;
+		}
+
+		[Fact]
+		public void AFriendsMonsterIsBattledOnHisFarm()
+		{
+			FacebookPlayer("501", () => new[]
+			{
+				new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, "Nibbles"),
+				new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, "Goliath") { strengthTraining = 3000, magicTraining = 3000, speedTraining = 3000, accuracyTraining = 3000 },
+			});
+			string id = FacebookPlayer("502", () => new[] { Train(new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), true) });
+			string friends = Path.Combine(server.Dir, "friends-502.json");
+			File.WriteAllText(friends, "[{\"id\":\"501\",\"name\":\"Ann\",\"installed\":true}]");
+			FB.Logout();
+			Start(server, "fb-502", "502", friends);
+			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
+			Do("click FacebookButton");
+			WaitForScene("Farm");
+			Do("click FriendButton");
+			UICenterOnChild list = AnimateFriendPanel.Instance.centerOnChild;
+			RunUntil(() => Shows("FriendName: Ann") && list.centeredObject != null && !FarmReference.Instance.allScreenWall.activeSelf, 10, "friend list");
+			if (list.centeredObject.name != "AAnn") Do("click AAnn");
+			RunUntil(() => list.centeredObject.name == "AAnn" && !FarmReference.Instance.allScreenWall.activeSelf, 10, "Ann centred");
+			Do("click AAnn");
+			Do("click FriendVisitOK");
+			WaitForScene("FarmFriend");
+
+			Do("click NextMonsterButton");
+			Run(0.5);
+			Do("click infoButton");
+			Assert.Contains("Do you want Champ to battle with Nibbles?", Screen());
+			Do("click BattleConfirmOK");
+			Fight(() => true);
+			Assert.True(BattleManager.Instance.isObj1Win);
+			Assert.Equal("Nibbles", BattleManager.Instance.obj2Status.monsterName);
+			TapResult("FarmFriend");
+			Assert.Superset(new HashSet<int> { 1, 9 }, new HashSet<int>(server.Get<List<int>>("PAch", id)));
+
+			Do("click NextMonsterButton");
+			Do("click NextMonsterButton");
+			Run(0.5);
+			Do("click infoButton");
+			Assert.Contains("Do you want Champ to battle with Goliath?", Screen());
+			Do("click BattleConfirmOK");
+			Fight(() => false);
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("FarmFriend");
+		}
+	}
+
+	/// <summary>A server on a copy of the data with a festival running today and a mission whose team has an empty
+	/// slot before a Rare enemy.</summary>
+	public class EventBattleTests : IClassFixture<EventBattleTests.EventServer>
+	{
+		public class EventServer : IDisposable
+		{
+			public readonly ServerProcess Server;
+
+			public EventServer()
+			{
+				string data = ServerProcess.NewDir();
+				foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+				DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(2);
+				string xml = File.ReadAllText(Path.Combine(data, "FestivalEvent.xml"));
+				foreach (var (tag, value) in new[] { ("StartDay", from.Day), ("StartMonth", from.Month), ("StartYear", from.Year), ("EndDay", to.Day), ("EndMonth", to.Month), ("EndYear", to.Year) })
+					xml = Regex.Replace(xml, "<" + tag + ">\\d+</" + tag + ">", "<" + tag + ">" + value + "</" + tag + ">");
+				File.WriteAllText(Path.Combine(data, "FestivalEvent.xml"), xml);
+				string missions = File.ReadAllText(Path.Combine(data, "MissionLocalData.json"));
+				File.WriteAllText(Path.Combine(data, "MissionLocalData.json"), missions.Replace("\"BT0002\", \"\", \"BT0004\"", "\"BT0002\", \"\", \"BT0005\""));
+				Server = new ServerProcess(dataDir: data);
+			}
+
+			public void Dispose() { Server.Dispose(); }
+		}
+
+		readonly ServerProcess server;
+		public EventBattleTests(EventServer shared) { server = shared.Server; }
+
+		[Fact]
+		public void FestivalSurvivalAddsTheRewardOnce()
+		{
+			string id = BattleTests.Login(server, "festival", true);
+			Assert.True(Data.isNowFestivalEvent);
+			BattleTests.OpenMode(3);
+			Do("click BattleOKButton");
+			BattleTests.Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 1);
+			RunUntil(() => PlayerLocalData.Instance.isFinishRPC, 10, "result");
+			BattleTests.TapResult(PlayerLocalData.Instance.EventEggRarity != -1 ? "battleRewardEventEggPanel" : "battleRewardPanel");
+			Assert.Equal(server.Get<int>("PSilver", id), Data.silver);
+			Assert.Equal(server.Get<int>("PGold", id), Data.gold);
+			Assert.Equal(server.Get<InventoryData>("PInv", id).item.Sum(s => s.amount), Data.inventoryData.item.Sum(s => s.amount));
+			Assert.NotEqual("null", PlayerLocalData.Instance.battleReward.targetID);
+		}
+
+		[Fact]
+		public void MissionEnemyAfterAnEmptySlotFightsAtItsOwnLevel()
+		{
+			BattleTests.Login(server, "mission-gap", "0003", true);
+			BattleTests.OpenMode(5);
+			RunUntil(() => GameObject.Find("9996") != null, 10, "missions");
+			Do("click 9996");
+			BattleTests.Fight(() => true, () => BattleManager.Instance.obj2.GetComponents<MonsterAI>().Length > 0 && BattleManager.Instance.enemyCurrentQueueIndex == 1);
+			Assert.Equal(Rarity.Rare, BattleManager.Instance.obj2.GetComponents<MonsterAI>().Single().difficultyRarity);
+		}
+	}
+}
