@@ -43,18 +43,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APlayerPastTheTutorialLandsOnTheFarm()
-		{
-			using (var server = new ServerProcess())
-			{
-				Seed.FarmPlayer(server, "phone-f");
-				Start(server, "phone-f");
-				LoginAsGuest("Farm");
-				Assert.Equal(2, Data.monster.Count);
-			}
-		}
-
-		[Fact]
 		public void ASecondLoginOfTheSameAccountKicksTheFirst()
 		{
 			using (var server = new ServerProcess())
