@@ -20,8 +20,8 @@ namespace Host
 				Obj(input).AddComponent<UIInput>();
 			Obj("SendMailItemPopupList").AddComponent<UIPopupList>();
 			Obj("MailTypePopupList").AddComponent<UIPopupList>().items = new List<string> { "Text Mail", "Silver", "Gold", "Food", "Item", "Egg" };
-			Obj("StatusLabel").AddComponent<UILabel>();
-			Obj("QuerryStatusLabel").AddComponent<UILabel>();
+			Label("StatusLabel", null);
+			Label("QuerryStatusLabel", null);
 			admin.AddComponent<AdminScript>();
 			DataHolders();
 		}

@@ -23,13 +23,10 @@ namespace Host
 		{
 			Camera().AddComponent<BattleCamera>().enabled = false;
 			ClientData();
-			GameObject rig = null;
-			Engine.Build(() =>
+			GameObject rig = Prefab("battleCamera", p =>
 			{
-				rig = Obj("battleCamera");
-				rig.AddComponent<CenterObjectControl>();
-				Obj("refObject", rig.transform).AddComponent<RefObject>().enabled = false;
-				Engine.MakePrefab(rig);
+				p.AddComponent<CenterObjectControl>();
+				Obj("refObject", p.transform).AddComponent<RefObject>().enabled = false;
 			});
 			BattleManager battle = Obj("BattleManager").AddComponent<BattleManager>();
 			battle.cameraPrefab = rig;
@@ -40,11 +37,11 @@ namespace Host
 			Obj("EffectReference").AddComponent<EffectReference>();
 			GameObject pause = Obj("pausePanelUI");
 			pause.AddComponent<AnimatePausePanel>();
-			Obj("pauseLabel", pause.transform).AddComponent<UILabel>().text = "Paused";
+			Label("pauseLabel", pause.transform, "Paused");
 
-			Obj("startBattleButton", Obj("monsterStatusPanel").transform).AddComponent<StartBattleButtonClick>().gameObject.SetActive(false);
+			Button<StartBattleButtonClick>("startBattleButton", Obj("monsterStatusPanel").transform).gameObject.SetActive(false);
 			GameObject controls = Obj("defaultUIPanel");
-			Obj("AttackButton", Obj("AttackUI", controls.transform).transform).AddComponent<AttackButtonClick>();
+			Button<AttackButtonClick>("AttackButton", Obj("AttackUI", controls.transform).transform);
 			Obj("MoveUI", controls.transform);
 			Obj("SliderUI", controls.transform);
 			if (tutorial)
@@ -54,14 +51,14 @@ namespace Host
 			BattlePanel("endBattleResultLose", "resultLoseLabel").text = "You lose...";
 			BattlePanel("endBattleResultTimeup", "resultTimeupLabel").text = "Time up";
 			BattlePanel("achievementPanel", "achievementTitle");
-			Obj("RewardOKButton", BattlePanel("battleRewardPanel", "rewardDetailLabel").transform.parent).AddComponent<FightAgainButtonClick>();
+			Button<FightAgainButtonClick>("RewardOKButton", BattlePanel("battleRewardPanel", "rewardDetailLabel").transform.parent);
 			GameObject next = BattlePanel("fightNextSurvivalPanel", "fightNextSurvivalLabel").transform.parent.gameObject;
-			Obj("FightNextYesButton", next.transform).AddComponent<FightNextRoundButtonClick>().isFightNext = true;
-			Obj("FightNextNoButton", next.transform).AddComponent<FightNextRoundButtonClick>();
-			Obj("EventEggOKButton", BattlePanel("battleRewardEventEggPanel", "battleRewardEventEggLabel").transform.parent).AddComponent<FightAgainButtonClick>();
+			Button<FightNextRoundButtonClick>("FightNextYesButton", next.transform).isFightNext = true;
+			Button<FightNextRoundButtonClick>("FightNextNoButton", next.transform);
+			Button<FightAgainButtonClick>("EventEggOKButton", BattlePanel("battleRewardEventEggPanel", "battleRewardEventEggLabel").transform.parent);
 			GameObject again = BattlePanel("multiplayerFightAgainPanel", "multiplayerFightAgainLabel").transform.parent.gameObject;
-			Obj("FightAgainButton", again.transform).AddComponent<FightAgainButtonClick>().isFightAgain = true;
-			Obj("BackToFarmButton", again.transform).AddComponent<FightAgainButtonClick>();
+			Button<FightAgainButtonClick>("FightAgainButton", again.transform).isFightAgain = true;
+			Button<FightAgainButtonClick>("BackToFarmButton", again.transform);
 			BattlePanel("waitForOtherTryAgainPanel", "waitForOtherTryAgainLabel");
 		}
 
@@ -73,10 +70,7 @@ namespace Host
 		/// <summary>A panel that starts hidden, with a label; returns the label.</summary>
 		static UILabel BattlePanel(string name, string label)
 		{
-			GameObject panel = Obj(name);
-			UILabel text = Obj(label, panel.transform).AddComponent<UILabel>();
-			panel.SetActive(false);
-			return text;
+			return Label(label, Hidden(name).transform);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // The client's scenes after the title screen: what each one holds.
-using System;
 using UnityEngine;
 
 namespace Host
@@ -38,16 +37,37 @@ namespace Host
 			manager.AddComponent<FarmManager>();
 			Obj("mainMenuUI");
 			Obj("bottomUI");
-			// The warning popup: its text, and the caption of its button.
-			GameObject warning = Obj("warningUI");
-			warning.SetActive(false);
-			Obj("warningLabel", warning.transform).AddComponent<UILabel>();
-			Obj("warningButtonLabel", Obj("warningButton", warning.transform).transform).AddComponent<UILabel>();
+			WarningPopup();
 			FarmCare();
 			FarmEggs();
 			FarmShop();
 			FarmBattle();
+			AchievementPopup();
 			FarmSocial();
+		}
+
+		/// <summary>The warning popup every area's messages use (FarmReference.warningUI): its text, and its button's caption.</summary>
+		static void WarningPopup()
+		{
+			Hidden("warningUI", null, p =>
+			{
+				Label("warningLabel", p.transform);
+				Label("warningButtonLabel", Obj("warningButton", p.transform).transform);
+			});
+		}
+
+		/// <summary>The popup that announces an achievement or a medal for two seconds: head title, title, reward, the
+		/// achievement's sprite and the medal's type and genus sprites.</summary>
+		static void AchievementPopup()
+		{
+			Hidden("achievementPopupPanel", null, p =>
+			{
+				foreach (string label in new[] { "headPopupTitle", "achievementPopupTitle", "achievementPopupReward" }) Label(label, p.transform);
+				Obj("achievementPopupSprite", Obj("achievementPopupSpriteParent", p.transform).transform).AddComponent<UISprite>();
+				GameObject medal = Obj("medalPopupSpriteParent", p.transform);
+				Obj("medalPopupTypeSprite", medal.transform).AddComponent<UISprite>();
+				Obj("medalPopupGenusSprite", medal.transform).AddComponent<UISprite>();
+			});
 		}
 
 		static void ClientData()

@@ -11,71 +11,62 @@ namespace Host
 		{
 			GameObject panel = Obj("battleUI");
 			AnimateBattlePanel battle = panel.AddComponent<AnimateBattlePanel>();
-			Obj("BattleButton").AddComponent<ChangeUIButtonClick>().showUI = panel;
+			Switch("BattleButton", null, null, panel);
 
 			// The mode carousel: mode0..mode5 (BattleButtonReference.battleMode), a tap centres a mode, a tap on the centred one opens it.
-			GameObject scroll = Obj("battleScroll", panel.transform);
-			scroll.AddComponent<UIScrollView>();
-			GameObject modes = Obj("battleModes", scroll.transform);
-			battle.centerOnChild = modes.AddComponent<UICenterOnChild>();
+			battle.centerOnChild = Carousel("battleScroll", "battleModes", panel.transform, false);
+			Transform modes = battle.centerOnChild.transform;
 			for (int i = 0; i < 6; i++)
 			{
-				GameObject mode = Obj("mode" + i, modes.transform);
+				GameObject mode = Obj("mode" + i, modes);
 				mode.transform.localPosition = new Vector3(200 * i, 0, 0);
 				mode.AddComponent<BattleButtonReference>().battleMode = i;
 				mode.AddComponent<ManageScaleButton>();
 				Obj("modeIcon" + i, mode.transform);
 			}
-			battle.missionMainButton = modes.transform.GetChild(5).gameObject;
+			battle.missionMainButton = modes.GetChild(5).gameObject;
 
-			battle.confirmPanel = Obj("confirmPanel", panel.transform);
-			battle.confirmTextLabel = Obj("confirmTextLabel", battle.confirmPanel.transform).AddComponent<UILabel>();
-			Obj("BattleOKButton", battle.confirmPanel.transform).AddComponent<BattleConfrimButtonClick>().isOKButton = true;
-			Obj("BattleCancelButton", battle.confirmPanel.transform).AddComponent<BattleConfrimButtonClick>();
-			battle.confirmPanel.SetActive(false);
+			battle.confirmPanel = Dialog<BattleConfrimButtonClick>("confirmPanel", panel.transform, out battle.confirmTextLabel, "BattleOKButton", "BattleCancelButton",
+				(b, ok) => b.isOKButton = ok, label: "confirmTextLabel");
 
 			// Team select: a button per farm monster (mon0, mon1...), start (or not ready), and the mission team's OK.
-			battle.teamSelectPanel = Obj("teamSelectPanel", panel.transform);
-			battle.teamButtonGrid = Obj("teamButtonGrid", battle.teamSelectPanel.transform);
-			battle.teamButtonGrid.AddComponent<UIGrid>();
-			battle.startTeamBattle = Obj("startTeamBattle", battle.teamSelectPanel.transform);
-			battle.startTeamBattle.AddComponent<BattleConfrimButtonClick>().isOKButton = true;
-			battle.startTeamBattleNotReady = Obj("startTeamBattleNotReady", battle.teamSelectPanel.transform);
-			battle.startTeamSetForMission = Obj("startTeamSetForMission", battle.teamSelectPanel.transform);
-			battle.startTeamSetForMission.AddComponent<BattleConfrimButtonClick>().isOKButton = true;
-			battle.teamSelectPanel.SetActive(false);
-			Engine.Build(() =>
+			battle.teamSelectPanel = Hidden("teamSelectPanel", panel.transform, p =>
 			{
-				GameObject button = Obj("teamButton");
-				TeamSelectButtonClick team = button.AddComponent<TeamSelectButtonClick>();
-				foreach (string label in new[] { "Name", "Genus Species", "Level", "Age" }) Obj(label, button.transform).AddComponent<UILabel>();
-				Obj("icon sprite", Obj("icon", button.transform).transform).AddComponent<UISprite>();
-				team.highlightParent = Obj("highlight", button.transform);
-				team.highlightLabel = Obj("highlightLabel", team.highlightParent.transform).AddComponent<UILabel>();
-				battle.buttonTeamPrefab = Engine.MakePrefab(button);
+				battle.teamButtonGrid = Obj("teamButtonGrid", p.transform);
+				battle.teamButtonGrid.AddComponent<UIGrid>();
+				battle.startTeamBattle = Button<BattleConfrimButtonClick>("startTeamBattle", p.transform, b => b.isOKButton = true).gameObject;
+				battle.startTeamBattleNotReady = Obj("startTeamBattleNotReady", p.transform);
+				battle.startTeamSetForMission = Button<BattleConfrimButtonClick>("startTeamSetForMission", p.transform, b => b.isOKButton = true).gameObject;
+			});
+			battle.buttonTeamPrefab = Prefab("teamButton", p =>
+			{
+				TeamSelectButtonClick team = p.AddComponent<TeamSelectButtonClick>();
+				foreach (string label in new[] { "Name", "Genus Species", "Level", "Age" }) Label(label, p.transform);
+				Obj("icon sprite", Obj("icon", p.transform).transform).AddComponent<UISprite>();
+				team.highlightParent = Obj("highlight", p.transform);
+				team.highlightLabel = Label("highlightLabel", team.highlightParent.transform);
 			});
 
 			// Mission select: an entry per mission (named 9999 minus its id, as the panel names them) and the team's icons.
-			battle.missionSelectPanel = Obj("missionSelectPanel", panel.transform);
-			battle.missionSelectGrid = Obj("missionSelectGrid", battle.missionSelectPanel.transform);
-			battle.missionSelectGrid.AddComponent<UITable>();
-			battle.missionSelectPanel.SetActive(false);
-			Engine.Build(() =>
+			battle.missionSelectPanel = Hidden("missionSelectPanel", panel.transform, p =>
 			{
-				GameObject button = Obj("missionButton");
-				button.AddComponent<MissionButtonClick>();
-				MissionButtonReference mission = button.AddComponent<MissionButtonReference>();
-				mission.missionNumberLabel = Obj("missionNumberLabel", button.transform).AddComponent<UILabel>();
-				mission.missionNameLabel = Obj("missionNameLabel", button.transform).AddComponent<UILabel>();
-				mission.missionDescriptionLabel = Obj("missionDescriptionLabel", button.transform).AddComponent<UILabel>();
-				mission.firstReward = Obj("firstReward", button.transform);
+				battle.missionSelectGrid = Obj("missionSelectGrid", p.transform);
+				battle.missionSelectGrid.AddComponent<UITable>();
+			});
+			battle.buttonMissionPrefab = Prefab("missionButton", p =>
+			{
+				p.AddComponent<MissionButtonClick>();
+				MissionButtonReference mission = p.AddComponent<MissionButtonReference>();
+				mission.missionNumberLabel = Label("missionNumberLabel", p.transform);
+				mission.missionNameLabel = Label("missionNameLabel", p.transform);
+				mission.missionDescriptionLabel = Label("missionDescriptionLabel", p.transform);
+				mission.firstReward = Obj("firstReward", p.transform);
 				mission.firstRewardSprite = Obj("firstRewardSprite", mission.firstReward.transform).AddComponent<UISprite>();
-				mission.firstRewardLabel = Obj("firstRewardLabel", mission.firstReward.transform).AddComponent<UILabel>();
-				mission.secondReward = Obj("secondReward", button.transform);
+				mission.firstRewardLabel = Label("firstRewardLabel", mission.firstReward.transform);
+				mission.secondReward = Obj("secondReward", p.transform);
 				mission.secondRewardSprite = Obj("secondRewardSprite", mission.secondReward.transform).AddComponent<UISprite>();
-				mission.secondRewardLabel = Obj("secondRewardLabel", mission.secondReward.transform).AddComponent<UILabel>();
-				mission.iconNewObj = Obj("iconNew", button.transform);
-				battle.buttonMissionPrefab = Engine.MakePrefab(button);
+				mission.secondRewardLabel = Label("secondRewardLabel", mission.secondReward.transform);
+				mission.iconNewObj = Obj("iconNew", p.transform);
 			});
 			battle.missionTeamIcon = Enumerable.Range(0, 5).Select(i => Obj("missionTeamIcon" + i, panel.transform).AddComponent<UISprite>()).ToArray();
 			battle.missionTeamBGIcon = Enumerable.Range(0, 5).Select(i => Obj("missionTeamBGIcon" + i, panel.transform).AddComponent<UISprite>()).ToArray();

@@ -1,6 +1,5 @@
 // The farm's care panels and buttons: the monster info (hearts, skill slots), the item panel (food, potions,
 // renaming), the monster panel (status, release, freeze), the training panel, the freezer and the breeding panel.
-using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -11,39 +10,17 @@ namespace Host
 		{
 			Transform bottom = GameObject.Find("bottomUI").transform, menu = GameObject.Find("mainMenuUI").transform;
 
-			GameObject Child(string name, Transform parent, bool active = true) { GameObject go = Obj(name, parent); go.SetActive(active); return go; }
-			UILabel Label(string name, Transform parent) { return Obj(name, parent).AddComponent<UILabel>(); }
-			T Button<T>(string name, Transform parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
-			void Switch(string name, Transform parent, GameObject hide, GameObject show) { var b = Button<ChangeUIButtonClick>(name, parent); b.hideUI = hide; b.showUI = show; }
 			GameObject Hearts(string name, Transform parent) { GameObject g = Obj(name, parent); for (int i = 0; i < 10; i++) Obj("heart" + i, g.transform).AddComponent<UISprite>(); return g; }
-			// A carousel: a scroll view holding a grid whose centred child is the chosen one.
-			Transform Carousel(string grid, Transform parent)
+			// A monster list (monster, freezer and breeding panels): the grid, and the entry prefab with the labels the panels fill by name.
+			GameObject MonsterList<T>(string name, Transform parent, out GameObject entry) where T : Component
 			{
-				GameObject view = Obj(grid.Replace("GridParent", "View"), parent);
-				view.AddComponent<UIPanel>();
-				view.AddComponent<UIScrollView>();
-				GameObject g = Obj(grid, view.transform);
-				g.AddComponent<UIGrid>();
-				g.AddComponent<UICenterOnChild>();
-				return g.transform;
-			}
-			// A monster list entry (monster, freezer and breeding panels): the labels the panels fill by name.
-			GameObject Entry<T>() where T : Component
-			{
-				GameObject e = Obj("monsterButtonPrefab");
-				e.AddComponent<T>();
-				foreach (string n in new[] { "Genus Species", "Name", "Level", "Age" }) Label(n, e.transform);
-				Engine.MakePrefab(e);
-				return e;
-			}
-			// A confirm dialog with its text and its two buttons.
-			GameObject Dialog<T>(string name, Transform parent, out UILabel text, string ok, string cancel, System.Action<T, bool> set) where T : Component
-			{
-				GameObject d = Child(name, parent, false);
-				text = Label(name + "Label", d.transform);
-				set(Button<T>(ok, d.transform), true);
-				set(Button<T>(cancel, d.transform), false);
-				return d;
+				GameObject grid = Obj(name, parent);
+				grid.AddComponent<UIGrid>();
+				entry = Obj("monsterButtonPrefab");
+				entry.AddComponent<T>();
+				foreach (string n in new[] { "Genus Species", "Name", "Level", "Age" }) Label(n, entry.transform);
+				Engine.MakePrefab(entry);
+				return grid;
 			}
 
 			// Monster info: ten hearts and a slot per skill (collider, Background, Selected; a tap sets the skill).
@@ -61,8 +38,8 @@ namespace Host
 			// Item panel, a tab of the bottom bar: its Start fills the carousels from the inventory and closes it.
 			GameObject itemUI = Obj("itemUI");
 			AnimateItemPanel item = itemUI.AddComponent<AnimateItemPanel>();
-			item.foodGridParent = Carousel("foodGridParent", itemUI.transform);
-			item.itemGridParent = Carousel("itemGridParent", itemUI.transform);
+			item.foodGridParent = Carousel("foodView", "foodGridParent", itemUI.transform).transform;
+			item.itemGridParent = Carousel("itemView", "itemGridParent", itemUI.transform).transform;
 			GameObject slot = Obj("itemButtonPrefab");
 			ItemButtonReference slotRef = slot.AddComponent<ItemButtonReference>();
 			slot.AddComponent<ManageScaleButton>();
@@ -70,16 +47,15 @@ namespace Host
 			slotRef.itemNameLabel = Label("itemNameLabel", slot.transform);
 			slotRef.itemAmountLabel = Label("itemAmountLabel", slot.transform);
 			item.itemButtonPrefab = Engine.MakePrefab(slot);
-			item.foodButton = Button<SelectTypeItemButtonClick>("foodButton", itemUI.transform).gameObject;
+			item.foodButton = Button<SelectTypeItemButtonClick>("foodButton", itemUI.transform, b => b.isFood = true).gameObject;
 			item.itemButton = Button<SelectTypeItemButtonClick>("itemButton", itemUI.transform).gameObject;
-			item.foodButton.GetComponent<SelectTypeItemButtonClick>().isFood = true;
 			foreach (var tab in itemUI.GetComponentsInChildren<SelectTypeItemButtonClick>()) tab.isItemUI = true;
 			item.confirmPanel = Dialog<ItemFeedButtonClick>("itemConfirmPanel", itemUI.transform, out item.confirmTextLabel, "ItemOKButton", "ItemCancelButton", (b, ok) => b.isOKButton = ok);
-			item.confirmTrainingEffectPanel = Child("potionReplacePanel", itemUI.transform, false);
+			item.confirmTrainingEffectPanel = Hidden("potionReplacePanel", itemUI.transform);
 			item.confirmTrainingEffectTextLabel = Label("potionReplaceLabel", item.confirmTrainingEffectPanel.transform);
 			item.showInfoBalloonPanel = Obj("itemInfoBalloon", itemUI.transform);
 			item.showInfoBalloonLabel = Label("itemInfoLabel", item.showInfoBalloonPanel.transform);
-			item.namingMonsterParent = Child("renamePanel", itemUI.transform, false);
+			item.namingMonsterParent = Hidden("renamePanel", itemUI.transform);
 			item.namingMonsterInput = Obj("renameInput", item.namingMonsterParent.transform).AddComponent<UIInput>();
 			item.namingMonsterInput.label = Label("renameInputLabel", item.namingMonsterInput.transform);
 			item.confirmNamePanel = Dialog<RenamePoionButtonClick>("renameConfirmPanel", itemUI.transform, out item.confirmNameTextLabel, "RenameOKButton", "RenameCancelButton", (b, ok) => b.isOKButton = ok);
@@ -88,10 +64,10 @@ namespace Host
 			Switch("ItemCloseButton", itemUI.transform, itemUI, bottom.gameObject);
 
 			// Training panel, the other care tab: part-time jobs and paid courses 1..8 (strength .. skill).
-			GameObject trainingUI = Child("trainingUI", null, false);
+			GameObject trainingUI = Hidden("trainingUI");
 			AnimateTrainingPanel training = trainingUI.AddComponent<AnimateTrainingPanel>();
-			training.partTimeGridParent = Carousel("partTimeGridParent", trainingUI.transform);
-			training.extraGridParent = Carousel("extraGridParent", trainingUI.transform);
+			training.partTimeGridParent = Carousel("partTimeView", "partTimeGridParent", trainingUI.transform).transform;
+			training.extraGridParent = Carousel("extraView", "extraGridParent", trainingUI.transform).transform;
 			for (int i = 1; i <= 8; i++)
 				foreach (Transform grid in new[] { training.partTimeGridParent, training.extraGridParent })
 				{
@@ -100,8 +76,7 @@ namespace Host
 					job.AddComponent<ManageScaleButton>();
 					Obj("icon", job.transform);
 				}
-			training.partTimeButton = Button<SelectTypeTrainingButtonClick>("partTimeButton", trainingUI.transform).gameObject;
-			training.partTimeButton.GetComponent<SelectTypeTrainingButtonClick>().isPartTime = true;
+			training.partTimeButton = Button<SelectTypeTrainingButtonClick>("partTimeButton", trainingUI.transform, b => b.isPartTime = true).gameObject;
 			training.extraButton = Button<SelectTypeTrainingButtonClick>("extraButton", trainingUI.transform).gameObject;
 			training.confirmPartTimePanel = Dialog<TrainingConfirmButtonClick>("jobConfirmPanel", trainingUI.transform, out training.confirmPartTimeMsgLabel, "JobOKButton", "JobCancelButton", (b, ok) => { b.isOKButton = ok; b.isPartTime = true; });
 			training.trainingAmountSlider = Obj("trainingAmountSlider", training.confirmPartTimePanel.transform).AddComponent<UISlider>();
@@ -113,14 +88,14 @@ namespace Host
 			training.successRatioExtraLabel = Label("courseSuccessLabel", training.confirmExtraPanel.transform);
 			// The result: the screens shown during and after training, the result button, the stat popup and rewards.
 			training.uiRootTraining = Obj("trainingRoot", trainingUI.transform).transform;
-			Child("trainingScreen", training.uiRootTraining, false);
+			Hidden("trainingScreen", training.uiRootTraining);
 			training.uiRootTrainingResult = Obj("trainingResultRoot", trainingUI.transform).transform;
-			Button<ResultTrainingButtonClick>("ResultButton", Child("trainingResultScreen", training.uiRootTrainingResult, false).transform);
-			training.resultTrainSuccessPanel = Child("trainingSucceeded", training.uiRootTrainingResult, false);
-			Label("trainingSucceededLabel", training.resultTrainSuccessPanel.transform).text = "Succeeded!";
-			training.resultTrainFailPanel = Child("trainingFailed", training.uiRootTrainingResult, false);
-			Label("trainingFailedLabel", training.resultTrainFailPanel.transform).text = "Failed...";
-			training.statusParent = Child("trainingStats", training.uiRootTrainingResult, false);
+			Button<ResultTrainingButtonClick>("ResultButton", Hidden("trainingResultScreen", training.uiRootTrainingResult).transform);
+			training.resultTrainSuccessPanel = Hidden("trainingSucceeded", training.uiRootTrainingResult);
+			Label("trainingSucceededLabel", training.resultTrainSuccessPanel.transform, "Succeeded!");
+			training.resultTrainFailPanel = Hidden("trainingFailed", training.uiRootTrainingResult);
+			Label("trainingFailedLabel", training.resultTrainFailPanel.transform, "Failed...");
+			training.statusParent = Hidden("trainingStats", training.uiRootTrainingResult);
 			Transform stats = training.statusParent.transform;
 			training.strengthLabel = Label("resultStrength", stats);
 			training.magicLabel = Label("resultMagic", stats);
@@ -131,19 +106,17 @@ namespace Host
 			training.evasionLabel = Label("resultEvasion", stats);
 			training.skillLabel = Label("resultSkill", stats);
 			training.additionValueLabel = Label("resultGain", stats);
-			training.rewardPanel = Child("trainingReward", training.uiRootTrainingResult, false);
+			training.rewardPanel = Hidden("trainingReward", training.uiRootTrainingResult);
 			training.rewardValue = Label("rewardSilver", training.rewardPanel.transform);
-			training.skillRewardPanel = Child("trainingSkillReward", training.uiRootTrainingResult, false);
+			training.skillRewardPanel = Hidden("trainingSkillReward", training.uiRootTrainingResult);
 			training.skillRewardNameLabel = Label("rewardSkill", training.skillRewardPanel.transform);
 			Switch("TrainingTabButton", bottom, bottom.gameObject, trainingUI);
 			Switch("TrainingCloseButton", trainingUI.transform, trainingUI, bottom.gameObject);
 
 			// Monster panel (main menu): the list, status, release, freeze, and the way to the freezer.
-			GameObject monsterUI = Child("monsterUI", null, false);
+			GameObject monsterUI = Hidden("monsterUI");
 			AnimateMonsterPanel monsters = monsterUI.AddComponent<AnimateMonsterPanel>();
-			monsters.buttonGrid = Obj("monsterGrid", monsterUI.transform);
-			monsters.buttonGrid.AddComponent<UIGrid>();
-			monsters.buttonPrefab = Entry<SelectMonsterButtonClick>();
+			monsters.buttonGrid = MonsterList<SelectMonsterButtonClick>("monsterGrid", monsterUI.transform, out monsters.buttonPrefab);
 			monsters.heartGroup = Hearts("monsterHearts", monsterUI.transform);
 			monsters.statusButton = Button<MonsterUIActiveButtonClick>("StatusButton", monsterUI.transform).gameObject;
 			Obj("Background", monsters.statusButton.transform).AddComponent<UISprite>();
@@ -151,8 +124,7 @@ namespace Host
 			Label("ChangeLabel", monsters.statusButton.transform);
 			Button<MonsterReleaseButtonClick>("ReleaseButton", monsterUI.transform);
 			monsters.confirmPanel = Dialog<ReleaseConfirmButtonClick>("releaseConfirmPanel", monsterUI.transform, out monsters.confirmTextLabel, "ReleaseOKButton", "ReleaseCancelButton", (b, ok) => b.isOKButton = ok);
-			monsters.freezeButton = Button<FreezeMeltButtonClick>("FreezeButton", monsterUI.transform).gameObject;
-			monsters.freezeButton.GetComponent<FreezeMeltButtonClick>().isFreezeButton = true;
+			monsters.freezeButton = Button<FreezeMeltButtonClick>("FreezeButton", monsterUI.transform, b => b.isFreezeButton = true).gameObject;
 			monsters.confirmFreezeMonsterPanel = Dialog<FreezerConfirmButtonClick>("freezeConfirmPanel", monsterUI.transform, out monsters.confirmFreezeMonsterLabel, "FreezeOKButton", "FreezeCancelButton", (b, ok) => { b.IsFreezeMonsterButton = ok; b.IsCancelButton = !ok; });
 			Button<FreezerRoomButton>("FreezerRoomButton", monsterUI.transform).isInMonsterUI = true;
 			monsters.confirmBuyRoomPanel = Dialog<BuyFreezerRoomConfirmButtonClick>("buyRoomConfirmPanel", monsterUI.transform, out monsters.confirmBuyRoomLabel, "BuyRoomOKButton", "BuyRoomCancelButton", (b, ok) => b.isOKButton = ok);
@@ -160,11 +132,9 @@ namespace Host
 			Switch("MonsterCloseButton", monsterUI.transform, monsterUI, menu.gameObject);
 
 			// Freezer (from the monster panel): ten frozen monsters a room, melt, release, rooms to buy.
-			GameObject freezerUI = Child("freezerUI", null, false);
+			GameObject freezerUI = Hidden("freezerUI");
 			AnimateFreezingPanel freezer = freezerUI.AddComponent<AnimateFreezingPanel>();
-			freezer.buttonGrid = Obj("freezerGrid", freezerUI.transform);
-			freezer.buttonGrid.AddComponent<UIGrid>();
-			freezer.buttonPrefab = Entry<SelectMonInFreezerButtonClick>();
+			freezer.buttonGrid = MonsterList<SelectMonInFreezerButtonClick>("freezerGrid", freezerUI.transform, out freezer.buttonPrefab);
 			freezer.heartGroup = Hearts("freezerHearts", freezerUI.transform);
 			freezer.roomNumberLabel = Label("roomNumberLabel", freezerUI.transform);
 			Button<FreezeMeltButtonClick>("MeltButton", freezerUI.transform);
@@ -177,11 +147,9 @@ namespace Host
 			Button<FreezerRoomButton>("FreezerCloseButton", freezerUI.transform);
 
 			// Breeding panel (main menu): pick a male and a female, the four possible offspring, breed.
-			GameObject breedingUI = Child("breedingUI", null, false);
+			GameObject breedingUI = Hidden("breedingUI");
 			AnimateBreedingPanel breeding = breedingUI.AddComponent<AnimateBreedingPanel>();
-			breeding.buttonGrid = Obj("breedingGrid", breedingUI.transform);
-			breeding.buttonGrid.AddComponent<UIGrid>();
-			breeding.buttonPrefab = Entry<SelectMonsterBreedingButtonClick>();
+			breeding.buttonGrid = MonsterList<SelectMonsterBreedingButtonClick>("breedingGrid", breedingUI.transform, out breeding.buttonPrefab);
 			for (int i = 0; i < 4; i++)
 			{
 				Transform preview = (breeding.previewMonster[i] = Obj("offspring" + i, breedingUI.transform)).transform;
@@ -195,7 +163,7 @@ namespace Host
 			breeding.confirmPanel = Dialog<BreedingConfrimButtonClick>("breedConfirmPanel", breedingUI.transform, out breeding.confirmTextLabel, "BreedOKButton", "BreedCancelButton", (b, ok) => b.isOKButton = ok);
 			breeding.visitEggTrayPanel = Dialog<BreedingConfrimButtonClick>("trayFullPanel", breedingUI.transform, out UILabel trayFull, "TrayFullOKButton", "VisitTrayButton", (b, ok) => { b.isOKButton = ok; b.isVisitEggTrayButton = true; });
 			trayFull.text = "Your Egg Tray is full now. Do you want to visit it?";
-			breeding.eggRarityMat = Enumerable.Range(0, 8).Select(i => new Material((Shader)null)).ToList();
+			breeding.eggRarityMat = RarityMaterials();
 			Switch("BreedingMenuButton", menu, menu.gameObject, breedingUI);
 			Switch("BreedingCloseButton", breedingUI.transform, breedingUI, menu.gameObject);
 		}

@@ -16,28 +16,13 @@ namespace Host
 			GashaPanel(menu);
 		}
 
-		/// <summary>A panel a player opens: inactive, with the main menu's button that opens it (ChangeUIButtonClick).</summary>
-		static GameObject EggPanel(string name, Transform menu, string button, bool fbOnly = false)
+		/// <summary>A panel a player opens: hidden, with the main menu's button that opens it.</summary>
+		static GameObject EggPanel(string name, Transform menu, string button, bool facebookOnly = false)
 		{
-			GameObject panel = Obj(name);
-			panel.SetActive(false);
-			ChangeUIButtonClick open = Obj(button, menu).AddComponent<ChangeUIButtonClick>();
-			open.hideUI = menu.gameObject;
-			open.showUI = panel;
-			open.isNotChangeWhenGuest = fbOnly;
+			GameObject panel = Hidden(name);
+			Switch(button, menu, menu.gameObject, panel, facebookOnly);
 			return panel;
 		}
-
-		static GameObject EggHidden(string name, Transform parent)
-		{
-			GameObject go = Obj(name, parent);
-			go.SetActive(false);
-			return go;
-		}
-
-		static UILabel EggLabel(string name, Transform parent) { return Obj(name, parent).AddComponent<UILabel>(); }
-
-		static T EggButton<T>(string name, Transform parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
 
 		/// <summary>A box the drag's raycast hits (NGUI's drag scripts raycast from the egg along z).</summary>
 		static GameObject EggDropTarget(string name, float x, float y)
@@ -77,26 +62,26 @@ namespace Host
 				Obj("banner", slot.transform).AddComponent<UISprite>();
 			}
 			m.eggObjPrefab = EggPrefab();
-			m.eggMat = new List<Material>(new Material[8]);
-			m.hatchButtonClick = EggButton<HatchButtonClick>("HatchButton", t);
-			EggButton<EggEnergyRefilButtonClick>("EggEnergyRefilButton", t);
-			EggButton<ArrowInTrayButtonClick>("TrayLeftButton", t).isLeftButton = true;
-			EggButton<ArrowInTrayButtonClick>("TrayRightButton", t);
-			m.trayNumberLabel = EggLabel("TrayNumberLabel", t);
-			m.reChargeTimeLabel = EggLabel("RechargeTimeLabel", t);
+			m.eggMat = RarityMaterials();
+			m.hatchButtonClick = Button<HatchButtonClick>("HatchButton", t);
+			Button<EggEnergyRefilButtonClick>("EggEnergyRefilButton", t);
+			Button<ArrowInTrayButtonClick>("TrayLeftButton", t).isLeftButton = true;
+			Button<ArrowInTrayButtonClick>("TrayRightButton", t);
+			m.trayNumberLabel = Label("TrayNumberLabel", t);
+			m.reChargeTimeLabel = Label("RechargeTimeLabel", t);
 
-			m.confirmRechargePanel = EggHidden("RechargePanel", t);
-			EnergyRefilConfirmButtonClick ok = EggButton<EnergyRefilConfirmButtonClick>("RechargeOKButton", m.confirmRechargePanel.transform);
+			m.confirmRechargePanel = Hidden("RechargePanel", t);
+			EnergyRefilConfirmButtonClick ok = Button<EnergyRefilConfirmButtonClick>("RechargeOKButton", m.confirmRechargePanel.transform);
 			ok.isOKButton = ok.isEnergyRefilButton = true;
-			m.confirmRechargeCantWaitPanel = EggHidden("RechargeCantWaitPanel", t);
-			EggButton<EnergyRefilConfirmButtonClick>("CantWaitRefillButton", m.confirmRechargeCantWaitPanel.transform).isEnergyRefilCantWaitButton = true;
-			m.removeEggConfirmPanel = EggHidden("RemoveEggPanel", t);
-			ok = EggButton<EnergyRefilConfirmButtonClick>("RemoveEggOKButton", m.removeEggConfirmPanel.transform);
+			m.confirmRechargeCantWaitPanel = Hidden("RechargeCantWaitPanel", t);
+			Button<EnergyRefilConfirmButtonClick>("CantWaitRefillButton", m.confirmRechargeCantWaitPanel.transform).isEnergyRefilCantWaitButton = true;
+			m.removeEggConfirmPanel = Hidden("RemoveEggPanel", t);
+			ok = Button<EnergyRefilConfirmButtonClick>("RemoveEggOKButton", m.removeEggConfirmPanel.transform);
 			ok.isOKButton = ok.isRemoveEggButton = true;
-			EggButton<EnergyRefilConfirmButtonClick>("RemoveEggCancelButton", m.removeEggConfirmPanel.transform).isRemoveEggButton = true;
-			m.confirmBuyTrayPanel = EggHidden("BuyTrayPanel", t);
-			m.confirmBuyTrayLabel = EggLabel("BuyTrayLabel", m.confirmBuyTrayPanel.transform);
-			ok = EggButton<EnergyRefilConfirmButtonClick>("BuyTrayOKButton", m.confirmBuyTrayPanel.transform);
+			Button<EnergyRefilConfirmButtonClick>("RemoveEggCancelButton", m.removeEggConfirmPanel.transform).isRemoveEggButton = true;
+			m.confirmBuyTrayPanel = Hidden("BuyTrayPanel", t);
+			m.confirmBuyTrayLabel = Label("BuyTrayLabel", m.confirmBuyTrayPanel.transform);
+			ok = Button<EnergyRefilConfirmButtonClick>("BuyTrayOKButton", m.confirmBuyTrayPanel.transform);
 			ok.isOKButton = ok.isBuyTrayButton = true;
 			EggHatching(m, t, "Tray");
 		}
@@ -105,19 +90,19 @@ namespace Host
 		/// input (its parent opens when the show ends) with its confirm and error panels.</summary>
 		static void EggHatching(dynamic panel, Transform parent, string prefix)
 		{
-			GameObject show = EggHidden(prefix + "HatchShow", parent);
+			GameObject show = Hidden(prefix + "HatchShow", parent);
 			panel.eggHatchParent = show;
-			panel.genusHatchLabel = EggLabel(prefix + "GenusLabel", show.transform);
-			panel.speciesHatchLabel = EggLabel(prefix + "SpeciesLabel", show.transform);
-			panel.shareButton = EggHidden(prefix + "ShareButton", show.transform);
-			Transform naming = EggHidden(prefix + "Naming", show.transform).transform;
+			panel.genusHatchLabel = Label(prefix + "GenusLabel", show.transform);
+			panel.speciesHatchLabel = Label(prefix + "SpeciesLabel", show.transform);
+			panel.shareButton = Hidden(prefix + "ShareButton", show.transform);
+			Transform naming = Hidden(prefix + "Naming", show.transform).transform;
 			panel.inputNameUIPanel = Obj(prefix + "NameInput", naming);
 			((GameObject)panel.inputNameUIPanel).AddComponent<UIInput>();
-			panel.confirmNamePanel = EggHidden(prefix + "NameConfirm", naming);
-			panel.confirmNameLabel = EggLabel(prefix + "NameConfirmLabel", ((GameObject)panel.confirmNamePanel).transform);
-			EggButton<NamingMonsterConfirmButtonClick>(prefix + "NameOKButton", ((GameObject)panel.confirmNamePanel).transform).isOKButton = true;
-			panel.errorNamePanel = EggHidden(prefix + "NameError", naming);
-			EggButton<NamingMonsterConfirmButtonClick>(prefix + "NameErrorOKButton", ((GameObject)panel.errorNamePanel).transform).isNamingError = true;
+			panel.confirmNamePanel = Hidden(prefix + "NameConfirm", naming);
+			panel.confirmNameLabel = Label(prefix + "NameConfirmLabel", ((GameObject)panel.confirmNamePanel).transform);
+			Button<NamingMonsterConfirmButtonClick>(prefix + "NameOKButton", ((GameObject)panel.confirmNamePanel).transform).isOKButton = true;
+			panel.errorNamePanel = Hidden(prefix + "NameError", naming);
+			Button<NamingMonsterConfirmButtonClick>(prefix + "NameErrorOKButton", ((GameObject)panel.errorNamePanel).transform).isNamingError = true;
 		}
 
 		/// <summary>The egg model a tray slot holds: its idle-rotation child and its art are placeholders.</summary>
@@ -135,22 +120,17 @@ namespace Host
 			GameObject gen = EggPanel("eggGenUI", menu, "EggGenButton", true);
 			Transform t = gen.transform;
 			AnimateEggGenPanel p = gen.AddComponent<AnimateEggGenPanel>();
-			GameObject view = Obj("FriendScrollView", t);
-			view.AddComponent<UIPanel>();
-			view.AddComponent<UIScrollView>();
-			p.centerOnChild = Obj("FriendGrid", view.transform).AddComponent<UICenterOnChild>();
+			p.centerOnChild = Carousel("FriendScrollView", "FriendGrid", t, false);
 			p.buttonPrefabs = EggFriendButtonPrefab();
-			p.eggRarityMat = new List<Material>(new Material[8]);
-			p.confirmPanel = EggHidden("EggGenConfirmPanel", t);
-			p.confirmTextLabel = EggLabel("EggGenConfirmLabel", p.confirmPanel.transform);
-			EggButton<EggGenConfirmButtonClick>("EggGenOKButton", p.confirmPanel.transform).isOKButton = true;
-			EggButton<EggGenConfirmButtonClick>("EggGenCancelButton", p.confirmPanel.transform);
-			p.askVisitEggTrayPanel = EggHidden("EggGenFullTrayPanel", t);
-			EggButton<EggGenConfirmButtonClick>("EggGenVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
-			p.askHatchPanel = EggHidden("AskHatchPanel", t);
-			EggGenConfirmButtonClick ok = EggButton<EggGenConfirmButtonClick>("HatchNowButton", p.askHatchPanel.transform);
+			p.eggRarityMat = RarityMaterials();
+			p.confirmPanel = Confirm<EggGenConfirmButtonClick>("EggGen", t, b => b.isOKButton = true);
+			p.confirmTextLabel = Label("EggGenConfirmLabel", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = Hidden("EggGenFullTrayPanel", t);
+			Button<EggGenConfirmButtonClick>("EggGenVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askHatchPanel = Hidden("AskHatchPanel", t);
+			EggGenConfirmButtonClick ok = Button<EggGenConfirmButtonClick>("HatchNowButton", p.askHatchPanel.transform);
 			ok.isOKButton = ok.isAskHatchButton = true;
-			EggButton<EggGenConfirmButtonClick>("HatchLaterButton", p.askHatchPanel.transform).isAskHatchButton = true;
+			Button<EggGenConfirmButtonClick>("HatchLaterButton", p.askHatchPanel.transform).isAskHatchButton = true;
 			EggHatching(p, t, "Gen");
 		}
 
@@ -160,7 +140,7 @@ namespace Host
 			var button = new GameObject("FriendEggButton");
 			Obj("Look", button.transform);
 			EggGenButtonReference r = button.AddComponent<EggGenButtonReference>();
-			r.label = EggLabel("Name", button.transform);
+			r.label = Label("Name", button.transform);
 			r.sprite = Obj("Picture", button.transform);
 			button.AddComponent<ManageScaleFacebookButton>();
 			return Engine.MakePrefab(button);
@@ -173,17 +153,15 @@ namespace Host
 			GameObject gasha = EggPanel("gashaUI", menu, "GashaButton");
 			Transform t = gasha.transform;
 			AnimateGashaPanel p = gasha.AddComponent<AnimateGashaPanel>();
-			p.confirmPanel = EggHidden("GashaConfirmPanel", t);
-			p.confirmTextLabel = EggLabel("GashaConfirmLabel", p.confirmPanel.transform);
-			EggButton<GashaConfirmButtonClick>("GashaOKButton", p.confirmPanel.transform).isOkButton = true;
-			EggButton<GashaConfirmButtonClick>("GashaCancelButton", p.confirmPanel.transform);
-			p.askVisitEggTrayPanel = EggHidden("GashaFullTrayPanel", t);
-			EggButton<BackGashaButtonClick>("GashaVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
-			p.askVisitGetCoinPanel = EggHidden("GashaNoGoldPanel", t);
-			EggButton<BackGashaButtonClick>("GashaGetGoldButton", p.askVisitGetCoinPanel.transform).isAskVisitGetGoldButton = true;
-			EggButton<BackGashaButtonClick>("GashaBackButton", t).isBackButton = true;
+			p.confirmPanel = Confirm<GashaConfirmButtonClick>("Gasha", t, b => b.isOkButton = true);
+			p.confirmTextLabel = Label("GashaConfirmLabel", p.confirmPanel.transform);
+			p.askVisitEggTrayPanel = Hidden("GashaFullTrayPanel", t);
+			Button<BackGashaButtonClick>("GashaVisitTrayButton", p.askVisitEggTrayPanel.transform).isAskVisitEggTrayButton = true;
+			p.askVisitGetCoinPanel = Hidden("GashaNoGoldPanel", t);
+			Button<BackGashaButtonClick>("GashaGetGoldButton", p.askVisitGetCoinPanel.transform).isAskVisitGetGoldButton = true;
+			Button<BackGashaButtonClick>("GashaBackButton", t).isBackButton = true;
 			p.freeWithCouponObj = Obj("GashaCouponBadge", t);
-			p.freeWithCouponAmount = EggLabel("GashaCouponLabel", p.freeWithCouponObj.transform);
+			p.freeWithCouponAmount = Label("GashaCouponLabel", p.freeWithCouponObj.transform);
 			p.eventGashaTab = Obj("FestivalGashaTab", t);
 			p.gashaAnim = new List<Animation>(new Animation[3]);
 			p.gashaAnimObj = new List<GameObject>();
@@ -193,7 +171,7 @@ namespace Host
 				p.gashaAnimObj.Add(Engine.MakePrefab(new GameObject("GashaShow" + amount) { isPlaceholder = true }));
 				for (int mode = 0; mode < 3; mode++)
 				{
-					GashaSpinButtonClick spin = EggButton<GashaSpinButtonClick>("Gasha" + modes[mode] + amount, mode == 2 ? p.eventGashaTab.transform : t);
+					GashaSpinButtonClick spin = Button<GashaSpinButtonClick>("Gasha" + modes[mode] + amount, mode == 2 ? p.eventGashaTab.transform : t);
 					spin.gashaMode = mode;
 					spin.spinAmount = amount;
 				}

@@ -15,23 +15,9 @@ namespace Host
 			{
 				GameObject panel = Obj(name);
 				panel.SetActive(shown);
-				ChangeUIButtonClick open = Obj(name.Replace("UI", "MenuButton"), menu.transform).AddComponent<ChangeUIButtonClick>();
-				open.hideUI = menu;
-				open.showUI = panel;
-				ChangeUIButtonClick back = Obj(name.Replace("UI", "BackButton"), panel.transform).AddComponent<ChangeUIButtonClick>();
-				back.hideUI = panel;
-				back.showUI = menu;
+				Switch(name.Replace("UI", "MenuButton"), menu.transform, menu, panel);
+				Switch(name.Replace("UI", "BackButton"), panel.transform, panel, menu);
 				return panel.AddComponent<T>();
-			}
-			// A carousel: a scroll view holding the grid that lays out and centres the slots.
-			Transform Carousel(string grid, Transform parent)
-			{
-				GameObject view = Obj(grid.Replace("Parent", "View"), parent);
-				view.AddComponent<UIScrollView>();
-				GameObject slots = Obj(grid, view.transform);
-				slots.AddComponent<UIGrid>();
-				slots.AddComponent<UICenterOnChild>();
-				return slots.transform;
 			}
 			// A slot prefab: its reference (sprites and labels blank children of each slot) and the tap script.
 			GameObject Slot<T>(string name) where T : Component
@@ -41,35 +27,19 @@ namespace Host
 				slot.AddComponent<ManageScaleButton>();
 				return slot;
 			}
-			// A pop-up (or button group), closed, with an OK and a cancel button.
-			GameObject Confirm<T>(string name, Transform parent, System.Action<T> ok) where T : Component
-			{
-				GameObject panel = Obj(name + "ConfirmPanel", parent);
-				panel.SetActive(false);
-				ok(Obj(name + "OKButton", panel.transform).AddComponent<T>());
-				Obj(name + "CancelButton", panel.transform).AddComponent<T>();
-				return panel;
-			}
-			UILabel Label(string name, Transform parent) { return Obj(name, parent).AddComponent<UILabel>(); }
-			GameObject Button<T>(string name, Transform parent, System.Action<T> set) where T : Component
-			{
-				GameObject button = Obj(name, parent);
-				set(button.AddComponent<T>());
-				return button;
-			}
 
 			// Item shop: starts shown, its Start fills the carousels and closes it. Food or potions, buy or sell.
 			AnimateShopPanel shop = Panel<AnimateShopPanel>("shopUI", true);
 			Transform s = shop.transform;
-			shop.shopFoodGirdParent = Carousel("shopFoodGirdParent", s);
-			shop.shopItemGirdParent = Carousel("shopItemGirdParent", s);
-			shop.shopFoodPlayerGridParent = Carousel("shopFoodPlayerGridParent", s);
-			shop.shopItemPlayerGridParent = Carousel("shopItemPlayerGridParent", s);
+			shop.shopFoodGirdParent = Carousel("shopFoodGirdView", "shopFoodGirdParent", s).transform;
+			shop.shopItemGirdParent = Carousel("shopItemGirdView", "shopItemGirdParent", s).transform;
+			shop.shopFoodPlayerGridParent = Carousel("shopFoodPlayerGridView", "shopFoodPlayerGridParent", s).transform;
+			shop.shopItemPlayerGridParent = Carousel("shopItemPlayerGridView", "shopItemPlayerGridParent", s).transform;
 			shop.itemButtonPrefab = Slot<ItemButtonReference>("shopItemButtonPrefab");
-			shop.shopFoodButton = Button<SelectTypeItemButtonClick>("shopFoodButton", s, b => b.isFood = true);
-			shop.shopItemButton = Button<SelectTypeItemButtonClick>("shopItemButton", s, b => b.isFood = false);
-			shop.shopBuyButton = Button<SelectTypeBuySellButtonClick>("shopBuyButton", s, b => b.isBuy = true);
-			shop.shopSellButton = Button<SelectTypeBuySellButtonClick>("shopSellButton", s, b => b.isBuy = false);
+			shop.shopFoodButton = Button<SelectTypeItemButtonClick>("shopFoodButton", s, b => b.isFood = true).gameObject;
+			shop.shopItemButton = Button<SelectTypeItemButtonClick>("shopItemButton", s, b => b.isFood = false).gameObject;
+			shop.shopBuyButton = Button<SelectTypeBuySellButtonClick>("shopBuyButton", s, b => b.isBuy = true).gameObject;
+			shop.shopSellButton = Button<SelectTypeBuySellButtonClick>("shopSellButton", s, b => b.isBuy = false).gameObject;
 			shop.showInfoBalloonPanel = Obj("shopInfoBalloon", s);
 			shop.showInfoBalloonLabel = Label("shopInfoLabel", shop.showInfoBalloonPanel.transform);
 			// The amount pop-up: the slider's six steps (1, 5, 10, 15, 20, max) call OnSliderChange.
@@ -86,11 +56,11 @@ namespace Host
 			// Get-coin panel: starts shown like the shop. Gold packs (real money) and silver packs (for gold).
 			AnimateGetCoinPanel coin = Panel<AnimateGetCoinPanel>("getCoinUI", true);
 			Transform g = coin.transform;
-			coin.getGoldGridParent = Carousel("getGoldGridParent", g);
-			coin.getSilverGridParent = Carousel("getSilverGridParent", g);
+			coin.getGoldGridParent = Carousel("getGoldGridView", "getGoldGridParent", g).transform;
+			coin.getSilverGridParent = Carousel("getSilverGridView", "getSilverGridParent", g).transform;
 			coin.buttonPrefab = Slot<ItemButtonReference>("coinButtonPrefab");
-			coin.getGoldButton = Button<SelectTypeGetCoinButtonClick>("getGoldButton", g, b => b.isGetGold = true);
-			coin.getSilverButton = Button<SelectTypeGetCoinButtonClick>("getSilverButton", g, b => b.isGetGold = false);
+			coin.getGoldButton = Button<SelectTypeGetCoinButtonClick>("getGoldButton", g, b => b.isGetGold = true).gameObject;
+			coin.getSilverButton = Button<SelectTypeGetCoinButtonClick>("getSilverButton", g, b => b.isGetGold = false).gameObject;
 			coin.confirmPanel = Confirm<GetCoinConfrimButtonClick>("getCoin", g, b => b.isOKButton = true);
 			coin.confirmTextLabel = Label("getCoinConfirmLabel", coin.confirmPanel.transform);
 			coin.EventInfoObj = Obj("saleEventInfo", g);
@@ -100,12 +70,11 @@ namespace Host
 			// Theme panel: starts closed, builds a button per theme each time it opens. Set, buy, or a locked one.
 			AnimateThemePanel theme = Panel<AnimateThemePanel>("themeUI", false);
 			Transform t = theme.transform;
-			theme.themeGridParent = Carousel("themeGridParent", t);
+			theme.themeGridParent = Carousel("themeGridView", "themeGridParent", t).transform;
 			theme.themeButtonPrefab = Slot<ThemeButtonReference>("themeButtonPrefab");
 			theme.showInfoBalloonPanel = Obj("themeInfoBalloon", t);
 			theme.showInfoBalloonLabel = Label("themeInfoLabel", theme.showInfoBalloonPanel.transform);
-			theme.confirmPanel = Obj("themeConfirmPanel", t);
-			theme.confirmPanel.SetActive(false);
+			theme.confirmPanel = Hidden("themeConfirmPanel", t);
 			Transform tc = theme.confirmPanel.transform;
 			theme.confirmTextLabel = Label("themeConfirmLabel", tc);
 			theme.setConfirmButtonGroup = Confirm<ThemeConfirmButtonClick>("themeSet", tc, b => b.isOKButton = true);

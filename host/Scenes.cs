@@ -2,6 +2,7 @@
 // holders, FindObjectOfType targets, the buttons a player presses) and the fields their inspectors set.
 // Every other inspector reference is a blank placeholder filled in by the engine stand-in.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Host
@@ -52,19 +53,105 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>The player object (PlayerData + PlayerLocalData + network view) that the server instantiates for each player.</summary>
-		static void RegisterPlayerPrefab()
+		// The pieces every area's scenes are built of. A button is an object with its click script (the typed commands tap
+		// it without a collider).
+
+		static UILabel Label(string name, Transform parent, string text = null)
+		{
+			UILabel label = Obj(name, parent).AddComponent<UILabel>();
+			if (text != null) label.text = text;
+			return label;
+		}
+
+		/// <summary>A button with its click script, which set (if any) sets up.</summary>
+		static T Button<T>(string name, Transform parent, Action<T> set = null) where T : Component
+		{
+			T button = Obj(name, parent).AddComponent<T>();
+			if (set != null) set(button);
+			return button;
+		}
+
+		/// <summary>A button that hides one panel and shows another; a Facebook-only one leaves guests where they are.</summary>
+		static ChangeUIButtonClick Switch(string name, Transform parent, GameObject hide, GameObject show, bool facebookOnly = false)
+		{
+			ChangeUIButtonClick change = Button<ChangeUIButtonClick>(name, parent);
+			change.hideUI = hide;
+			change.showUI = show;
+			change.isNotChangeWhenGuest = facebookOnly;
+			return change;
+		}
+
+		/// <summary>A panel or popup that starts hidden; fill (if any) builds what it holds first.</summary>
+		static GameObject Hidden(string name, Transform parent = null, Action<GameObject> fill = null)
+		{
+			GameObject go = Obj(name, parent);
+			if (fill != null) fill(go);
+			go.SetActive(false);
+			return go;
+		}
+
+		/// <summary>A hidden dialog: its text (named label, else name + "Label"), its OK button (set(button, true)) and its
+		/// cancel button (set(button, false)); a button without a name is left out.</summary>
+		static GameObject Dialog<T>(string name, Transform parent, out UILabel text, string ok = null, string cancel = null, Action<T, bool> set = null, string label = null) where T : Component
+		{
+			GameObject dialog = Hidden(name, parent);
+			text = Label(label ?? name + "Label", dialog.transform);
+			if (ok != null) set(Button<T>(ok, dialog.transform), true);
+			if (cancel != null) set(Button<T>(cancel, dialog.transform), false);
+			return dialog;
+		}
+
+		/// <summary>A hidden popup (or button group) name + "ConfirmPanel" with its name + "OKButton", which ok sets up, and its name + "CancelButton".</summary>
+		static GameObject Confirm<T>(string name, Transform parent, Action<T> ok) where T : Component
+		{
+			GameObject panel = Hidden(name + "ConfirmPanel", parent);
+			Button(name + "OKButton", panel.transform, ok);
+			Button<T>(name + "CancelButton", panel.transform);
+			return panel;
+		}
+
+		/// <summary>A carousel: a scroll view (with its panel) holding the list whose centred child is the chosen one; a grid
+		/// lays the list out, else its owner places the children.</summary>
+		static UICenterOnChild Carousel(string view, string list, Transform parent, bool grid = true)
+		{
+			GameObject scroll = Obj(view, parent);
+			scroll.AddComponent<UIPanel>();
+			scroll.AddComponent<UIScrollView>();
+			GameObject children = Obj(list, scroll.transform);
+			if (grid) children.AddComponent<UIGrid>();
+			return children.AddComponent<UICenterOnChild>();
+		}
+
+		/// <summary>A prefab (kept out of the scene) that the callback fills.</summary>
+		static GameObject Prefab(string name, Action<GameObject> fill)
 		{
 			GameObject prefab = null;
 			Engine.Build(() =>
 			{
-				prefab = Obj("Player");
-				prefab.AddComponent<uLink.NetworkView>();
-				prefab.AddComponent<PlayerData>().gameVersion = GameVersion;
-				prefab.AddComponent<PlayerLocalData>();
+				prefab = Obj(name);
+				fill(prefab);
 				Engine.MakePrefab(prefab);
 			});
-			uLink.Network.RegisterPrefab("Player", prefab);
+			return prefab;
+		}
+
+		/// <summary>An egg material for each rarity, named after it (the egg lists are indexed by rarity).</summary>
+		static List<Material> RarityMaterials()
+		{
+			var list = new List<Material>();
+			foreach (Rarity r in Enum.GetValues(typeof(Rarity))) list.Add(new Material((Shader)null) { name = r.ToString() });
+			return list;
+		}
+
+		/// <summary>The player object (PlayerData + PlayerLocalData + network view) that the server instantiates for each player.</summary>
+		static void RegisterPlayerPrefab()
+		{
+			uLink.Network.RegisterPrefab("Player", Prefab("Player", p =>
+			{
+				p.AddComponent<uLink.NetworkView>();
+				p.AddComponent<PlayerData>().gameVersion = GameVersion;
+				p.AddComponent<PlayerLocalData>();
+			}));
 		}
 
 		static void DataHolders()

@@ -14,28 +14,20 @@ namespace Host
 			GameObject managerObj = Obj("FriendFarmManager");
 			managerObj.AddComponent<FarmReference>();
 			FriendFarmManager manager = managerObj.AddComponent<FriendFarmManager>();
-			GameObject info = Obj("infoButton", Obj("infoBar").transform);
-			info.AddComponent<InfoButtonClick>();
+			GameObject info = Button<InfoButtonClick>("infoButton", Obj("infoBar").transform).gameObject;
 			Obj("InfoIcon", info.transform).AddComponent<UISprite>();
-			SocialLabel("InfoLabel", info, "Info");
-			SocialButton("NextMonsterButton", null).AddComponent<NextTargetMonsterButton>().isNext = true;
-			SocialButton("PreviousMonsterButton", null).AddComponent<NextTargetMonsterButton>();
-			manager.battleConfirmUI = SocialHidden("battleConfirmUI", null, p =>
-			{
-				manager.battleConfrimLabel = SocialLabel("BattleConfirmText", p, null);
-				SocialButton("BattleConfirmOK", p).AddComponent<FriendHomeConfirmButtonClick>().isBattleConfirmButton = true;
-				SocialButton("BattleConfirmCancel", p).AddComponent<FriendHomeConfirmButtonClick>().isCancelButton = true;
-			});
-			manager.backHomeConfirmUI = SocialHidden("backHomeConfirmUI", null, p =>
-			{
-				SocialLabel("BackHomeText", p, "Go back to your farm?");
-				SocialButton("BackHomeOK", p).AddComponent<FriendHomeConfirmButtonClick>().isBackHomeConfirmButton = true;
-				SocialButton("BackHomeCancel", p).AddComponent<FriendHomeConfirmButtonClick>().isCancelButton = true;
-			});
-			SocialButton("HomeButton", null).AddComponent<FriendHomButtonClick>();
-			SocialWarning();
-			SocialAchievementPopup();
-			SocialSwitch("OptionButton", null, null, OptionPanel(false));
+			Label("InfoLabel", info.transform, "Info");
+			Button<NextTargetMonsterButton>("NextMonsterButton", null).isNext = true;
+			Button<NextTargetMonsterButton>("PreviousMonsterButton", null);
+			manager.battleConfirmUI = Dialog<FriendHomeConfirmButtonClick>("battleConfirmUI", null, out manager.battleConfrimLabel, "BattleConfirmOK", "BattleConfirmCancel",
+				(b, ok) => { b.isBattleConfirmButton = ok; b.isCancelButton = !ok; }, label: "BattleConfirmText");
+			manager.backHomeConfirmUI = Dialog<FriendHomeConfirmButtonClick>("backHomeConfirmUI", null, out UILabel backHome, "BackHomeOK", "BackHomeCancel",
+				(b, ok) => { b.isBackHomeConfirmButton = ok; b.isCancelButton = !ok; }, label: "BackHomeText");
+			backHome.text = "Go back to your farm?";
+			Button<FriendHomButtonClick>("HomeButton", null);
+			WarningPopup();
+			AchievementPopup();
+			Switch("OptionButton", null, null, OptionPanel(false));
 		}
 
 		/// <summary>Every genus's book with every species in it; no network.</summary>

@@ -26,12 +26,12 @@ namespace Host
 				groups.Add(group);
 			}
 			GameObject ask = Obj("askUseMonsterUI");
-			Obj("askUseMonsterLabel", ask.transform).AddComponent<UILabel>();
+			Label("askUseMonsterLabel", ask.transform);
 			GameObject naming = Obj("nameInputUI");
 			Obj("nameInput", naming.transform).AddComponent<UIInput>();
 			GameObject error = Obj("errorUI");
-			Obj("errorLabel", error.transform).AddComponent<UILabel>();
-			Obj("genusLabel").AddComponent<UILabel>().text = groups[0].transform.GetChild(0).name;
+			Label("errorLabel", error.transform);
+			Label("genusLabel", null, groups[0].transform.GetChild(0).name);
 			GameObject spotlight = Obj("spotlightObject"), wall = Obj("wallScreen");
 			Obj("StartPlayManager").AddComponent<StartPlayManager>().monsterGroupTransforms = groups;
 			foreach (GameObject panel in new[] { ask, naming, error, spotlight, wall }) panel.SetActive(false);
@@ -47,40 +47,21 @@ namespace Host
 			GameObject manager = Obj("FarmStartManager");
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmStartManager>();
-			Obj("tutorialLabel", Obj("tutorialFrame").transform).AddComponent<UILabel>();
+			Label("tutorialLabel", Obj("tutorialFrame").transform);
 			GameObject threeButtons = Obj("threeButtonMenuUI"), bottom = Obj("bottomUI"), menu = Obj("mainMenuUI");
 			GameObject itemUI = Obj("itemUI"), eggGenUI = Obj("eggGenUI"), eggTrayUI = Obj("eggTrayUI");
-			Switch("feedButton", threeButtons, threeButtons, itemUI);
-			Switch("menuButton", bottom, bottom, menu);
-			Switch("foodButton", menu, menu, itemUI);
-			Switch("eggGenButton", menu, menu, eggGenUI);
-			Switch("eggTrayButton", menu, menu, eggTrayUI);
+			// A menu's button that hides it and shows a panel; the tutorial turns it on and off by its collider.
+			void MenuButton(string name, GameObject parent, GameObject show) { Switch(name, parent.transform, parent, show).gameObject.AddComponent<BoxCollider>(); }
+			MenuButton("feedButton", threeButtons, itemUI);
+			MenuButton("menuButton", bottom, menu);
+			MenuButton("foodButton", menu, itemUI);
+			MenuButton("eggGenButton", menu, eggGenUI);
+			MenuButton("eggTrayButton", menu, eggTrayUI);
 			menu.AddComponent<AnimateMainMenuUIOnTutorial>();
 			TutorialItemPanel(itemUI);
 			TutorialEggGenPanel(eggGenUI);
 			TutorialEggTray(eggTrayUI);
 			foreach (GameObject panel in new[] { threeButtons, bottom, menu, eggGenUI, eggTrayUI, Obj("optionUI") }) panel.SetActive(false);
-		}
-
-		static GameObject Switch(string name, GameObject parent, GameObject hide, GameObject show)
-		{
-			GameObject button = Obj(name, parent.transform);
-			button.AddComponent<BoxCollider>();
-			ChangeUIButtonClick click = button.AddComponent<ChangeUIButtonClick>();
-			click.hideUI = hide;
-			click.showUI = show;
-			return button;
-		}
-
-		/// <summary>A scroll view holding a grid whose centred child is the chosen one.</summary>
-		static Transform Carousel(string name, GameObject parent)
-		{
-			GameObject view = Obj(name + "View", parent.transform);
-			view.AddComponent<UIScrollView>();
-			GameObject grid = Obj(name, view.transform);
-			grid.AddComponent<UIGrid>();
-			grid.AddComponent<UICenterOnChild>();
-			return grid.transform;
 		}
 
 		/// <summary>A carousel entry (made a prefab once the caller adds its data): the scripts, and the child it scales.</summary>
@@ -93,33 +74,16 @@ namespace Host
 			return entry;
 		}
 
-		/// <summary>A dialog (inactive) with its label and OK button; the panel's own fields are set, as names repeat across panels.</summary>
-		static GameObject Dialog<T>(string name, GameObject parent, out UILabel label, string ok = null, System.Action<T> set = null) where T : Component
-		{
-			GameObject dialog = Obj(name, parent.transform);
-			label = Obj(name + "Label", dialog.transform).AddComponent<UILabel>();
-			if (ok != null) set(Obj(ok, dialog.transform).AddComponent<T>());
-			dialog.SetActive(false);
-			return dialog;
-		}
-
-		static List<Material> RarityMaterials()
-		{
-			var list = new List<Material>();
-			foreach (Rarity r in System.Enum.GetValues(typeof(Rarity))) list.Add(new Material((Shader)null) { name = r.ToString() });
-			return list;
-		}
-
 		/// <summary>The item panel: food carousel (entries named after the food), the feed prompt and its OK (FeedOKButton).</summary>
 		static void TutorialItemPanel(GameObject itemUI)
 		{
 			AnimateItemPanel panel = itemUI.AddComponent<AnimateItemPanel>();
-			panel.foodGridParent = Carousel("foodGridParent", itemUI);
-			panel.itemGridParent = Carousel("itemGridParent", itemUI);
+			panel.foodGridParent = Carousel("foodGridParentView", "foodGridParent", itemUI.transform).transform;
+			panel.itemGridParent = Carousel("itemGridParentView", "itemGridParent", itemUI.transform).transform;
 			ItemButtonReference reference;
 			GameObject child;
 			panel.itemButtonPrefab = Engine.MakePrefab(Entry<ManageScaleButton, ItemButtonReference>("itemButtonPrefab", out reference, out child));
-			panel.confirmPanel = Dialog<ItemFeedButtonClick>("confirmPanel", itemUI, out panel.confirmTextLabel, "FeedOKButton", b => b.isOKButton = true);
+			panel.confirmPanel = Dialog<ItemFeedButtonClick>("confirmPanel", itemUI.transform, out panel.confirmTextLabel, "FeedOKButton", null, (b, ok) => b.isOKButton = ok);
 		}
 
 		/// <summary>The egg generator: friend carousel (entries "A" + name), the prompt and its OK (GenEggOKButton), and the
@@ -127,16 +91,15 @@ namespace Host
 		static void TutorialEggGenPanel(GameObject eggGenUI)
 		{
 			AnimateEggGenPanel panel = eggGenUI.AddComponent<AnimateEggGenPanel>();
-			panel.centerOnChild = Carousel("friendGrid", eggGenUI).GetComponent<UICenterOnChild>();
+			panel.centerOnChild = Carousel("friendGridView", "friendGrid", eggGenUI.transform);
 			EggGenButtonReference reference;
 			GameObject label;
 			GameObject entry = Entry<ManageScaleFacebookButton, EggGenButtonReference>("buttonPrefabs", out reference, out label);
 			reference.label = label.AddComponent<UILabel>();
 			panel.buttonPrefabs = Engine.MakePrefab(entry);
 			panel.eggRarityMat = RarityMaterials();
-			panel.confirmPanel = Dialog<EggGenConfirmButtonClick>("confirmEggGenPanel", eggGenUI, out panel.confirmTextLabel, "GenEggOKButton", b => b.isOKButton = true);
-			UILabel notice;
-			panel.showEggGenSendToTrayTutorialPanel = Dialog<Component>("showEggGenSendToTrayTutorialPanel", eggGenUI, out notice);
+			panel.confirmPanel = Dialog<EggGenConfirmButtonClick>("confirmEggGenPanel", eggGenUI.transform, out panel.confirmTextLabel, "GenEggOKButton", null, (b, ok) => b.isOKButton = ok);
+			panel.showEggGenSendToTrayTutorialPanel = Dialog<Component>("showEggGenSendToTrayTutorialPanel", eggGenUI.transform, out UILabel notice);
 			notice.text = "The egg has been sent to Egg Tray.";
 		}
 
@@ -158,14 +121,13 @@ namespace Host
 			lamp.transform.localPosition = slots.transform.localPosition;
 			lamp.AddComponent<BoxCollider>().size = new Vector3(10000f, 10000f, 1f);
 			lamp.AddComponent<LampButtonClick>();
-			Obj("HatchButton", eggTrayUI.transform).AddComponent<HatchButtonClick>();
+			Button<HatchButtonClick>("HatchButton", eggTrayUI.transform);
 			tray.eggMat = RarityMaterials();
 			GameObject naming = Obj("namingPanel", eggTrayUI.transform);
 			Obj("inputNameUIPanel", naming.transform).AddComponent<UIInput>();
 			naming.SetActive(false);
-			tray.confirmNamePanel = Dialog<NamingMonsterConfirmButtonClick>("confirmNamePanel", eggTrayUI, out tray.confirmNameLabel, "NameOKButton", b => b.isOKButton = true);
-			UILabel error;
-			tray.errorNamePanel = Dialog<Component>("errorNamePanel", eggTrayUI, out error);
+			tray.confirmNamePanel = Dialog<NamingMonsterConfirmButtonClick>("confirmNamePanel", eggTrayUI.transform, out tray.confirmNameLabel, "NameOKButton", null, (b, ok) => b.isOKButton = ok);
+			tray.errorNamePanel = Dialog<Component>("errorNamePanel", eggTrayUI.transform, out UILabel error);
 			error.text = "Name must be between 2 to 20 characters.";
 		}
 	}

@@ -42,13 +42,12 @@ namespace Game.Tests
 
 	public sealed class AdminFixture : IDisposable
 	{
-		public readonly string DataDir = ServerProcess.NewDir();
+		public readonly string DataDir = TestData.Copy();
 		public readonly ServerProcess Server;
 		public readonly AdminProcess Admin;
 
 		public AdminFixture()
 		{
-			foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(f, Path.Combine(DataDir, Path.GetFileName(f)));
 			Server = new ServerProcess(dataDir: DataDir);
 			Admin = new AdminProcess(Server);
 		}
@@ -105,8 +104,7 @@ namespace Game.Tests
 		{
 			string gone = Seed.FarmPlayer(server, "remove-a");
 			string id = Seed.FarmPlayer(server, "notice-a");
-			string xml = Path.Combine(fixture.DataDir, "SaleEvent.xml");
-			File.WriteAllText(xml, File.ReadAllText(xml).Replace("<StartYear>2015", "<StartYear>2000").Replace("<EndYear>2015", "<EndYear>2099"));
+			TestData.RunToday(Path.Combine(fixture.DataDir, "SaleEvent.xml"));
 			admin.Do("send AdminScript ReloadFestivalData");
 			admin.Process.WaitFor("Server Recieve Admin Reload Festival request.");
 			Start(server, "notice-a");
@@ -134,9 +132,7 @@ namespace Game.Tests
 			using (var fast = new ServerProcess(env: new Dictionary<string, string> { { "UNITY_TIMESCALE", "120" } }))
 			using (var admin = new AdminProcess(fast))
 			{
-				Seed.FarmPlayer(fast, "shut-a");
-				Start(fast, "shut-a");
-				LoginAsGuest("Farm");
+				Seed.OnFarm(fast, "shut-a");
 				var notices = new List<string>();
 				admin.Do("key G");
 				RunUntil(() =>
@@ -147,10 +143,7 @@ namespace Game.Tests
 				}, 30, "the shutdown");
 				Assert.Equal(new[] { 10, 5, 2, 1 }.Select(m => "Server will shuting down in " + m + " minute."), notices);
 				fast.WaitFor("Server Quiting Done.");
-				RunUntil(() => GameObject.Find("GuestButton") != null && OptionSetting.Instance.isInitFB, 30, "the title screen");
-				Run(1.5);
-				Do("click GuestButton");
-				RunUntil(() => Shows("Cannot connect to server"), 30, "the refused login");
+				LoginAsGuestExpectingError("Cannot connect to server", 30);
 			}
 		}
 	}

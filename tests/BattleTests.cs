@@ -4,23 +4,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Client;
 
 namespace Game.Tests
 {
-	public class BattleTests : IClassFixture<BattleTests.SharedServer>
+	public class BattleTests : IClassFixture<ServerFixture>
 	{
-		public class SharedServer : IDisposable
-		{
-			public readonly ServerProcess Server = new ServerProcess();
-			public void Dispose() { Server.Dispose(); }
-		}
-
 		readonly ServerProcess server;
-		public BattleTests(SharedServer shared) { server = shared.Server; }
+		public BattleTests(ServerFixture shared) { server = shared.Server; }
 
 		/// <summary>The server scales a random enemy to the sum of the monster's training points, so strength comes from
 		/// how they are spread. Strong: strength and accuracy, with a negative magic keeping the sum (and its enemies)
@@ -41,29 +34,16 @@ namespace Game.Tests
 		/// <summary>As Login, with the player at this mission (the ones before it done).</summary>
 		public static string Login(ServerProcess server, string device, string mission, params bool[] strong)
 		{
-			string id = Seed.FarmPlayer(server, device, monsters: strong.Select(_ => (MonsterGenus.Mimi, MonsterSpecies.Planus, true)).ToArray());
-			if (mission != null)
+			return Seed.OnFarm(server, device, id =>
 			{
-				server.Set("PCMisNo", id, mission);
-				server.Set("PCompletedMis", id, Enumerable.Range(1, int.Parse(mission) - 1).Select(i => i.ToString("0000")).ToList());
-			}
-			server.Set("PMon", id, server.Get<List<MonsterData>>("PMon", id).Select((m, i) => Train(m, strong[i])).ToList());
-			server.Set("PThemeInv", id, server.Get<List<int>>("PThemeInv", id).Append(33).ToList());
-			Start(server, device);
-			LoginAsGuest("Farm");
-			return id;
-		}
-
-		/// <summary>Opens the farm's battle tab and the mode: a tap centres it, a tap on the centred mode opens it.</summary>
-		public static void OpenMode(int mode)
-		{
-			Do("click BattleButton");
-			RunUntil(() => AnimateBattlePanel.Instance != null && AnimateBattlePanel.Instance.gameObject.activeInHierarchy, 10, "battle panel");
-			Run(1);
-			Do("click mode" + mode);
-			Run(1);
-			Do("click mode" + mode);
-			Run(0.5);
+				if (mission != null)
+				{
+					server.Set("PCMisNo", id, mission);
+					server.Set("PCompletedMis", id, Enumerable.Range(1, int.Parse(mission) - 1).Select(i => i.ToString("0000")).ToList());
+				}
+				server.Set("PMon", id, server.Get<List<MonsterData>>("PMon", id).Select((m, i) => Train(m, strong[i])).ToList());
+				server.Set("PThemeInv", id, server.Get<List<int>>("PThemeInv", id).Append(33).ToList());
+			}, monsters: strong.Select(_ => (MonsterGenus.Mimi, MonsterSpecies.Planus, true)).ToArray());
 		}
 
 		/// <summary>Starts the battle from its preview and plays it until it ends, tapping Attack whenever the screen takes
@@ -96,16 +76,32 @@ namespace Game.Tests
 			if (panel.StartsWith("Farm")) WaitForScene(panel);
 		}
 
-		/// <summary>The reward is in the server's store and in the client's data.</summary>
-		void AssertSaved(string id, StackStorage reward, int silver, int gold)
+		/// <summary>The result panel shows the text and the reward; OK takes it back to the farm, and it is in the server's
+		/// store and in the client's data (gold comes on top of what the battle's achievements paid, such as Perfect Winner).</summary>
+		void TakesReward(string id, string text)
 		{
+			StackStorage reward = PlayerLocalData.Instance.battleReward;
+			Assert.Contains(text + Shown(reward), Screen());
+			Do("click RewardOKButton");
+			WaitForScene("Farm");
 			if (reward.targetID == "gold")
 			{
-				Assert.Equal(silver + reward.amount, server.Get<int>("PSilver", id));
-				Assert.Equal(silver + reward.amount, Data.silver);
+				Assert.Equal(20000 + reward.amount, server.Get<int>("PSilver", id));
+				Assert.Equal(20000 + reward.amount, Data.silver);
 			}
-			else if (reward.targetID == "cash") Assert.Equal(gold + reward.amount, server.Get<int>("PGold", id));
+			else if (reward.targetID == "cash")
+				Assert.Equal(500 + reward.amount + Data.achievementData.Sum(a => AchievementLocalData.Instance.GetLocalData(a).goldReward), server.Get<int>("PGold", id));
 			else Assert.Contains(server.Get<InventoryData>("PInv", id).item, s => s.targetID == reward.targetID);
+		}
+
+		/// <summary>The player's weak monsters lose the battle the taps start: back on the farm, unpaid.</summary>
+		void Loses(string id, params string[] taps)
+		{
+			foreach (string tap in taps) Do("click " + tap);
+			Fight(() => false);
+			Assert.False(BattleManager.Instance.isObj1Win);
+			TapResult("Farm");
+			Assert.Equal(20000, server.Get<int>("PSilver", id));
 		}
 
 		public static string Shown(StackStorage reward)
@@ -123,19 +119,11 @@ namespace Game.Tests
 			Fight(() => true);
 			Assert.True(BattleManager.Instance.isObj1Win);
 			TapResult("battleRewardPanel");
-			StackStorage reward = PlayerLocalData.Instance.battleReward;
-			Assert.Contains("rewardDetailLabel: You got " + Shown(reward), Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
-			AssertSaved(id, reward, 20000, 500);
+			TakesReward(id, "rewardDetailLabel: You got ");
 
 			id = Login(server, "one-loss", false);
 			OpenMode(0);
-			Do("click BattleOKButton");
-			Fight(() => false);
-			Assert.False(BattleManager.Instance.isObj1Win);
-			TapResult("Farm");
-			Assert.Equal(20000, server.Get<int>("PSilver", id));
+			Loses(id, "BattleOKButton");
 		}
 
 		[Fact]
@@ -156,18 +144,11 @@ namespace Game.Tests
 			Assert.Contains("You defeated 2 monsters.", Screen());
 			Do("click FightNextNoButton");
 			RunUntil(() => GameObject.Find("battleRewardPanel") != null, 10, "reward");
-			StackStorage reward = PlayerLocalData.Instance.battleReward;
-			Assert.Contains("You defeated 2 monsters. | You got " + Shown(reward), Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
-			AssertSaved(id, reward, 20000, 500);
+			TakesReward(id, "You defeated 2 monsters. | You got ");
 
 			id = Login(server, "next-loss", false);
 			OpenMode(1);
-			Do("click BattleOKButton");
-			Fight(() => false);
-			TapResult("Farm");
-			Assert.Equal(20000, server.Get<int>("PSilver", id));
+			Loses(id, "BattleOKButton");
 		}
 
 		[Fact]
@@ -181,21 +162,14 @@ namespace Game.Tests
 			Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 5);
 			Assert.Equal(15, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
 			TapResult("battleRewardPanel");
-			StackStorage reward = PlayerLocalData.Instance.battleReward;
-			Assert.Contains("You defeated 5 monsters. | You got " + Shown(reward), Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
-			AssertSaved(id, reward, 20000, 500);
+			TakesReward(id, "You defeated 5 monsters. | You got ");
 
 			id = Login(server, "endless-loss", false);
 			OpenMode(3);
-			Do("click BattleOKButton");
-			Fight(() => false);
-			TapResult("Farm");
-			Assert.Equal(20000, server.Get<int>("PSilver", id));
+			Loses(id, "BattleOKButton");
 		}
 
-		static string Pick(int monster) { return GameObject.Find("mon" + monster).GetComponent<TeamSelectButtonClick>().highlightLabel.text; }
+		static string TeamPlace(int monster) { return GameObject.Find("mon" + monster).GetComponent<TeamSelectButtonClick>().highlightLabel.text; }
 
 		[Fact]
 		public void TeamBattleTakesExactlyThreeMonsters()
@@ -212,56 +186,44 @@ namespace Game.Tests
 			Do("click mon2");
 			Do("click mon1");
 			Do("click mon1");
-			Assert.Equal(new[] { "1", "3", "2" }, new[] { Pick(0), Pick(1), Pick(2) });
+			Assert.Equal(new[] { "1", "3", "2" }, new[] { TeamPlace(0), TeamPlace(1), TeamPlace(2) });
 			Do("click startTeamBattle");
 			Fight(() => true);
 			Assert.True(BattleManager.Instance.isObj1Win);
 			Assert.Equal(new[] { 0, 2, 1 }, PlayerLocalData.Instance.playerMonTeamIndex);
 			TapResult("battleRewardPanel");
-			StackStorage reward = PlayerLocalData.Instance.battleReward;
-			Assert.Contains("rewardDetailLabel: You got " + Shown(reward), Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
-			AssertSaved(id, reward, 20000, 500);
+			TakesReward(id, "rewardDetailLabel: You got ");
 
 			id = Login(server, "team-loss", false, false, false);
 			OpenMode(4);
 			RunUntil(() => GameObject.Find("mon2") != null, 10, "team select");
-			Do("click mon0");
-			Do("click mon1");
-			Do("click mon2");
-			Do("click startTeamBattle");
-			Fight(() => false);
-			TapResult("Farm");
-			Assert.Equal(20000, server.Get<int>("PSilver", id));
+			Loses(id, "mon0", "mon1", "mon2", "startTeamBattle");
 		}
 
 		[Fact]
 		public void MissionBattleUnlocksTheNextMissionAndPaysLessOnRepeats()
 		{
+			// Opens the mission list until the entry shows, sees the mission named, wins the first mission (9998) and sees its reward.
+			void WinsFirstMission(string entry, string name, int silver)
+			{
+				OpenMode(5);
+				RunUntil(() => GameObject.Find(entry) != null, 10, "missions");
+				Assert.Contains("missionNameLabel: " + name, Screen());
+				Do("click 9998");
+				Fight(() => true);
+				TapResult("battleRewardPanel");
+				Assert.Contains("rewardDetailLabel: You got " + silver + " Silver reward.", Screen());
+				Do("click RewardOKButton");
+				WaitForScene("Farm");
+			}
+
 			string id = Login(server, "mission-win", true);
-			OpenMode(5);
-			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
-			Assert.Contains("missionNameLabel: First Steps", Screen());
-			Do("click 9998");
-			Fight(() => true);
-			TapResult("battleRewardPanel");
-			Assert.Contains("rewardDetailLabel: You got 500 Silver reward.", Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
+			WinsFirstMission("9998", "First Steps", 500);
 			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
 			Assert.Equal(new[] { "0001" }, server.Get<List<string>>("PCompletedMis", id));
 			Assert.Equal(20500, server.Get<int>("PSilver", id));
 
-			OpenMode(5);
-			RunUntil(() => GameObject.Find("9997") != null, 10, "missions");
-			Assert.Contains("missionNameLabel: Arena Debut", Screen());
-			Do("click 9998");
-			Fight(() => true);
-			TapResult("battleRewardPanel");
-			Assert.Contains("rewardDetailLabel: You got 100 Silver reward.", Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
+			WinsFirstMission("9997", "Arena Debut", 100);
 			Assert.Equal("0002", server.Get<string>("PCMisNo", id));
 			Assert.Equal(20600, server.Get<int>("PSilver", id));
 			Assert.Equal(20600, Data.silver);
@@ -269,11 +231,8 @@ namespace Game.Tests
 			id = Login(server, "mission-loss", false);
 			OpenMode(5);
 			RunUntil(() => GameObject.Find("9998") != null, 10, "missions");
-			Do("click 9998");
-			Fight(() => false);
-			TapResult("Farm");
+			Loses(id, "9998");
 			Assert.Equal("0001", server.Get<string>("PCMisNo", id));
-			Assert.Equal(20000, server.Get<int>("PSilver", id));
 		}
 
 		[Fact]
@@ -303,27 +262,13 @@ namespace Game.Tests
 			RunUntil(() => BattleManager.Instance.isEndBattle, 10, "give up");
 			Assert.False(BattleManager.Instance.isObj1Win);
 			TapResult("battleRewardPanel");
-			StackStorage reward = PlayerLocalData.Instance.battleReward;
-			Assert.Contains("You defeated 1 monsters. | You got " + Shown(reward), Screen());
-			Do("click RewardOKButton");
-			WaitForScene("Farm");
-			AssertSaved(id, reward, 20000, 500);
+			TakesReward(id, "You defeated 1 monsters. | You got ");
 		}
-		/// <summary>A Facebook player with these monsters (made through the game's Facebook login); returns his game id.</summary>
+
+		/// <summary>A Facebook player with these monsters and no mail; returns his game id.</summary>
 		string FacebookPlayer(string fbId, Func<MonsterData[]> monsters)
 		{
-			FB.Logout();
-			Start(server, "fb-" + fbId, fbId);
-			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene("NewGameScene");
-			string id = server.Get<string>("PID", "F" + fbId);
-			List<MonsterData> list = monsters().ToList();
-			uLink.Network.Disconnect();
-			Run(1);
-			server.Set("PMon", id, list);
-			server.Set("PTut", id, 6);
+			string id = Seed.FarmPlayer(server, "fb-" + fbId, () => monsters().ToList(), fbUser: fbId);
 			server.Set("PMail", id, new MailBoxData());
 			return id;
 		}
@@ -337,20 +282,11 @@ namespace Game.Tests
 				new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, "Goliath") { strengthTraining = 3000, magicTraining = 3000, speedTraining = 3000, accuracyTraining = 3000 },
 			});
 			string id = FacebookPlayer("502", () => new[] { Train(new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), true) });
-			string friends = Path.Combine(server.Dir, "friends-502.json");
-			File.WriteAllText(friends, "[{\"id\":\"501\",\"name\":\"Ann\",\"installed\":true}]");
-			FB.Logout();
-			Start(server, "fb-502", "502", friends);
-			RunUntil(() => GameObject.Find("FacebookButton") != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
-			Do("click FacebookButton");
-			WaitForScene("Farm");
+			Start(server, "fb-502", "502", Seed.Friends(server, "friends-502", ("501", "Ann", true)));
+			LoginWithFacebook("Farm");
 			Do("click FriendButton");
-			UICenterOnChild list = AnimateFriendPanel.Instance.centerOnChild;
-			RunUntil(() => Shows("FriendName: Ann") && list.centeredObject != null && !FarmReference.Instance.allScreenWall.activeSelf, 10, "friend list");
-			if (list.centeredObject.name != "AAnn") Do("click AAnn");
-			RunUntil(() => list.centeredObject.name == "AAnn" && !FarmReference.Instance.allScreenWall.activeSelf, 10, "Ann centred");
-			Do("click AAnn");
+			RunUntil(() => Shows("FriendName: Ann"), 10, "friend list");
+			Pick("AAnn");
 			Do("click FriendVisitOK");
 			WaitForScene("FarmFriend");
 
@@ -387,13 +323,7 @@ namespace Game.Tests
 
 			public EventServer()
 			{
-				string data = ServerProcess.NewDir();
-				foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
-				DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(2);
-				string xml = File.ReadAllText(Path.Combine(data, "FestivalEvent.xml"));
-				foreach (var (tag, value) in new[] { ("StartDay", from.Day), ("StartMonth", from.Month), ("StartYear", from.Year), ("EndDay", to.Day), ("EndMonth", to.Month), ("EndYear", to.Year) })
-					xml = Regex.Replace(xml, "<" + tag + ">\\d+</" + tag + ">", "<" + tag + ">" + value + "</" + tag + ">");
-				File.WriteAllText(Path.Combine(data, "FestivalEvent.xml"), xml);
+				string data = TestData.WithEventsToday(false, true);
 				string missions = File.ReadAllText(Path.Combine(data, "MissionLocalData.json"));
 				File.WriteAllText(Path.Combine(data, "MissionLocalData.json"), missions.Replace("\"BT0002\", \"\", \"BT0004\"", "\"BT0002\", \"\", \"BT0005\""));
 				Server = new ServerProcess(dataDir: data);
@@ -410,7 +340,7 @@ namespace Game.Tests
 		{
 			string id = BattleTests.Login(server, "festival", true);
 			Assert.True(Data.isNowFestivalEvent);
-			BattleTests.OpenMode(3);
+			OpenMode(3);
 			Do("click BattleOKButton");
 			BattleTests.Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 1);
 			RunUntil(() => PlayerLocalData.Instance.isFinishRPC, 10, "result");
@@ -425,7 +355,7 @@ namespace Game.Tests
 		public void MissionEnemyAfterAnEmptySlotFightsAtItsOwnLevel()
 		{
 			BattleTests.Login(server, "mission-gap", "0003", true);
-			BattleTests.OpenMode(5);
+			OpenMode(5);
 			RunUntil(() => GameObject.Find("9996") != null, 10, "missions");
 			Do("click 9996");
 			BattleTests.Fight(() => true, () => BattleManager.Instance.obj2.GetComponents<MonsterAI>().Length > 0 && BattleManager.Instance.enemyCurrentQueueIndex == 1);

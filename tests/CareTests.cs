@@ -9,69 +9,32 @@ using static Game.Tests.Client;
 
 namespace Game.Tests
 {
-	public class CareServer : IDisposable
-	{
-		public readonly ServerProcess Server = new ServerProcess();
-		public void Dispose() { Server.Dispose(); }
-	}
-
-	public class CareTests : IClassFixture<CareServer>
+	public class CareTests : IClassFixture<ServerFixture>
 	{
 		readonly ServerProcess server;
 
-		public CareTests(CareServer fixture) { server = fixture.Server; }
+		public CareTests(ServerFixture fixture) { server = fixture.Server; }
 
 		static readonly (MonsterGenus, MonsterSpecies, bool)[] Pair = { (MonsterGenus.Mimi, MonsterSpecies.Planus, true), (MonsterGenus.Alpaca, MonsterSpecies.Planus, false) };
 
-		/// <summary>A guest on the farm: seed writes his buckets, change edits his monsters, before he logs in.</summary>
+		/// <summary>A player on the farm (a guest, or a Facebook player for fbUser): seed writes his buckets, change edits his
+		/// monsters, before he logs in; then the farm has settled (a monster in view, the item panel closed).</summary>
 		string OnFarm(string device, Action<List<MonsterData>> change = null, Action<string> seed = null, (MonsterGenus, MonsterSpecies, bool)[] monsters = null, string fbUser = null)
 		{
-			string id = fbUser == null ? Seed.FarmPlayer(server, device, monsters: monsters ?? Pair) : FacebookFarmPlayer(device, fbUser, monsters ?? Pair);
-			var list = server.Get<List<MonsterData>>("PMon", id);
-			change?.Invoke(list);
-			server.Set("PMon", id, list);
-			seed?.Invoke(id);
-			Start(server, device, fbUser);
-			if (fbUser == null) LoginAsGuest("Farm");
-			else LoginWithFacebook("Farm");
+			string id = Seed.OnFarm(server, device, i =>
+			{
+				var list = Saved(i);
+				change?.Invoke(list);
+				server.Set("PMon", i, list);
+				seed?.Invoke(i);
+			}, fbUser: fbUser, monsters: monsters ?? Pair);
 			RunUntil(() => FarmManager.Instance != null && FarmManager.Instance.targetMonster != null && !FarmReference.Instance.itemUI.activeSelf, 30, "the farm");
-			return id;
-		}
-
-		/// <summary>A new Facebook player made through the title screen, then given the farm data (as Seed.FarmPlayer does for guests).</summary>
-		string FacebookFarmPlayer(string device, string fbUser, (MonsterGenus, MonsterSpecies, bool)[] monsters)
-		{
-			Start(server, device, fbUser);
-			LoginWithFacebook("NewGameScene");
-			string id = server.Get<string>("PID", "F" + fbUser);
-			List<MonsterData> list = monsters.Select(m => new MonsterData(m.Item1, m.Item2, m.Item3)).ToList();
-			uLink.Network.Disconnect();
-			Run(1);
-			server.Set("PMon", id, list);
-			server.Set("PTut", id, 6);
-			server.Set("PSilver", id, 20000);
-			server.Set("PGold", id, 500);
 			return id;
 		}
 
 		List<MonsterData> Saved(string id) { return server.Get<List<MonsterData>>("PMon", id); }
 
 		static void Rpc() { RunUntil(() => PlayerLocalData.Instance.isFinishRPC, 30, "the server's answer"); }
-
-		static bool Wall { get { return FarmReference.Instance.allScreenWall.activeSelf; } }
-
-		/// <summary>Taps a button and lets the panels it opens or closes settle.</summary>
-		static void Press(string button) { Do("click " + button); Run(0.2); RunUntil(() => !Wall, 10, "the panels"); }
-
-		/// <summary>Taps a carousel slot: the first tap centres it, a tap on the centred slot uses it.</summary>
-		static void Pick(string slot)
-		{
-			GameObject go = Host.Commands.Find(slot);
-			if (go.transform.parent.GetComponent<UICenterOnChild>().centeredObject != go) Press(slot);
-			Do("click " + slot);
-		}
-
-		static string Warning { get { return FarmReference.Instance.warningLabel.text; } }
 
 		[Fact]
 		public void TappingAMonsterSavesTheHappinessAndFriendshipItGot()

@@ -13,19 +13,7 @@ namespace Game.Tests
 {
 	public sealed class FestivalServer : IDisposable
 	{
-		public readonly ServerProcess Server;
-
-		public FestivalServer()
-		{
-			string data = ServerProcess.NewDir();
-			foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
-				File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
-			string festival = Path.Combine(data, "FestivalEvent.xml");
-			File.WriteAllText(festival, File.ReadAllText(festival)
-				.Replace("<StartYear>2015", "<StartYear>" + (DateTime.UtcNow.Year - 1)).Replace("<EndYear>2015", "<EndYear>" + (DateTime.UtcNow.Year + 1)));
-			Server = new ServerProcess(dataDir: data);
-		}
-
+		public readonly ServerProcess Server = new ServerProcess(dataDir: TestData.WithEventsToday(false, true));
 		public void Dispose() { Server.Dispose(); }
 	}
 
@@ -40,17 +28,16 @@ namespace Game.Tests
 		/// <summary>A guest past the tutorial with these eggs (genus by turns, so each egg is told by its genus and date).</summary>
 		string Player(string device, int eggs, int trays = 2, int gold = 500, int energy = 10, int monsters = 2, int coupon = 0)
 		{
-			string id = Seed.FarmPlayer(server, device, gold: gold, monsters: Enumerable.Repeat((MonsterGenus.Mimi, MonsterSpecies.Planus, true), monsters).ToArray());
-			var list = new List<MonsterEgg>();
-			for (int i = 0; i < eggs; i++)
-				list.Add(new MonsterEgg(Genera[i % Genera.Length], MonsterSpecies.Planus, 0, "", new DateTime(2020, 1, 1).AddDays(i)));
-			server.Set("PEgg", id, list);
-			server.Set("PEggTN", id, trays);
-			server.Set("PEggEn", id, energy);
-			server.Set("PGashaCP", id, coupon);
-			Start(server, device);
-			LoginAsGuest("Farm");
-			return id;
+			return Seed.OnFarm(server, device, id =>
+			{
+				var list = new List<MonsterEgg>();
+				for (int i = 0; i < eggs; i++)
+					list.Add(new MonsterEgg(Genera[i % Genera.Length], MonsterSpecies.Planus, 0, "", new DateTime(2020, 1, 1).AddDays(i)));
+				server.Set("PEgg", id, list);
+				server.Set("PEggTN", id, trays);
+				server.Set("PEggEn", id, energy);
+				server.Set("PGashaCP", id, coupon);
+			}, gold: gold, monsters: Enumerable.Repeat((MonsterGenus.Mimi, MonsterSpecies.Planus, true), monsters).ToArray());
 		}
 
 		static void OpenTray()
@@ -62,11 +49,7 @@ namespace Game.Tests
 
 		List<MonsterEgg> Eggs(string id) { return server.Get<List<MonsterEgg>>("PEgg", id); }
 
-		/// <summary>Waits until the server's store holds a value that passes the check (its writes finish after it answers).</summary>
-		void Stored<T>(string bucket, string id, Func<T, bool> check)
-		{
-			RunUntil(() => { try { return check(server.Get<T>(bucket, id)); } catch (Exception) { return false; } }, 10, bucket + " in the store");
-		}
+		void Stored<T>(string bucket, string id, Func<T, bool> check) { server.Stored(bucket, id, check, seconds: 10); }
 
 		static IEnumerable<DateTime> Dates(IEnumerable<MonsterEgg> eggs) { return eggs.Select(e => e.genDate); }
 
@@ -236,21 +219,8 @@ namespace Game.Tests
 		/// <summary>A Facebook player past the tutorial, friends with Ann and Bob, with these eggs.</summary>
 		string FbPlayer(string device, string fbId, int eggs, int gold = 50)
 		{
-			string friends = Path.Combine(server.Dir, "friends.json");
-			File.WriteAllText(friends, "[{\"id\":\"11\",\"name\":\"Ann\"},{\"id\":\"12\",\"name\":\"Bob\"}]");
-			Start(server, device, fbUser: fbId, friendsFile: friends);
-			LoginWithFacebook("NewGameScene");
-			string id = server.Get<string>("PID", "F" + fbId);
-			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, false) };
-			uLink.Network.Disconnect();
-			Run(1);
-			server.Set("PMon", id, monsters);
-			server.Set("PTut", id, 6);
-			server.Set("PGold", id, gold);
-			server.Set("PEgg", id, Enumerable.Range(0, eggs).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
-			Start(server, device, fbUser: fbId, friendsFile: friends);
-			LoginWithFacebook("Farm");
-			return id;
+			return Seed.OnFarm(server, device, id => server.Set("PEgg", id, Enumerable.Range(0, eggs).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList()),
+				gold: gold, fbUser: fbId, friends: Seed.Friends(server, "friends", ("11", "Ann", true), ("12", "Bob", true)));
 		}
 
 		[Fact]

@@ -121,29 +121,53 @@ namespace Game.Tests
 
 		public bool Has(string bucket, string key) { return File.Exists(FileOf(bucket, key)); }
 
+		/// <summary>Runs the client's frames until the stored value passes the check (the server writes a few frames after it answers).</summary>
+		public void Stored<T>(string bucket, string key, Func<T, bool> check, string what = null, double seconds = 30)
+		{
+			Client.RunUntilSaved(() => check(Get<T>(bucket, key)), what ?? bucket + " in the store", seconds);
+		}
+
 		string FileOf(string bucket, string key) { return Path.Combine(Dir, "db", uGameDB.Bucket.Escape(bucket), uGameDB.Bucket.Escape(key)); }
 
 	}
 
+	/// <summary>A server on a fresh store for a test class.</summary>
+	public sealed class ServerFixture : IDisposable
+	{
+		public readonly ServerProcess Server = new ServerProcess();
+		public void Dispose() { Server.Dispose(); }
+	}
+
 	public static class TestData
 	{
-		/// <summary>A copy of data/ whose sale and/or festival event runs from yesterday to a week ahead.</summary>
-		public static string WithEventsToday(bool sale, bool festival)
+		/// <summary>A copy of data/ to change.</summary>
+		public static string Copy()
 		{
 			string dir = HostProcess.NewDir();
 			foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
 				File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-			foreach (string name in (sale ? new[] { "SaleEvent.xml" } : new string[0]).Concat(festival ? new[] { "FestivalEvent.xml" } : new string[0]))
+			return dir;
+		}
+
+		/// <summary>Makes every event of a sale or festival file run from yesterday to a week ahead.</summary>
+		public static void RunToday(string file)
+		{
+			var xml = System.Xml.Linq.XDocument.Load(file);
+			foreach (var e in xml.Descendants("Event"))
 			{
-				var xml = System.Xml.Linq.XDocument.Load(Path.Combine(dir, name));
-				foreach (var e in xml.Descendants("Event"))
-				{
-					DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(7);
-					e.Element("StartDay").Value = from.Day.ToString(); e.Element("StartMonth").Value = from.Month.ToString(); e.Element("StartYear").Value = from.Year.ToString();
-					e.Element("EndDay").Value = to.Day.ToString(); e.Element("EndMonth").Value = to.Month.ToString(); e.Element("EndYear").Value = to.Year.ToString();
-				}
-				xml.Save(Path.Combine(dir, name));
+				DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(7);
+				e.Element("StartDay").Value = from.Day.ToString(); e.Element("StartMonth").Value = from.Month.ToString(); e.Element("StartYear").Value = from.Year.ToString();
+				e.Element("EndDay").Value = to.Day.ToString(); e.Element("EndMonth").Value = to.Month.ToString(); e.Element("EndYear").Value = to.Year.ToString();
 			}
+			xml.Save(file);
+		}
+
+		/// <summary>A copy of data/ whose sale and/or festival event runs from yesterday to a week ahead.</summary>
+		public static string WithEventsToday(bool sale, bool festival)
+		{
+			string dir = Copy();
+			if (sale) RunToday(Path.Combine(dir, "SaleEvent.xml"));
+			if (festival) RunToday(Path.Combine(dir, "FestivalEvent.xml"));
 			return dir;
 		}
 	}
@@ -187,6 +211,12 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>As RunUntil, an exception (a file of the store being written) counting as not yet.</summary>
+		public static void RunUntilSaved(Func<bool> condition, string what, double seconds = 30)
+		{
+			RunUntil(() => { try { return condition(); } catch (Exception) { return false; } }, seconds, what);
+		}
+
 		public static void Run(double gameSeconds)
 		{
 			float end = Time.time + (float)gameSeconds;
@@ -197,10 +227,20 @@ namespace Game.Tests
 
 		public static bool Shows(string text) { return Screen().Contains(text); }
 
+		/// <summary>Whether an active object has that name (or path).</summary>
+		public static bool Active(string name) { return GameObject.Find(name) != null; }
+
 		public static void WaitForScene(string scene, double seconds = 30)
 		{
 			RunUntil(() => Application.loadedLevelName == scene && !Application.isLoadingLevel, seconds, "scene " + scene);
 			Run(0.5);
+		}
+
+		/// <summary>Waits for the title screen to take a tap on its login button.</summary>
+		public static void WaitForTitle(string button = "GuestButton")
+		{
+			RunUntil(() => GameObject.Find(button) != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+			Run(1.5);
 		}
 
 		/// <summary>Taps the guest login on the title screen and waits for the scene the saved tutorial step leads to.</summary>
@@ -211,11 +251,55 @@ namespace Game.Tests
 
 		static void Login(string button, string expectedScene)
 		{
-			RunUntil(() => GameObject.Find(button) != null && MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Run(1.5);
+			WaitForTitle(button);
 			// A device that last played as a guest (2) or with Facebook (1) logs in again by itself.
 			if (PlayerPrefs.GetInt("FBLOGINBF") == 0) Do("click " + button);
 			WaitForScene(expectedScene);
+		}
+
+		/// <summary>Taps the guest login and waits for the refusal's text.</summary>
+		public static void LoginAsGuestExpectingError(string text, double seconds = 90)
+		{
+			WaitForTitle();
+			Do("click GuestButton");
+			RunUntil(() => Shows(text), seconds, "'" + text + "'");
+		}
+
+		/// <summary>The farm's input wall: up while its panels open and close.</summary>
+		public static bool Wall { get { return FarmReference.Instance.allScreenWall.activeSelf; } }
+
+		/// <summary>Taps a button and lets the panels it opens or closes settle.</summary>
+		public static void Press(string button) { Do("click " + button); Run(0.2); RunUntil(() => !Wall, 10, "the panels"); }
+
+		/// <summary>Taps a carousel slot a few frames after it shows: the first tap brings it to the centre (waited for, and
+		/// for the farm's panels to settle), a tap on the centred slot uses it.</summary>
+		public static void Pick(string slot)
+		{
+			Run(0.1);
+			GameObject target = Commands.Find(slot);
+			Assert.NotNull(target);
+			UICenterOnChild list = target.transform.parent.GetComponent<UICenterOnChild>();
+			Func<bool> settled = () => list.centeredObject != null && (FarmReference.Instance == null || !Wall);
+			RunUntil(settled, 10, "carousel");
+			if (list.centeredObject != target)
+			{
+				Do("click " + slot);
+				RunUntil(() => settled() && list.centeredObject == target, 10, slot + " centred");
+			}
+			Do("click " + slot);
+		}
+
+		/// <summary>The warning popup's text while it shows, else null.</summary>
+		public static string Warning { get { return FarmReference.Instance.warningUI.activeSelf ? FarmReference.Instance.warningLabel.text : null; } }
+
+		/// <summary>Opens the farm's battle tab and picks the mode in its carousel.</summary>
+		public static void OpenMode(int mode)
+		{
+			Do("click BattleButton");
+			RunUntil(() => AnimateBattlePanel.Instance != null && AnimateBattlePanel.Instance.gameObject.activeInHierarchy, 10, "battle panel");
+			Run(1);
+			Pick("mode" + mode);
+			Run(0.5);
 		}
 
 		public static PlayerData Data { get { return PlayerLocalData.Instance.data; } }

@@ -66,13 +66,13 @@ namespace Game.Tests
 			using (var server = new ServerProcess())
 			{
 				Start(server);
-				RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+				WaitForTitle();
 				Do("set ClientLogic OptionSetting.gameVersion 0.2");
 				Do("click GuestButton");
 				RunUntil(() => Shows("Error occur : Game version is not update"), 30, "the version refusal");
 
 				Start(server);
-				RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
+				WaitForTitle();
 				Do("set ClientLogic ClientLogic.password wrong");
 				Do("click GuestButton");
 				RunUntil(() => Shows("Cannot connect to server"), 30, "the password refusal");
@@ -112,13 +112,6 @@ namespace Game.Tests
 				Run(2);
 				Assert.False(MainManager.instance.BannerEventObj.activeSelf);
 			}
-		}
-
-		static void LoginAsGuestExpectingError(string text)
-		{
-			RunUntil(() => MainManager.instance != null && OptionSetting.Instance.isInitFB, 30, "title screen");
-			Do("click GuestButton");
-			RunUntil(() => Shows(text), 90, "'" + text + "'");
 		}
 	}
 }

@@ -11,31 +11,23 @@ using static Game.Tests.Client;
 
 namespace Game.Tests
 {
-	public sealed class ShopServer : IDisposable
-	{
-		public readonly ServerProcess Process = new ServerProcess();
-		public void Dispose() { Process.Dispose(); }
-	}
-
-	public class ShopTests : IClassFixture<ShopServer>
+	public class ShopTests : IClassFixture<ServerFixture>
 	{
 		readonly ServerProcess server;
 
-		public ShopTests(ShopServer shared) { server = shared.Process; }
+		public ShopTests(ServerFixture shared) { server = shared.Server; }
 
 		/// <summary>A farm player with this money and these items (id, amount) on the farm, the panel ("shop", "getCoin",
 		/// "theme") opened from the main menu; returns his game id.</summary>
 		static string OnFarm(ServerProcess server, string device, string panel, int silver = 20000, int gold = 500, params (string, int)[] items)
 		{
-			string id = Seed.FarmPlayer(server, device, silver, gold);
-			if (items.Length > 0)
+			string id = Seed.OnFarm(server, device, i =>
 			{
+				if (items.Length == 0) return;
 				var inventory = new InventoryData();
-				foreach (var i in items) (i.Item1.StartsWith("FD") ? inventory.food : inventory.item).Add(new StackStorage(i.Item1, i.Item2));
-				server.Set("PInv", id, inventory);
-			}
-			Start(server, device);
-			LoginAsGuest("Farm");
+				foreach (var item in items) (item.Item1.StartsWith("FD") ? inventory.food : inventory.item).Add(new StackStorage(item.Item1, item.Item2));
+				server.Set("PInv", i, inventory);
+			}, silver, gold);
 			Open(panel);
 			return id;
 		}
@@ -52,22 +44,6 @@ namespace Game.Tests
 			RunUntil(() => GameObject.Find(panel + "UI") == null && !Wall, 10, "main menu");
 		}
 
-		static bool Wall { get { return FarmReference.Instance.allScreenWall.activeSelf; } }
-
-		/// <summary>Taps a carousel slot a few frames after it shows: the first tap centres it, a tap on the centred slot acts.</summary>
-		static void Pick(string slot)
-		{
-			Run(0.1);
-			GameObject target = Host.Commands.Find(slot);
-			Assert.NotNull(target);
-			if (target.transform.parent.GetComponent<UICenterOnChild>().centeredObject != target)
-			{
-				Do("click " + slot);
-				RunUntil(() => !Wall, 10, "centring " + slot);
-			}
-			Do("click " + slot);
-		}
-
 		/// <summary>Confirms with OK and waits for the server's answer.</summary>
 		static void Confirm(string okButton)
 		{
@@ -75,12 +51,18 @@ namespace Game.Tests
 			RunUntil(() => PlayerLocalData.Instance.isFinishRPC && !Wall, 15, "answer to " + okButton);
 		}
 
+		/// <summary>Picks the slot, sets the amount slider and confirms.</summary>
+		static void Trade(string slot, string amount)
+		{
+			Pick(slot);
+			Do("set shopAmountSlider UISlider.value " + amount);
+			Confirm("shopOKButton");
+		}
+
 		static int Amount(InventoryData inventory, string id)
 		{
 			return inventory.food.Concat(inventory.item).Where(s => s.targetID == id).Sum(s => s.amount);
 		}
-
-		static string Warning { get { return FarmReference.Instance.warningUI.activeSelf ? FarmReference.Instance.warningLabel.text : null; } }
 
 		static string SlotAmount(Transform grid, string slot)
 		{
@@ -98,9 +80,7 @@ namespace Game.Tests
 			Assert.Equal("200", AnimateShopPanel.Instance.shopPriceLabel.text);
 			Confirm("shopOKButton");
 			Do("click shopItemButton");
-			Pick("B_PT0003");
-			Do("set shopAmountSlider UISlider.value 0.2");
-			Confirm("shopOKButton");
+			Trade("B_PT0003", "0.2");
 
 			Assert.Equal(20000 - 10 * 20, server.Get<int>("PSilver", id));
 			Assert.Equal(500 - 5 * 10, server.Get<int>("PGold", id));
@@ -114,8 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void DuringASaleTheSalePriceAndAmountApplyAndABuyPast99TakesNoMoney()
 		{
-			string data = ServerProcess.NewDir();
-			foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"))) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+			string data = TestData.Copy();
 			DateTime from = DateTime.UtcNow.AddDays(-1), to = DateTime.UtcNow.AddDays(2);
 			File.WriteAllText(Path.Combine(data, "SaleEvent.xml"), "<SaleEvent><Event><EventName>Test Sale</EventName>" +
 				$"<StartDay>{from.Day}</StartDay><StartMonth>{from.Month}</StartMonth><StartYear>{from.Year}</StartYear>" +
@@ -125,14 +104,10 @@ namespace Game.Tests
 			{
 				string id = OnFarm(sale, "shop-sale", "shop", silver: 150, items: new[] { ("FD0056", 90) });
 				// 5 cookies make 10 in a sale: 100 is over the limit, refused before the money is taken.
-				Pick("01Cookies 00");
-				Do("set shopAmountSlider UISlider.value 0.2");
-				Confirm("shopOKButton");
+				Trade("01Cookies 00", "0.2");
 				Assert.Equal((150, 90), (sale.Get<int>("PSilver", id), Amount(sale.Get<InventoryData>("PInv", id), "FD0056")));
 				// 10 bread rolls at half of 20 silver each, and twice as many: 150 silver is enough (200 would not be).
-				Pick("00Bread Roll");
-				Do("set shopAmountSlider UISlider.value 0.4");
-				Confirm("shopOKButton");
+				Trade("00Bread Roll", "0.4");
 				Assert.Equal((50, 20), (sale.Get<int>("PSilver", id), Amount(sale.Get<InventoryData>("PInv", id), "FD0001")));
 				Assert.Equal((50, 20), (Data.silver, Amount(Data.inventoryData, "FD0001")));
 			}

@@ -10,29 +10,11 @@ using static Game.Tests.Client;
 
 namespace Game.Tests
 {
-	public class SocialTests : IClassFixture<SocialTests.Fixture>
+	public class SocialTests : IClassFixture<ServerFixture>
 	{
-		public sealed class Fixture : IDisposable
-		{
-			public readonly ServerProcess Server = new ServerProcess();
-			public void Dispose() { Server.Dispose(); }
-		}
-
 		readonly ServerProcess server;
 
-		public SocialTests(Fixture fixture) { server = fixture.Server; }
-
-		/// <summary>Waits until the server's stored value passes the check (a file being written reads as not yet).</summary>
-		static void Stored<T>(ServerProcess server, string bucket, string key, Func<T, bool> check, string what)
-		{
-			RunUntil(() =>
-			{
-				try { return check(server.Get<T>(bucket, key)); }
-				catch (Exception) { return false; }
-			}, 30, what);
-		}
-
-		void Stored<T>(string bucket, string key, Func<T, bool> check, string what) { Stored(server, bucket, key, check, what); }
+		public SocialTests(ServerFixture fixture) { server = fixture.Server; }
 
 		/// <summary>Waits for the client's gift mails to number n and the mail lists to be drawn again.</summary>
 		static void Gifts(int n)
@@ -40,94 +22,64 @@ namespace Game.Tests
 			RunUntil(() => Data.mailBoxData.giftMail.Count == n && !AnimateMailPanel.Instance.ResetIconWall.activeSelf, 10, n + " gift mails");
 		}
 
-		/// <summary>Brings the named button of a carousel to its centre (a tap centres it) and waits until it has settled.</summary>
-		static void Centre(UICenterOnChild list, string name)
-		{
-			Func<bool> settled = () => list.centeredObject != null && (FarmReference.Instance == null || !FarmReference.Instance.allScreenWall.activeSelf);
-			RunUntil(settled, 10, "carousel");
-			if (list.centeredObject.name == name) return;
-			Do("click " + name);
-			RunUntil(() => settled() && list.centeredObject.name == name, 10, name + " centred");
-		}
-
-		/// <summary>Invites a friend from the open friend panel: centre him, tap him, OK.</summary>
+		/// <summary>Invites a friend from the open friend panel: pick him, OK.</summary>
 		static void Invite(string name)
 		{
-			Centre(AnimateFriendPanel.Instance.centerOnChild, "A" + name);
-			Do("click A" + name);
+			Pick("A" + name);
 			Assert.Contains("FriendInviteText: Send " + name + " an invitation?", Screen());
 			Do("click FriendInviteOK");
 		}
 
-		static bool Active(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
-
-
-		/// <summary>A Facebook player past the tutorial: a new player through the game's Facebook login, then the
-		/// tutorial's data (two monsters, theme 3); returns his game id.</summary>
+		/// <summary>A Facebook player past the tutorial (two monsters, theme 3) with no mail; returns his game id.</summary>
 		string FacebookPlayer(string fbId) { return FacebookPlayer(server, fbId); }
 
 		static string FacebookPlayer(ServerProcess server, string fbId)
 		{
-			Start(server, "fb-" + fbId, fbId);
-			LoginWithFacebook("NewGameScene");
-			string id = server.Get<string>("PID", "F" + fbId);
-			var monsters = new List<MonsterData> { new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, true), new MonsterData(MonsterGenus.Kappapagos, MonsterSpecies.Algafons, false) };
-			uLink.Network.Disconnect();
-			Run(1);
-			server.Set("PMon", id, monsters);
+			string id = Seed.FarmPlayer(server, "fb-" + fbId, fbUser: fbId, monsters: new[] { (MonsterGenus.Mimi, MonsterSpecies.Planus, true), (MonsterGenus.Kappapagos, MonsterSpecies.Algafons, false) });
 			server.Set("PTheme", id, 3);
-			server.Set("PTut", id, 6);
 			server.Set("PMail", id, new MailBoxData());
 			return id;
-		}
-
-		/// <summary>A friends file for the Facebook stand-in: players (installed) and friends to invite.</summary>
-		string Friends(string name, params (string id, string name, bool installed)[] friends)
-		{
-			string file = Path.Combine(server.Dir, name + ".json");
-			File.WriteAllText(file, "[" + string.Join(",", friends.Select(f => "{\"id\":\"" + f.id + "\",\"name\":\"" + f.name + "\",\"installed\":" + (f.installed ? "true" : "false") + "}")) + "]");
-			return file;
 		}
 
 		[Fact]
 		public void MailIsReadEveryGiftIsReceivedAndMailIsDeleted()
 		{
-			string id = Seed.FarmPlayer(server, "mail-1", silver: 20000, gold: 99990);
-			var box = new MailBoxData();
-			box.textMail.Add(new MailData("Hello", "Welcome to the farm."));
-			box.textMail.Add(new MailData("News", "A festival is coming."));
-			box.giftMail.Add(new MailData(true, "Cookies", "For your monsters.", "FD0056", 95));
-			box.giftMail.Add(new MailData(false, "Potions", "Stay healthy.", "PT0016", 2));
-			box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
-			box.giftMail.Add(new MailData(false, "Silver", "Pocket money.", 300));
-			box.giftMail.Add(new MailData(true, "Gold", "A gift.", 30));
-			box.giftMail.Add(new MailData(false, "Old silver", "Unwanted.", 5));
-			server.Set("PMail", id, box);
-			Start(server, "mail-1");
-			LoginAsGuest("Farm");
+			string id = Seed.OnFarm(server, "mail-1", i =>
+			{
+				var box = new MailBoxData();
+				box.textMail.Add(new MailData("Hello", "Welcome to the farm."));
+				box.textMail.Add(new MailData("News", "A festival is coming."));
+				box.giftMail.Add(new MailData(true, "Cookies", "For your monsters.", "FD0056", 95));
+				box.giftMail.Add(new MailData(false, "Potions", "Stay healthy.", "PT0016", 2));
+				box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
+				box.giftMail.Add(new MailData(false, "Silver", "Pocket money.", 300));
+				box.giftMail.Add(new MailData(true, "Gold", "A gift.", 30));
+				box.giftMail.Add(new MailData(false, "Old silver", "Unwanted.", 5));
+				server.Set("PMail", i, box);
+			}, gold: 99990);
 			Assert.True(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click MailButton");
 			RunUntil(() => Shows("Title: News"), 10, "mail list");
 			Assert.Contains("TextMailUnreadCount: 2", Screen());
 
 			Do("click TextMails/999/ReadButton");
-			Stored<MailBoxData>("PMail", id, b => b.textMail[0].GetAlreadyRead(), "mail read on the server");
+			server.Stored<MailBoxData>("PMail", id, b => b.textMail[0].GetAlreadyRead(), "mail read on the server");
 
 			// 95 cookies on top of the 5 in stock go past 99: the game asks first.
 			Do("click GiftMails/999/RecieveButton");
 			RunUntil(() => Shows("MailMaxText: Maximum Number item is 99"), 5, "item cap prompt");
 			Do("click MailMaxOK");
-			Stored<InventoryData>("PInv", id, inv => inv.food.Single(s => s.targetID == "FD0056").amount == 99, "cookies");
+			server.Stored<InventoryData>("PInv", id, inv => inv.food.Single(s => s.targetID == "FD0056").amount == 99, "cookies");
 			Gifts(5);
 			Do("click GiftMails/999/RecieveButton");
-			Stored<InventoryData>("PInv", id, inv => inv.item.Any(s => s.targetID == "PT0016" && s.amount == 2), "potions");
+			server.Stored<InventoryData>("PInv", id, inv => inv.item.Any(s => s.targetID == "PT0016" && s.amount == 2), "potions");
 			Gifts(4);
 			int eggs = Data.monsterEggs.Count;
 			Do("click GiftMails/999/RecieveButton");
-			Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == eggs + 1 && e.Last().genus == MonsterGenus.Kappapagos, "egg");
+			server.Stored<List<MonsterEgg>>("PEgg", id, e => e.Count == eggs + 1 && e.Last().genus == MonsterGenus.Kappapagos, "egg");
 			Gifts(3);
 			Do("click GiftMails/999/RecieveButton");
-			Stored<int>("PSilver", id, s => s == 20300, "silver");
+			server.Stored<int>("PSilver", id, s => s == 20300, "silver");
 			Gifts(2);
 			// 30 gold on 99,990 passes the 99,999 cap: cancel keeps the mail, OK takes it anyway.
 			Do("click GiftMails/999/RecieveButton");
@@ -136,7 +88,7 @@ namespace Game.Tests
 			Assert.False(Active("MailMaxPanel"));
 			Do("click GiftMails/999/RecieveButton");
 			Do("click MailMaxOK");
-			Stored<int>("PGold", id, g => g == 99999, "gold");
+			server.Stored<int>("PGold", id, g => g == 99999, "gold");
 			Gifts(1);
 
 			Do("click GiftMails/999/DeleteButton");
@@ -144,7 +96,7 @@ namespace Game.Tests
 			Do("click MailDeleteOK");
 			Do("click TextMails/998/DeleteButton");
 			Do("click MailDeleteOK");
-			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count == 0 && b.textMail.Count == 1 && b.textMail[0].titleText == "Hello" && b.textMail[0].GetAlreadyRead(), "deleted mail");
+			server.Stored<MailBoxData>("PMail", id, b => b.giftMail.Count == 0 && b.textMail.Count == 1 && b.textMail[0].titleText == "Hello" && b.textMail[0].GetAlreadyRead(), "deleted mail");
 			RunUntil(() => Data.mailBoxData.textMail.Count == 1 && Data.mailBoxData.giftMail.Count == 0, 10, "deleted mail on the client");
 			Do("click MailBackButton");
 			RunUntil(() => !FarmReference.Instance.newMailIconObj.activeSelf, 10, "no unread mail");
@@ -155,13 +107,12 @@ namespace Game.Tests
 		{
 			FacebookPlayer("201");
 			FacebookPlayer("101");
-			string friends = Friends("friends-101", ("201", "Ann", true), ("301", "Bob", false));
+			string friends = Seed.Friends(server, "friends-101", ("201", "Ann", true), ("301", "Bob", false));
 			Start(server, "fb-101", "101", friends);
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: Bob"), 10, "friend list");
-			Centre(AnimateFriendPanel.Instance.centerOnChild, "AAnn");
-			Do("click AAnn");
+			Pick("AAnn");
 			Assert.Contains("FriendConfirmText: Do you want to visit Ann?", Screen());
 			Do("click FriendVisitOK");
 			WaitForScene("FarmFriend");
@@ -178,8 +129,7 @@ namespace Game.Tests
 
 			Do("click WorldwideButton");
 			RunUntil(() => Shows("FriendName: Ann"), 10, "ranking");
-			Centre(AnimateWorldwidePanel.Instance.centerOnChildRival, "F201");
-			Do("click F201");
+			Pick("F201");
 			Assert.Contains("WorldConfirmText: Do you want to visit Ann?", Screen());
 			Do("click WorldVisitOK");
 			WaitForScene("FarmFriend");
@@ -193,7 +143,7 @@ namespace Game.Tests
 		public void InvitingFriendsStampsTheKappapagosCard()
 		{
 			string id = FacebookPlayer("102");
-			Start(server, "fb-102", "102", Friends("friends-102", ("301", "Bob", false), ("302", "Cid", false)));
+			Start(server, "fb-102", "102", Seed.Friends(server, "friends-102", ("301", "Bob", false), ("302", "Cid", false)));
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("KappaRemaining: 20") && Shows("FriendName: Cid"), 10, "friend list");
@@ -201,8 +151,8 @@ namespace Game.Tests
 			RunUntil(() => Shows("KappaToGet: 19"), 10, "first stamp");
 			Invite("Cid");
 			RunUntil(() => Shows("KappaRemaining: 18"), 10, "second stamp");
-			Stored<int>("PKapC", id, n => n == 2, "stamps");
-			Stored<int>("PAchIF", id, n => n == 2, "invite count");
+			server.Stored<int>("PKapC", id, n => n == 2, "stamps");
+			server.Stored<int>("PAchIF", id, n => n == 2, "invite count");
 		}
 
 		[Fact]
@@ -210,7 +160,7 @@ namespace Game.Tests
 		{
 			string id = FacebookPlayer("103");
 			server.Set("PKapC", id, 19);
-			Start(server, "fb-103", "103", Friends("friends-103", ("301", "Bob", false)));
+			Start(server, "fb-103", "103", Seed.Friends(server, "friends-103", ("301", "Bob", false)));
 			LoginWithFacebook("Farm");
 			Assert.False(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("click FriendButton");
@@ -219,13 +169,13 @@ namespace Game.Tests
 			RunUntil(() => Data.mailBoxData.giftMail.Count == 1 && Shows("KappaNewEgg: You got Kappapagos's egg!"), 10, "Kappapagos egg mail");
 			Assert.True(FarmReference.Instance.newMailIconObj.activeSelf);
 			Do("send friendUI OnClickOkKappaEgg");
-			Stored<int>("PKapC", id, n => n == 0, "card reset");
+			server.Stored<int>("PKapC", id, n => n == 0, "card reset");
 			Do("click FriendBackButton");
 			Run(1);
 			Do("click MailButton");
 			RunUntil(() => Shows("Body: You got Kappapagos's egg!"), 10, "mail list");
 			Do("click GiftMails/999/ReadButton");
-			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count(m => m.GetAlreadyRead()) == 1, "mail read");
+			server.Stored<MailBoxData>("PMail", id, b => b.giftMail.Count(m => m.GetAlreadyRead()) == 1, "mail read");
 			Assert.Single(server.Get<MailBoxData>("PMail", id).giftMail);
 			Assert.Single(Data.mailBoxData.giftMail);
 		}
@@ -233,23 +183,23 @@ namespace Game.Tests
 		[Fact]
 		public void TheFirstLoginOfADayBringsTheDailyGiftAndTheCareBonus()
 		{
-			string id = Seed.FarmPlayer(server, "daily-1");
-			List<MonsterData> monsters = server.Get<List<MonsterData>>("PMon", id);
-			monsters[0].friendship = 990;
-			monsters[0].lastTimeInteractWithMonster = DateTime.UtcNow;
-			// 980 left alone for 10 days decays by 3 days x 10 to 950, no longer above 950.
-			monsters[1].friendship = 980;
-			monsters[1].lastTimeInteractWithMonster = DateTime.UtcNow.AddDays(-10);
-			server.Set("PMon", id, monsters);
-			server.Set("PDayG", id, DateTime.UtcNow.Date.AddDays(-1));
-			server.Set("PMail", id, new MailBoxData());
-			Start(server, "daily-1");
-			LoginAsGuest("Farm");
+			string id = Seed.OnFarm(server, "daily-1", i =>
+			{
+				List<MonsterData> monsters = server.Get<List<MonsterData>>("PMon", i);
+				monsters[0].friendship = 990;
+				monsters[0].lastTimeInteractWithMonster = DateTime.UtcNow;
+				// 980 left alone for 10 days decays by 3 days x 10 to 950, no longer above 950.
+				monsters[1].friendship = 980;
+				monsters[1].lastTimeInteractWithMonster = DateTime.UtcNow.AddDays(-10);
+				server.Set("PMon", i, monsters);
+				server.Set("PDayG", i, DateTime.UtcNow.Date.AddDays(-1));
+				server.Set("PMail", i, new MailBoxData());
+			});
 			Assert.Contains("DailyGiftText: A free monster egg is waiting in your mail.", Screen());
 			RunUntil(() => Shows("dailyBonusDetailLabel: It looks like 1 of your monsters have been taken care of very well."), 10, "care bonus");
 			Assert.Contains("dailyBonusAmoungLabel: 1", Screen());
 			Assert.False(Active("dailyGiftUI"));
-			Stored<MailBoxData>("PMail", id, b => b.giftMail.Count == 2 && b.giftMail[0].targetType == MailType.Egg && b.giftMail[1].targetID == "PT0016" && b.giftMail[1].amount == 1, "gift mails");
+			server.Stored<MailBoxData>("PMail", id, b => b.giftMail.Count == 2 && b.giftMail[0].targetType == MailType.Egg && b.giftMail[1].targetID == "PT0016" && b.giftMail[1].amount == 1, "gift mails");
 			Assert.Equal(DateTime.UtcNow.Date, server.Get<DateTime>("PDayG", id));
 			Assert.Equal(2, Data.mailBoxData.giftMail.Count);
 
@@ -264,9 +214,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASupportMailReachesTheSupportLogOnceInFiveMinutes()
 		{
-			Seed.FarmPlayer(server, "support-1");
-			Start(server, "support-1");
-			LoginAsGuest("Farm");
+			Seed.OnFarm(server, "support-1");
 			Do("click OptionButton");
 			Do("click SupportButton");
 			Do("click SupportSendButton");
@@ -300,7 +248,7 @@ namespace Game.Tests
 			RunUntil(() => Shows("warningLabel: Connect to Facebook Account Complete."), 10, "linked");
 			Assert.Equal(id, server.Get<string>("PID", "F104"));
 			Assert.False(server.Has("PID", "Glink-1"));
-			Stored<ScoreEntry>("PMaxLV", id, e => e.Name == "F104", "ranking entry");
+			server.Stored<ScoreEntry>("PMaxLV", id, e => e.Name == "F104", "ranking entry");
 			RunUntil(() => FarmReference.Instance.playerNameLabel.text == "User 104", 10, "Facebook name");
 
 			Do("click OptionButton");
@@ -327,8 +275,7 @@ namespace Game.Tests
 			// The top rank is read from the store when the server starts.
 			using (var second = new ServerProcess(dir))
 			{
-				Start(second, "fb-101", "101", Path.Combine(dir, "friends-101.json"));
-				File.WriteAllText(Path.Combine(dir, "friends-101.json"), "[{\"id\":\"201\",\"name\":\"Ann\"}]");
+				Start(second, "fb-101", "101", Seed.Friends(second, "friends-101", ("201", "Ann", true)));
 				LoginWithFacebook("Farm");
 				Do("click WorldwideButton");
 				RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: ไม่มี ชื่อ"), 10, "rivals");
@@ -345,21 +292,19 @@ namespace Game.Tests
 		[Fact]
 		public void AchievementsUnlockedOnTheClientAreRewardedSavedAndShownAmongTheTwentySeven()
 		{
-			string id = Seed.FarmPlayer(server, "achieve-1", gold: 500);
-			Start(server, "achieve-1");
-			LoginAsGuest("Farm");
+			string id = Seed.OnFarm(server, "achieve-1", gold: 500);
 			Do("click OptionButton");
 			Do("click FanPageButton");
 			RunUntil(() => Shows("achievementPopupTitle: Fan") && Shows("achievementPopupReward: 20 golds"), 5, "fan page popup");
-			Stored<int>("PGold", id, g => g == 520, "fan page gold");
-			Stored<List<int>>("PAch", id, a => a.Contains(20), "fan page achievement");
-			Stored<List<int>>("PThemeInv", id, t => t.Contains(29), "fan page theme");
+			server.Stored<int>("PGold", id, g => g == 520, "fan page gold");
+			server.Stored<List<int>>("PAch", id, a => a.Contains(20), "fan page achievement");
+			server.Stored<List<int>>("PThemeInv", id, t => t.Contains(29), "fan page theme");
 			Do("click FanPageButton");
 			Assert.Equal(520, Data.gold);
 			Do("send optionUI OnClickCreditButton");
 			Assert.Contains("CreditVersion: MONSTER NURSERY 0.01", Screen());
-			Stored<List<int>>("PAch", id, a => a.Contains(21), "credits achievement");
-			Stored<List<int>>("PThemeInv", id, t => t.Contains(30), "credits theme");
+			server.Stored<List<int>>("PAch", id, a => a.Contains(21), "credits achievement");
+			server.Stored<List<int>>("PThemeInv", id, t => t.Contains(30), "credits theme");
 			Do("click OptionCloseButton");
 			Do("click AchievementButton");
 			RunUntil(() => Shows("AchievementName: Fernhill") && !Active("AchievementList/button20/Locked"), 10, "achievement panel");
@@ -378,16 +323,12 @@ namespace Game.Tests
 		[Fact]
 		public void TheMonsterBookTurnsPagesAndShowsAMonstersStatChart()
 		{
-			string id = Seed.FarmPlayer(server, "book-1");
 			// Species 1001 and 2005 are on page 1 (slots 0 and 8), 2010 on page 2 (slot 1).
-			server.Set("PBook", id, new List<MyBook> { Book("1001", "1001", "2005", "2010"), Book("1002", "1001") });
-			Start(server, "book-1");
-			LoginAsGuest("Farm");
+			Seed.OnFarm(server, "book-1", id => server.Set("PBook", id, new List<MyBook> { Book("1001", "1001", "2005", "2010"), Book("1002", "1001") }));
 			Do("click BookButton");
 			RunUntil(() => Shows("BookCount: 2 Books"), 10, "books");
 			Assert.Contains("BookPercent: 0.04 % Completed", Screen());
-			Centre(AnimateBookPanel.Instance.centerOnChild, "1001");
-			Do("click 1001");
+			Pick("1001");
 			RunUntil(() => Shows("BookGenusPercent: Mimi 3/189 species. (1.59%)"), 5, "open book");
 			Transform[] slots = AnimateBookPanel.Instance.monsterShowPositionParent;
 			RunUntil(() => slots[0].GetComponentInChildren<MonsterFromBookButtonClick>() != null, 5, "page 1");
@@ -420,8 +361,7 @@ namespace Game.Tests
 			Host.Scenes.Register("book");
 			UnityEngine.Engine.LoadScene("BookApp");
 			RunUntil(() => Shows("BookCount: 69 Books"), 10, "books");
-			Centre(BookAppManager.Instance.centerOnChild, "1001");
-			Do("click 1001");
+			Pick("1001");
 			RunUntil(() => BookAppManager.Instance.monsterShowPositionParent.All(t => t.GetComponentInChildren<MonsterFromBookButtonClick>() != null), 5, "page 1");
 			Do("click Page15");
 			RunUntil(() => BookAppManager.Instance.currentPageIndex == 15, 5, "page 15");
@@ -433,9 +373,7 @@ namespace Game.Tests
 		[Fact]
 		public void MusicAndSoundVolumesAreSavedOnTheDevice()
 		{
-			Seed.FarmPlayer(server, "option-1");
-			Start(server, "option-1");
-			LoginAsGuest("Farm");
+			Seed.OnFarm(server, "option-1");
 			Do("click OptionButton");
 			Do("set BGMSlider UISlider.value 0.25");
 			Do("set SFXSlider UISlider.value 0.5");
@@ -459,13 +397,13 @@ namespace Game.Tests
 		public void RefusedRequestsSayWhyAndChangeNothing()
 		{
 			// An egg mail waits while the egg tray (12 eggs) is full.
-			string id = Seed.FarmPlayer(server, "refuse-1");
-			server.Set("PEgg", id, Enumerable.Range(0, 12).Select(i => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
-			var box = new MailBoxData();
-			box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
-			server.Set("PMail", id, box);
-			Start(server, "refuse-1");
-			LoginAsGuest("Farm");
+			string id = Seed.OnFarm(server, "refuse-1", i =>
+			{
+				server.Set("PEgg", i, Enumerable.Range(0, 12).Select(n => new MonsterEgg(MonsterGenus.Mimi, MonsterSpecies.Planus, 0, "")).ToList());
+				var box = new MailBoxData();
+				box.giftMail.Add(new MailData("An egg", "Hatch it!", MonsterGenus.Kappapagos, MonsterSpecies.Algafons));
+				server.Set("PMail", i, box);
+			});
 			Do("click MailButton");
 			RunUntil(() => Shows("Body: Hatch it!"), 10, "mail list");
 			Do("click GiftMails/999/RecieveButton");
@@ -488,12 +426,11 @@ namespace Game.Tests
 
 			// A friend who plays but has no farm yet can't be visited.
 			FacebookPlayer("106");
-			Start(server, "fb-106", "106", Friends("friends-106", ("401", "Dan", true)));
+			Start(server, "fb-106", "106", Seed.Friends(server, "friends-106", ("401", "Dan", true)));
 			LoginWithFacebook("Farm");
 			Do("click FriendButton");
 			RunUntil(() => Shows("FriendName: Dan"), 10, "friend list");
-			Centre(AnimateFriendPanel.Instance.centerOnChild, "ADan");
-			Do("click ADan");
+			Pick("ADan");
 			Do("click FriendVisitOK");
 			RunUntil(() => Shows("warningLabel: Visit Friend Fail.. |  Please try again later."), 10, "visit refused");
 			Run(1);

@@ -1,7 +1,6 @@
 // The tutorial: choosing the first monster (NewGameScene), the tutorial farm's four steps (FarmStart), the battle tutorial.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,11 +13,7 @@ namespace Game.Tests
 		public readonly ServerProcess Server = new ServerProcess();
 		public readonly string Friends;
 
-		public TutorialServer()
-		{
-			Friends = Path.Combine(Server.Dir, "friends.json");
-			File.WriteAllText(Friends, "[{\"id\":\"11\",\"name\":\"Ann\"},{\"id\":\"12\",\"name\":\"Bob\"}]");
-		}
+		public TutorialServer() { Friends = Seed.Friends(Server, "friends", ("11", "Ann", true), ("12", "Bob", true)); }
 
 		public void Dispose() { Server.Dispose(); }
 	}
@@ -30,18 +25,20 @@ namespace Game.Tests
 
 		public TutorialTests(TutorialServer fixture) { server = fixture.Server; friends = fixture.Friends; }
 
-		static bool Active(string name) { return GameObject.Find(name) != null; }
-
 		/// <summary>Taps the screen (going on past the tutorial's messages) until the condition holds.</summary>
 		static void TapUntil(Func<bool> condition, string what)
 		{
 			RunUntil(() => { if (condition()) return true; Do("tap"); Run(0.3); return condition(); }, 60, what);
 		}
 
-		/// <summary>Runs frames until the server's store shows the condition (its files are written a few frames after the reply).</summary>
-		void Saved(Func<bool> condition, string what)
+		/// <summary>Taps past the tutorial's messages until the step's first button shows, taps the buttons, and waits until
+		/// the panel they open shows the object and has settled.</summary>
+		static void Open(string step, string shows, string panel, params string[] buttons)
 		{
-			RunUntil(() => { try { return condition(); } catch (Exception) { return false; } }, 30, what);
+			TapUntil(() => Active(buttons[0]), step);
+			foreach (string button in buttons) Do("click " + button);
+			RunUntil(() => Active(shows), 10, panel);
+			Run(0.5);
 		}
 
 		T Get<T>(string bucket, string id) { return server.Get<T>(bucket, id); }
@@ -75,7 +72,7 @@ namespace Game.Tests
 			Assert.Empty(Get<List<MonsterData>>("PMon", id));
 			Do("send StartPlayManager OnErrorClick");
 			Assert.Equal(id, ChooseFirstMonster("Gtut-new", "Fluffy"));
-			Saved(() => Get<int>("PTut", id) == 1 && Get<List<ScoreEntry>>("PMedal", id).Count == 1, "first monster saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 1 && Get<List<ScoreEntry>>("PMedal", id).Count == 1, "first monster saved");
 			MonsterData monster = Get<List<MonsterData>>("PMon", id).Single();
 			Assert.Equal((MonsterGenus.Alpaca, MonsterSpecies.Orca, "Fluffy"), (monster.genus, monster.species, monster.monsterName));
 			string genus = MonsterParameterLocalData.Instance.GetLocalData(true, (int)MonsterGenus.Alpaca).id;
@@ -100,45 +97,34 @@ namespace Game.Tests
 
 			TapUntil(() => Shows("Firstly, try to play with your first monster."), "step 1");
 			TapUntil(() => Data.tutorialStep == 2, "the tap on the monster");
-			Saved(() => Get<int>("PTut", id) == 2, "step 2 saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 2, "step 2 saved");
 			Assert.True(Data.monster[0].happiness > happiness);
 
-			TapUntil(() => Active("feedButton"), "step 2");
-			Do("click feedButton");
-			RunUntil(() => Active("01Cookies 00"), 10, "the item panel");
-			Run(0.5);
+			Open("step 2", "01Cookies 00", "the item panel", "feedButton");
 			Do("click 01Cookies 00");
 			Assert.True(Shows("Do you want to feed Cookies S to Fluffy?"));
 			Do("click FeedOKButton");
-			Saved(() => Get<int>("PTut", id) == 3, "step 3 saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 3, "step 3 saved");
 			Assert.Equal(4, Get<InventoryData>("PInv", id).food.Single(f => f.targetID == "FD0056").amount);
 			Assert.Equal(600, Get<List<MonsterData>>("PMon", id)[0].satietiesLastEat);
 
-			TapUntil(() => Active("menuButton"), "step 3");
-			Do("click menuButton");
-			Do("click eggGenButton");
-			RunUntil(() => Active("AAnn"), 10, "the friends");
-			Run(0.5);
+			Open("step 3", "AAnn", "the friends", "menuButton", "eggGenButton");
 			Do("click AAnn");
 			Assert.True(Shows("Do you want to generate an egg from Ann"));
 			Do("click GenEggOKButton");
 			RunUntil(() => Shows("The egg has been sent to Egg Tray."), 10, "the new egg");
 			Assert.Equal("Ann", Get<List<MonsterEgg>>("PEgg", id).Single().genOwner);
 			Do("send eggGenUI OnTutorailConfirmClick");
-			Saved(() => Get<int>("PTut", id) == 4, "step 4 saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 4, "step 4 saved");
 
-			TapUntil(() => Active("menuButton"), "step 4");
-			Do("click menuButton");
-			Do("click eggTrayButton");
-			RunUntil(() => Active("00"), 10, "the egg tray");
-			Run(0.5);
+			Open("step 4", "00", "the egg tray", "menuButton", "eggTrayButton");
 			Do("click HatchButton");
 			Assert.True(Shows("Please drag some egg to the hatching machine first."));
 			Do("send 00 OnPress true");
 			Run(0.2);
 			Do("send 00 OnPress false");
 			Do("click HatchButton");
-			Saved(() => Get<List<MonsterData>>("PMon", id).Count == 2 && Get<List<MonsterEgg>>("PEgg", id).Count == 0, "the hatch");
+			RunUntilSaved(() => Get<List<MonsterData>>("PMon", id).Count == 2 && Get<List<MonsterEgg>>("PEgg", id).Count == 0, "the hatch");
 			Assert.Equal(5, Get<int>("PTut", id));
 			RunUntil(() => Active("inputNameUIPanel"), 15, "the naming");
 			Do("send eggTrayUI OnSubmitInput");
@@ -154,33 +140,23 @@ namespace Game.Tests
 			string id = Seed.FarmPlayer(server, "tut-guest", tutorialStep: 2, monsters: new[] { (MonsterGenus.Mimi, MonsterSpecies.Planus, true) });
 			Start(server, "tut-guest");
 			LoginAsGuest("FarmStart");
-			TapUntil(() => Active("feedButton"), "the feeding step");
-			Do("click feedButton");
-			RunUntil(() => Active("01Cookies 00"), 10, "the item panel");
-			Run(0.5);
+			Open("the feeding step", "01Cookies 00", "the item panel", "feedButton");
 			Do("click 01Cookies 00");
 			Do("click FeedOKButton");
-			Saved(() => Get<int>("PTut", id) == 4, "step 4 saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 4, "step 4 saved");
 			TapUntil(() => Shows("Now, let's hatch some eggs."), "the hatching step");
 		}
 
 		[Fact]
 		public void AtStepFiveTheFirstBattleIsTheBattleTutorialWhichSavesStepSix()
 		{
-			string id = Seed.FarmPlayer(server, "tut-battle", tutorialStep: 5);
-			Start(server, "tut-battle");
-			LoginAsGuest("Farm");
-			Do("click BattleButton");
-			RunUntil(() => Active("mode0"), 10, "the battle panel");
-			Run(1);
-			Do("click mode0");
-			Run(1);
-			Do("click mode0");
+			string id = Seed.OnFarm(server, "tut-battle", tutorialStep: 5);
+			OpenMode(0);
 			Do("click BattleOKButton");
 			WaitForScene("BattleTutorial");
 			RunUntil(() => Active("startBattleButton"), 10, "the battle preview");
 			Do("click startBattleButton");
-			Saved(() => Get<int>("PTut", id) == 6, "step 6 saved");
+			RunUntilSaved(() => Get<int>("PTut", id) == 6, "step 6 saved");
 			Assert.Equal(6, Data.tutorialStep);
 		}
 	}
