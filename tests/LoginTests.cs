@@ -27,6 +27,8 @@ namespace Game.Tests
 				Assert.Equal("FD0056", cookies.targetID);
 				Assert.Equal(5, cookies.amount);
 				Assert.Equal("0001", server.Get<string>("PCMisNo", gameId));
+				// The server's daily statistics: its first pass at start-up writes the day's log.
+				Assert.Contains("Player Login today : 0 players.", File.ReadAllText(Directory.GetFiles(server.Dir, "*Daily_Stat_Log_*").Single()));
 
 				Start(server, "phone-b");
 				LoginAsGuest("NewGameScene");
