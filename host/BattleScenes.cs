@@ -35,6 +35,8 @@ namespace Host
 			battle.playerPreviewSkillSprites = BattleSprites("playerPreviewSkillSprite");
 			battle.enemyPreviewSkillSprite = BattleSprites("enemyPreviewSkillSprite");
 			Obj("EffectReference").AddComponent<EffectReference>();
+			// The tutorial's messages: the code waits for the typewriter it adds to the label to remove itself.
+			Label("tutorialLabel", Obj("tutorialFrame").transform, null);
 			GameObject pause = Obj("pausePanelUI");
 			pause.AddComponent<AnimatePausePanel>();
 			Label("pauseLabel", pause.transform, "Paused");
@@ -42,7 +44,17 @@ namespace Host
 			Button<StartBattleButtonClick>("startBattleButton", Obj("monsterStatusPanel").transform).gameObject.SetActive(false);
 			GameObject controls = Obj("defaultUIPanel");
 			Button<AttackButtonClick>("AttackButton", Obj("AttackUI", controls.transform).transform);
-			Obj("MoveUI", controls.transform);
+			// The arrow buttons the player holds to move: tagged colliders on layer 9 that the UI camera's rays hit.
+			Obj("uiCamera").AddComponent<UnityEngine.Camera>().transform.position = new Vector3(0f, 100f, 0f);
+			Transform move = Obj("MoveUI", controls.transform).transform;
+			foreach (string arrow in new[] { "LeftButton", "RightButton" })
+			{
+				GameObject button = Obj(arrow, move);
+				button.tag = arrow;
+				button.layer = 9;
+				button.AddComponent<BoxCollider>();
+				button.transform.position = new Vector3(arrow == "LeftButton" ? -1f : 1f, 100f, 5f);
+			}
 			Obj("SliderUI", controls.transform);
 			if (tutorial)
 				foreach (Transform t in controls.transform) t.gameObject.SetActive(false);

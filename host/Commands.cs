@@ -10,7 +10,7 @@ namespace Host
 	public static class Commands
 	{
 		public const string Help =
-			"click NAME | tap [NAME] | drag NAME ONTO | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
+			"click NAME | tap [NAME] | hold NAME SECONDS | drag NAME ONTO | send NAME Method [arg] | set NAME Component.member value | type NAME text | key G | screen | quit";
 
 		/// <summary>The active object of that name (scene objects before blank placeholders), or of that path (Parent/Child).</summary>
 		public static GameObject Find(string name)
@@ -34,6 +34,7 @@ namespace Host
 					case "set": Set(Target(words, 4), words[2], words[3]); break;
 					case "type": Target(words, 2).GetComponent<UIInput>().value = line.Trim().Split(new[] { ' ' }, 3).ElementAtOrDefault(2) ?? ""; break;
 					case "tap": Tap(words.Length > 1 ? Target(words, 2) : null); break;
+					case "hold": Tap(Target(words, 3), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 					case "screen": Console.Out.Write(Screen()); break;
 					case "quit": Engine.quitRequested = true; break;
@@ -43,13 +44,21 @@ namespace Host
 			catch (Exception e) { Console.WriteLine("! " + e.Message); }
 		}
 
-		/// <summary>A finger on the screen's centre, or where the main camera sees the object (its box's centre), lifted a frame later.</summary>
-		static void Tap(GameObject go)
+		/// <summary>A finger on the screen's centre, or where a camera sees the object (its box's centre; a camera whose ray
+		/// through that point hits it, a UI camera before the main one), lifted after the seconds given.</summary>
+		static void Tap(GameObject go, float seconds = 0f)
 		{
-			BoxCollider box = go == null ? null : go.GetComponents<BoxCollider>().FirstOrDefault();
-			Vector3 p = go == null ? new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f)
-				: Camera.main.WorldToScreenPoint(box != null ? go.transform.TransformPoint(box.center) : go.transform.position);
-			Input.SetMouse(true, p);
+			Vector3 p = new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f);
+			if (go != null)
+			{
+				BoxCollider box = go.GetComponents<BoxCollider>().FirstOrDefault();
+				Vector3 centre = box != null ? go.transform.TransformPoint(box.center) : go.transform.position;
+				RaycastHit hit;
+				Camera seeing = UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => !c.gameObject.isPlaceholder).OrderBy(c => c == Camera.main)
+					.FirstOrDefault(c => Physics.Raycast(c.ScreenPointToRay(c.WorldToScreenPoint(centre)), out hit) && hit.transform == go.transform);
+				p = (seeing ?? Camera.main).WorldToScreenPoint(centre);
+			}
+			for (int frame = 0; frame <= seconds * 30f; frame++) Input.SetMouse(true, p);
 			Input.SetMouse(false, p);
 		}
 

@@ -158,6 +158,11 @@ namespace Game.Tests
 			Do("click startBattleButton");
 			RunUntilSaved(() => Get<int>("PTut", id) == 6, "step 6 saved");
 			Assert.Equal(6, Data.tutorialStep);
+			TapUntil(() => Active("LeftButton"), "the arrow buttons");
+			Do("hold LeftButton 3.5");
+			RunUntil(() => Active("AttackButton"), 15, "the attack button");
+			Do("click AttackButton");
+			TapUntil(() => Application.loadedLevelName == "Battle", "the battle after the tutorial");
 		}
 	}
 }
