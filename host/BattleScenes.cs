@@ -1,5 +1,5 @@
 // The battle scenes (Battle, BattleTutorial): BattleManager with the battle camera prefab, the preview's start button,
-// the attack button, the pause panel and the panels a battle ends with.
+// the attack button, the pause panel, the panels a battle ends with and the Bluetooth battle's lobby.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -25,7 +25,8 @@ namespace Host
 			ClientData();
 			GameObject rig = Prefab("battleCamera", p =>
 			{
-				p.AddComponent<CenterObjectControl>();
+				// Enabled by the countdown (CountDownStart), once both monsters stand.
+				p.AddComponent<CenterObjectControl>().enabled = false;
 				Obj("refObject", p.transform).AddComponent<RefObject>().enabled = false;
 			});
 			BattleManager battle = Obj("BattleManager").AddComponent<BattleManager>();
@@ -68,10 +69,49 @@ namespace Host
 			Button<FightNextRoundButtonClick>("FightNextYesButton", next.transform).isFightNext = true;
 			Button<FightNextRoundButtonClick>("FightNextNoButton", next.transform);
 			Button<FightAgainButtonClick>("EventEggOKButton", BattlePanel("battleRewardEventEggPanel", "battleRewardEventEggLabel").transform.parent);
-			GameObject again = BattlePanel("multiplayerFightAgainPanel", "multiplayerFightAgainLabel").transform.parent.gameObject;
+			UILabel fightAgain = BattlePanel("multiplayerFightAgainPanel", "multiplayerFightAgainLabel");
+			fightAgain.text = "Fight again?";
+			GameObject again = fightAgain.transform.parent.gameObject;
 			Button<FightAgainButtonClick>("FightAgainButton", again.transform).isFightAgain = true;
 			Button<FightAgainButtonClick>("BackToFarmButton", again.transform);
-			BattlePanel("waitForOtherTryAgainPanel", "waitForOtherTryAgainLabel");
+			BattlePanel("waitForOtherTryAgainPanel", "waitForOtherTryAgainLabel").text = "Waiting for your friend...";
+			MultiplayerLobby(battle);
+		}
+
+		/// <summary>The Bluetooth battle's lobby on BattleManager's object and its fields' namesakes: host or join, a button per
+		/// device found (named after it), the waiting and lost-connection panels; each panel's back button goes to the farm.</summary>
+		static void MultiplayerLobby(BattleManager battle)
+		{
+			battle.gameObject.AddComponent<MultiplayerManager>();
+			Hidden("multiplayerMainPanel", null, p =>
+			{
+				Label("multiplayerMainLabel", p.transform, "Battle a friend: host or join?");
+				Button<MultiplayerButtonClick>("HostButton", p.transform, b => b.isHostButton = true);
+				Button<MultiplayerButtonClick>("JoinButton", p.transform);
+				Button<FightAgainButtonClick>("MainBackButton", p.transform);
+			});
+			Hidden("multiplayerHostPanel", null, p =>
+			{
+				Label("multiplayerHostLabel", p.transform);
+				Button<FightAgainButtonClick>("HostBackButton", p.transform);
+			});
+			Hidden("multiplayerClientPanel", null, p =>
+			{
+				Label("multiplayerClientLabel", p.transform, "Choose your friend's device");
+				Obj("multiplayerButtonPanel", p.transform).AddComponent<UIGrid>();
+				Button<FightAgainButtonClick>("ClientBackButton", p.transform);
+				Label("multiplayerClientWallLabel", Hidden("multiplayerClientWall", p.transform).transform, "Connecting...");
+			});
+			battle.multiplayerButtonPrefabs = Prefab("multiplayerButton", p =>
+			{
+				p.AddComponent<MultiplayerButtonClick>();
+				Label("multiplayerButtonLabel", p.transform);
+			});
+			Hidden("multiplayerLostConnectionPanel", null, p =>
+			{
+				Label("multiplayerLostConnectionLabel", p.transform, "The connection to your friend was lost.");
+				Button<FightAgainButtonClick>("LostConnectionOKButton", p.transform);
+			});
 		}
 
 		static List<UISprite> BattleSprites(string name)

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The attack button: the player's monster uses the skill of the slot the distance selects, when
 /// no attack is running and its energy covers the cost, the way SetAttackAI does for the enemy.
-/// In the tutorial every attack hits.
+/// In the tutorial every attack hits; in the Bluetooth battle the attack is sent to the other device too.
 /// </summary>
 public class AttackButtonClick : MonoBehaviour {
 
@@ -28,7 +28,11 @@ public class AttackButtonClick : MonoBehaviour {
 		if (damage >= 0) {
 			isCriAndBlock = battle.CalculateIsCriticalAndBlock(isPhysic, battle.obj2Status);
 		}
-		battle.SetAttack(true, slot, damage >= 0, damage, isCriAndBlock[0], isCriAndBlock[1]);
+		if (PlayerLocalData.Instance.battleMode == (int)BattleMode.Multiplayer) {
+			MultiplayerManager.Instance.SendAttack(battle.obj1Status.skillSet[slot], damage >= 0, damage, isCriAndBlock[0], isCriAndBlock[1]);
+		} else {
+			battle.SetAttack(true, slot, damage >= 0, damage, isCriAndBlock[0], isCriAndBlock[1]);
+		}
 		battle.tutorialAttackDone = true;
 	}
 }

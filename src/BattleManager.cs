@@ -349,7 +349,7 @@ public class BattleManager : MonoBehaviour
 
 		if (PlayerLocalData.Instance.battleMode == (int)BattleMode.Multiplayer)
 		{
-			//wait for setup monster from rpc
+			//wait for the lobby (MultiplayerManager): both monsters are set up once connected
 		}
 			else
 		{
@@ -891,6 +891,10 @@ public class BattleManager : MonoBehaviour
 			if (isLeftObj)
 			{
 				obj1MonsterBattleControl.SetMoving(isMove, movingForward);
+				if (PlayerLocalData.Instance.battleMode == (int)BattleMode.Multiplayer)
+				{
+					MultiplayerManager.Instance.SendMoving(isMove, movingForward);
+				}
 			}
 			else
 			{
@@ -2050,10 +2054,11 @@ public class BattleManager : MonoBehaviour
 	}
 	IEnumerator multiplayerSetupCharacter(MonsterData monData)
 	{
-		while(multiplayerFightAgainPanel.activeSelf)
+		while((multiplayerFightAgainPanel.activeSelf) || (isEndBattle))
 		{
 			yield return null;
 		}
+		NGUITools.SetActiveSelf(waitForOtherTryAgainPanel, false);
 		SetupMonster(monData, false);
 		StartCoroutine(multiplayerAfterSetCharacter());
 	}
@@ -2177,15 +2182,6 @@ public class BattleManager : MonoBehaviour
 		yield return null;
 		while (true)
 		{
-			if ((PlayerLocalData.Instance.battleMode == (int)BattleMode.Multiplayer) && (!isHostMultiplayer))
-			{
-				if (isEndBattle)
-				{
-					break;
-				}
-				yield return null;
-				continue;
-			}
 			if (obj1Status.hp <= 0)
 			{
 

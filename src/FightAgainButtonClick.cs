@@ -8,6 +8,7 @@ public class FightAgainButtonClick : MonoBehaviour {
 		if (isFightAgain) {
 			NGUITools.SetActiveSelf(BattleManager.Instance.waitForOtherTryAgainPanel, true);
 			BattleManager.Instance.reStartMatch();
+			MultiplayerManager.Instance.SetupPlayerMonster();
 		}else{
 			Application.LoadLevelAsync("Farm");
 		}
