@@ -13,7 +13,6 @@ namespace Game.Tests
 	public sealed class AdminProcess : IDisposable
 	{
 		public readonly HostProcess Process;
-		int screens;
 
 		public AdminProcess(ServerProcess server, string build = "admin")
 		{
@@ -24,18 +23,7 @@ namespace Game.Tests
 		public void Do(params string[] commands) { foreach (string c in commands) Process.Send(c); }
 
 		/// <summary>Runs the client's frames until a screen the admin prints after the commands sent so far shows the text; returns that line.</summary>
-		public string WaitShows(string text)
-		{
-			RunUntil(() => Process.Output.Count(l => l == "== Admin ==") == screens, 30, "the admin's earlier screens");
-			int mark = Process.Output.Length, frames = 0;
-			string line = null;
-			RunUntil(() =>
-			{
-				if (frames++ % 10 == 0) { Process.Send("screen"); screens++; }
-				return (line = Process.Output.Skip(mark).FirstOrDefault(l => l.Contains(text))) != null;
-			}, 30, "the admin's screen to show " + text);
-			return line;
-		}
+		public string WaitShows(string text) { return Process.WaitShows(text); }
 
 		public void Dispose() { Process.Dispose(); }
 	}

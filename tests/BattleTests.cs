@@ -311,6 +311,86 @@ namespace Game.Tests
 			Assert.False(BattleManager.Instance.isObj1Win);
 			TapResult("FarmFriend");
 		}
+
+		/// <summary>A fighter for the Bluetooth battle: it hits for sure and its one skill (InternalBreak) kills in one hit.</summary>
+		static MonsterData Fighter(string name)
+		{
+			return new MonsterData(MonsterGenus.Mimi, MonsterSpecies.Planus, name)
+			{
+				strengthTraining = 1000, accuracyTraining = 1000, defenseTraining = -15, evasionTraining = -15, skillSet = new[] { 8, 8, 8, 8 },
+			};
+		}
+
+		[Fact]
+		public void BluetoothBattleBetweenTwoDevicesFightsAgainAndGoesBack()
+		{
+			// The plug-in stand-in's folder of waiting hosts, for these two devices only.
+			string hosts = HostProcess.NewDir();
+			Environment.SetEnvironmentVariable("BLUETOOTH_DIR", hosts);
+			Seed.FarmPlayer(server, "bt-friend", () => new List<MonsterData> { Fighter("Rival") });
+			Seed.FarmPlayer(server, "bt-host", () => new List<MonsterData> { Fighter("Champ") });
+			using (var friend = new HostProcess("client", server.Dir, server.Port, new Dictionary<string, string> { { "UNITY_DEVICE_ID", "bt-friend" }, { "BLUETOOTH_DIR", hosts } }))
+			{
+				Start(server, "bt-host");
+				LoginAsGuest("Farm");
+				OpenMode(2);
+				Do("click BattleOKButton");
+				WaitForScene("Battle");
+				Do("click HostButton");
+				Assert.Contains("multiplayerHostLabel: Waiting for a friend to join bt-host...", Screen());
+
+				friend.WaitFor("FB.Init completed");
+				friend.Send("click GuestButton");
+				friend.WaitShows("monsterNameLabel: Rival", null, 60);
+				friend.Send("click BattleButton");
+				friend.WaitShows("confirmTextLabel: Do you want Rival to enter the battle?", "click mode2");
+				friend.Send("click BattleOKButton");
+				friend.WaitShows("multiplayerMainLabel");
+				friend.Send("click JoinButton");
+				friend.WaitShows("multiplayerButtonLabel: bt-host");
+				friend.Send("click bt-host");
+
+				// Each sees the other's monster, both press start, the friend's moves show here and this side's attack there.
+				BattleManager battle = null;
+				void BothStart()
+				{
+					RunUntil(() => (battle = BattleManager.Instance).obj2 != null && GameObject.Find("startBattleButton") != null, 30, "the preview");
+					Assert.Equal("Rival", battle.obj2Status.monsterName);
+					friend.WaitShows("enemyPreviewNameLabel: Champ");
+					Do("click startBattleButton");
+					friend.Repeat("click startBattleButton", () => battle.isMultiplayerEnemyReady, "the friend ready");
+					RunUntil(() => battle.isAllowBattleInput, 30, "the fight");
+				}
+				BothStart();
+				float x = battle.obj2.transform.position.x;
+				friend.Repeat("hold RightButton 0.5", () => battle.obj2.transform.position.x < x - 1, "the friend's monster moving");
+				Do("click AttackButton");
+				RunUntil(() => battle.isEndBattle, 30, "the end of the battle");
+				Assert.True(battle.isObj1Win);
+				RunUntil(() => Shows("resultWinLabel: You win!"), 10, "the win");
+				friend.WaitShows("resultLoseLabel: You lose...");
+
+				// Fight again on both sides: the friend's attack wins the second round.
+				TapResult("multiplayerFightAgainPanel");
+				friend.WaitShows("multiplayerFightAgainLabel: Fight again?", "tap");
+				Do("click FightAgainButton");
+				Assert.Contains("waitForOtherTryAgainLabel: Waiting for your friend...", Screen());
+				friend.Send("click FightAgainButton");
+				BothStart();
+				friend.Repeat("click AttackButton", () => battle.isEndBattle, "the friend's attack");
+				Assert.False(battle.isObj1Win);
+				RunUntil(() => Shows("resultLoseLabel: You lose..."), 10, "the loss");
+				friend.WaitShows("resultWinLabel: You win!");
+
+				// No more: back to the farm here, and the friend is told the connection is lost.
+				TapResult("multiplayerFightAgainPanel");
+				Do("click BackToFarmButton");
+				WaitForScene("Farm");
+				friend.WaitShows("multiplayerLostConnectionLabel: The connection to your friend was lost.");
+				friend.Send("click LostConnectionOKButton");
+				friend.WaitShows("== Farm ==");
+			}
+		}
 	}
 
 	/// <summary>A server on a copy of the data with a festival running today and a mission whose team has an empty

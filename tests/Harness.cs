@@ -77,7 +77,36 @@ namespace Game.Tests
 			}
 		}
 
-		public void Send(string command) { process.StandardInput.WriteLine(command); }
+		public void Send(string command)
+		{
+			process.StandardInput.WriteLine(command);
+			if (command == "screen") screens++;
+		}
+
+		int screens;
+
+		/// <summary>Runs the in-process client's frames, sending this process the command every tenth frame, until done.</summary>
+		public void Repeat(string command, Func<bool> done, string what, double seconds = 30)
+		{
+			int frames = 0;
+			Client.RunUntil(() =>
+			{
+				if (frames++ % 10 == 0) foreach (string c in command.Split('\n')) Send(c);
+				return done();
+			}, seconds, what);
+		}
+
+		/// <summary>As Repeat (the command, if any, then `screen`) until a screen this process prints after the commands sent
+		/// so far shows the text; returns that line.</summary>
+		public string WaitShows(string text, string command = null, double seconds = 30)
+		{
+			Client.RunUntil(() => Output.Count(l => l.StartsWith("== ") && l.EndsWith(" ==")) == screens, 30, "the earlier screens");
+			int mark = Output.Length;
+			string line = null;
+			Repeat((command == null ? "" : command + "\n") + "screen", () => (line = Output.Skip(mark).FirstOrDefault(l => l.Contains(text))) != null,
+				"the screen to show " + text, seconds);
+			return line;
+		}
 
 		public void Dispose()
 		{
