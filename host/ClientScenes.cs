@@ -35,8 +35,10 @@ namespace Host
 			GameObject manager = Obj("FarmManager");
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmManager>();
-			Obj("mainMenuUI");
-			Obj("bottomUI");
+			GameObject menu = Obj("mainMenuUI"), bottom = Obj("bottomUI");
+			Switch("menuButton", bottom.transform, bottom, menu);
+			Switch("MenuCloseButton", menu.transform, menu, bottom);
+			MonsterArrows();
 			WarningPopup();
 			FarmCare();
 			FarmEggs();
@@ -46,14 +48,23 @@ namespace Host
 			FarmSocial();
 		}
 
-		/// <summary>The warning popup every area's messages use (FarmReference.warningUI): its text, and its button's caption.</summary>
+		/// <summary>The warning popup every area's messages use (FarmReference.warningUI): its text, and its button (which
+		/// closes it) with its caption.</summary>
 		static void WarningPopup()
 		{
 			Hidden("warningUI", null, p =>
 			{
 				Label("warningLabel", p.transform);
-				Label("warningButtonLabel", Obj("warningButton", p.transform).transform);
+				Label("warningButtonLabel", Switch("warningButton", p.transform, p, null).transform);
 			});
+		}
+
+		/// <summary>The arrows to the next and previous monster, in the objects the farm slides away with its bars
+		/// (FarmReference.nextButtonUI, previousButtonUI).</summary>
+		static void MonsterArrows()
+		{
+			Button<NextTargetMonsterButton>("NextMonsterButton", Obj("nextButtonUI").transform).isNext = true;
+			Button<NextTargetMonsterButton>("PreviousMonsterButton", Obj("previousButtonUI").transform);
 		}
 
 		/// <summary>The popup that announces an achievement or a medal for two seconds: head title, title, reward, the

@@ -12,6 +12,7 @@ namespace Host
 			GameObject panel = Obj("battleUI");
 			AnimateBattlePanel battle = panel.AddComponent<AnimateBattlePanel>();
 			Switch("BattleButton", null, null, panel);
+			Switch("BattleCloseButton", panel.transform, panel, GameObject.Find("bottomUI"));
 
 			// The mode carousel: mode0..mode5 (BattleButtonReference.battleMode), a tap centres a mode, a tap on the centred one opens it.
 			battle.centerOnChild = Carousel("battleScroll", "battleModes", panel.transform, false);
@@ -25,6 +26,7 @@ namespace Host
 				Obj("modeIcon" + i, mode.transform);
 			}
 			battle.missionMainButton = modes.GetChild(5).gameObject;
+			ListArrows("battle", panel.transform, b => b.isBattlePanel = true);
 
 			battle.confirmPanel = Dialog<BattleConfrimButtonClick>("confirmPanel", panel.transform, out battle.confirmTextLabel, "BattleOKButton", "BattleCancelButton",
 				(b, ok) => b.isOKButton = ok, label: "confirmTextLabel");

@@ -6,11 +6,28 @@ namespace Host
 {
 	public static partial class Scenes
 	{
+		static GameObject Hearts(string name, Transform parent) { GameObject g = Obj(name, parent); for (int i = 0; i < 10; i++) Obj("heart" + i, g.transform).AddComponent<UISprite>(); return g; }
+
+		/// <summary>Monster info: ten hearts and a slot per skill (collider, Background, Selected; on the player's own farm
+		/// a tap sets the skill).</summary>
+		static void MonsterInfo(bool own)
+		{
+			Hearts("heartGroup", null);
+			Transform skills = Obj("skillGroup").transform;
+			for (int i = 0; i < 24; i++)
+			{
+				GameObject s = Obj("skill" + i, skills);
+				s.AddComponent<BoxCollider>();
+				if (own) s.AddComponent<SkillSlotButtonClick>().skillIndex = i;
+				Obj("Background", s.transform).AddComponent<UISprite>();
+				Obj("Selected", s.transform);
+			}
+		}
+
 		static void FarmCare()
 		{
 			Transform bottom = GameObject.Find("bottomUI").transform, menu = GameObject.Find("mainMenuUI").transform;
 
-			GameObject Hearts(string name, Transform parent) { GameObject g = Obj(name, parent); for (int i = 0; i < 10; i++) Obj("heart" + i, g.transform).AddComponent<UISprite>(); return g; }
 			// A monster list (monster, freezer and breeding panels): the grid, and the entry prefab with the labels the panels fill by name.
 			GameObject MonsterList<T>(string name, Transform parent, out GameObject entry) where T : Component
 			{
@@ -23,17 +40,7 @@ namespace Host
 				return grid;
 			}
 
-			// Monster info: ten hearts and a slot per skill (collider, Background, Selected; a tap sets the skill).
-			Hearts("heartGroup", null);
-			Transform skills = Obj("skillGroup").transform;
-			for (int i = 0; i < 24; i++)
-			{
-				GameObject s = Obj("skill" + i, skills);
-				s.AddComponent<BoxCollider>();
-				s.AddComponent<SkillSlotButtonClick>().skillIndex = i;
-				Obj("Background", s.transform).AddComponent<UISprite>();
-				Obj("Selected", s.transform);
-			}
+			MonsterInfo(true);
 
 			// Item panel, a tab of the bottom bar: its Start fills the carousels from the inventory and closes it.
 			GameObject itemUI = Obj("itemUI");
@@ -47,6 +54,7 @@ namespace Host
 			slotRef.itemNameLabel = Label("itemNameLabel", slot.transform);
 			slotRef.itemAmountLabel = Label("itemAmountLabel", slot.transform);
 			item.itemButtonPrefab = Engine.MakePrefab(slot);
+			ListArrows("item", itemUI.transform, b => b.isItemPanel = true);
 			item.foodButton = Button<SelectTypeItemButtonClick>("foodButton", itemUI.transform, b => b.isFood = true).gameObject;
 			item.itemButton = Button<SelectTypeItemButtonClick>("itemButton", itemUI.transform).gameObject;
 			foreach (var tab in itemUI.GetComponentsInChildren<SelectTypeItemButtonClick>()) tab.isItemUI = true;
@@ -76,6 +84,7 @@ namespace Host
 					job.AddComponent<ManageScaleButton>();
 					Obj("icon", job.transform);
 				}
+			ListArrows("training", trainingUI.transform, b => b.isTrainingPanel = true);
 			training.partTimeButton = Button<SelectTypeTrainingButtonClick>("partTimeButton", trainingUI.transform, b => b.isPartTime = true).gameObject;
 			training.extraButton = Button<SelectTypeTrainingButtonClick>("extraButton", trainingUI.transform).gameObject;
 			training.confirmPartTimePanel = Dialog<TrainingConfirmButtonClick>("jobConfirmPanel", trainingUI.transform, out training.confirmPartTimeMsgLabel, "JobOKButton", "JobCancelButton", (b, ok) => { b.isOKButton = ok; b.isPartTime = true; });

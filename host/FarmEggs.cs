@@ -16,11 +16,13 @@ namespace Host
 			GashaPanel(menu);
 		}
 
-		/// <summary>A panel a player opens: hidden, with the main menu's button that opens it.</summary>
-		static GameObject EggPanel(string name, Transform menu, string button, bool facebookOnly = false)
+		/// <summary>A panel a player opens: hidden, with the main menu's button that opens it and (if named) its button back
+		/// to the bottom bar.</summary>
+		static GameObject EggPanel(string name, Transform menu, string button, bool facebookOnly = false, string back = null)
 		{
 			GameObject panel = Hidden(name);
 			Switch(button, menu, menu.gameObject, panel, facebookOnly);
+			if (back != null) Switch(back, panel.transform, panel, GameObject.Find("bottomUI"));
 			return panel;
 		}
 
@@ -43,7 +45,7 @@ namespace Host
 			GameObject bin = EggDropTarget("EggBin", 600f, -300f);
 			bin.AddComponent<Animation>();
 
-			GameObject tray = EggPanel("eggTrayUI", menu, "EggTrayButton");
+			GameObject tray = EggPanel("eggTrayUI", menu, "EggTrayButton", back: "EggTrayBackButton");
 			Transform t = tray.transform;
 			EggTrayManager m = tray.AddComponent<EggTrayManager>();
 			m.lampObj = lamp;
@@ -114,13 +116,15 @@ namespace Host
 		}
 
 		/// <summary>The egg-gen panel (Facebook players only): the friends' carousel (a scroll view whose grid centres a
-		/// friend button), the confirm, full-tray and hatch-now panels, and its hatch show.</summary>
+		/// friend button) with its letter filter and arrows, the confirm, full-tray and hatch-now panels, and its hatch show.</summary>
 		static void EggGenPanel(Transform menu)
 		{
-			GameObject gen = EggPanel("eggGenUI", menu, "EggGenButton", true);
+			GameObject gen = EggPanel("eggGenUI", menu, "EggGenButton", true, "EggGenBackButton");
 			Transform t = gen.transform;
 			AnimateEggGenPanel p = gen.AddComponent<AnimateEggGenPanel>();
 			p.centerOnChild = Carousel("FriendScrollView", "FriendGrid", t, false);
+			p.selectedFrameAlphabet = Letters(t, true);
+			ListArrows("eggGen", t, b => b.isEggGenPanel = true);
 			p.buttonPrefabs = EggFriendButtonPrefab();
 			p.eggRarityMat = RarityMaterials();
 			p.confirmPanel = Confirm<EggGenConfirmButtonClick>("EggGen", t, b => b.isOKButton = true);

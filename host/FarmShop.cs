@@ -36,6 +36,7 @@ namespace Host
 			shop.shopFoodPlayerGridParent = Carousel("shopFoodPlayerGridView", "shopFoodPlayerGridParent", s).transform;
 			shop.shopItemPlayerGridParent = Carousel("shopItemPlayerGridView", "shopItemPlayerGridParent", s).transform;
 			shop.itemButtonPrefab = Slot<ItemButtonReference>("shopItemButtonPrefab");
+			ListArrows("shop", s, b => b.isShopPanel = true);
 			shop.shopFoodButton = Button<SelectTypeItemButtonClick>("shopFoodButton", s, b => b.isFood = true).gameObject;
 			shop.shopItemButton = Button<SelectTypeItemButtonClick>("shopItemButton", s, b => b.isFood = false).gameObject;
 			shop.shopBuyButton = Button<SelectTypeBuySellButtonClick>("shopBuyButton", s, b => b.isBuy = true).gameObject;
@@ -59,6 +60,7 @@ namespace Host
 			coin.getGoldGridParent = Carousel("getGoldGridView", "getGoldGridParent", g).transform;
 			coin.getSilverGridParent = Carousel("getSilverGridView", "getSilverGridParent", g).transform;
 			coin.buttonPrefab = Slot<ItemButtonReference>("coinButtonPrefab");
+			ListArrows("getCoin", g, b => b.isGetCoinPanel = true);
 			coin.getGoldButton = Button<SelectTypeGetCoinButtonClick>("getGoldButton", g, b => b.isGetGold = true).gameObject;
 			coin.getSilverButton = Button<SelectTypeGetCoinButtonClick>("getSilverButton", g, b => b.isGetGold = false).gameObject;
 			coin.confirmPanel = Confirm<GetCoinConfrimButtonClick>("getCoin", g, b => b.isOKButton = true);
@@ -66,12 +68,17 @@ namespace Host
 			coin.EventInfoObj = Obj("saleEventInfo", g);
 			coin.EventNameLabel = Label("saleEventName", coin.EventInfoObj.transform);
 			coin.EventRemainingTimeLabel = Label("saleEventTimeLeft", coin.EventInfoObj.transform);
+			coin.EventDescriptionLabel = Label("saleEventDescription", coin.EventInfoObj.transform);
 
 			// Theme panel: starts closed, builds a button per theme each time it opens. Set, buy, or a locked one.
 			AnimateThemePanel theme = Panel<AnimateThemePanel>("themeUI", false);
 			Transform t = theme.transform;
 			theme.themeGridParent = Carousel("themeGridView", "themeGridParent", t).transform;
 			theme.themeButtonPrefab = Slot<ThemeButtonReference>("themeButtonPrefab");
+			// The price goes with the lock the panel hides on a theme the player has.
+			ThemeButtonReference themeSlot = theme.themeButtonPrefab.GetComponent<ThemeButtonReference>();
+			themeSlot.themeUnlockLabel.transform.parent = themeSlot.lockParent.transform;
+			ListArrows("theme", t, b => b.isThemePanel = true);
 			theme.showInfoBalloonPanel = Obj("themeInfoBalloon", t);
 			theme.showInfoBalloonLabel = Label("themeInfoLabel", theme.showInfoBalloonPanel.transform);
 			theme.confirmPanel = Hidden("themeConfirmPanel", t);

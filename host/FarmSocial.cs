@@ -25,6 +25,7 @@ namespace Host
 			});
 			Label("NewMailLabel", Obj("newMailIconObj").transform, "New mail!");
 			Hidden("askConnectWithFacebookUI", null, p => Label("AskConnectText", p.transform, "Connect with Facebook to play with friends."));
+			Hidden("noticeUI", null, p => Label("noticeLabel", p.transform));
 
 			GameObject mail = MailPanel(bottom);
 			Switch("MailButton", null, null, mail);
@@ -72,7 +73,8 @@ namespace Host
 			return mail;
 		}
 
-		/// <summary>A friend's button in the friend and ranking carousels: the picture, the name and the invite mark.</summary>
+		/// <summary>A friend's button in the friend and ranking carousels: the picture, the name and the invite mark (hidden
+		/// until the friend panel shows it on a friend to invite).</summary>
 		static GameObject FriendItemPrefab()
 		{
 			return Prefab("FriendItem", p =>
@@ -82,6 +84,7 @@ namespace Host
 				r.sprite = Obj("Picture", frame.transform);
 				r.label = Label("FriendName", frame.transform);
 				r.inviteLabel = Label("InviteMark", frame.transform, "Invite").gameObject;
+				r.inviteLabel.SetActive(false);
 				p.AddComponent<ManageScaleFacebookButton>();
 			});
 		}
@@ -92,6 +95,8 @@ namespace Host
 			AnimateFriendPanel panel = friend.AddComponent<AnimateFriendPanel>();
 			panel.buttonPrefabs = FriendItemPrefab();
 			panel.centerOnChild = Carousel("FriendScroll", "FriendList", friend.transform, false);
+			panel.selectedFrameAlphabet = Letters(friend.transform, false);
+			ListArrows("friend", friend.transform, b => b.isFriendPanel = true);
 			panel.confirmPanel = Dialog<FriendConfirmButtonClick>("FriendConfirmPanel", friend.transform, out panel.confirmTextLabel, "FriendVisitOK", "FriendVisitCancel",
 				(b, ok) => b.isOKButton = ok, label: "FriendConfirmText");
 			panel.invitePanel = Dialog<FriendConfirmButtonClick>("FriendInvitePanel", friend.transform, out panel.inviteTextLabel, "FriendInviteOK", "FriendInviteCancel",
@@ -140,7 +145,8 @@ namespace Host
 		/// <summary>Starts shown: its Start builds the 27 achievement buttons and the medals, then hides it.</summary>
 		static GameObject AchievementPanel(GameObject bottom)
 		{
-			GameObject item = Prefab("AchievementItem", p =>
+			// The medals' buttons (always owned) have their lock hidden; the achievements' show it until the panel hides it.
+			GameObject Item(string name, bool locked) => Prefab(name, p =>
 			{
 				ThemeButtonReference r = p.AddComponent<ThemeButtonReference>();
 				r.themeIconSprite = Obj("Icon", p.transform).AddComponent<UISprite>();
@@ -148,13 +154,15 @@ namespace Host
 				r.achievementRewardlabel = Label("Reward", p.transform);
 				r.themeUnlockMoneySprite = Obj("MedalSprite", p.transform).AddComponent<UISprite>();
 				r.lockParent = Label("Locked", p.transform, "Locked").gameObject;
+				r.lockParent.SetActive(locked);
 				r.goldRewardObj = Obj("GoldReward", p.transform);
 				r.themeRewardObj = Obj("ThemeReward", p.transform);
 				r.themeRewardObj.AddComponent<UISprite>();
 			});
 			GameObject achievement = Obj("achievementUI");
 			AnimateAchievementPanel panel = achievement.AddComponent<AnimateAchievementPanel>();
-			panel.achievementButtonPrefab = panel.medalButtonPrefab = item;
+			panel.achievementButtonPrefab = Item("AchievementItem", true);
+			panel.medalButtonPrefab = Item("MedalItem", false);
 			panel.achievementGridParent = Carousel("AchievementScroll", "AchievementList", achievement.transform).transform;
 			panel.medalGridParent = Carousel("MedalScroll", "MedalList", achievement.transform).transform;
 			foreach (bool medal in new[] { false, true })
@@ -275,6 +283,7 @@ namespace Host
 			roll.translateObj = Obj("CreditRoll", credit.transform).transform;
 			roll.translateSpd = 1000f;
 			roll.versionLabel = Label("CreditVersion", roll.translateObj);
+			Switch("CreditCloseButton", credit.transform, credit, null);
 			credit.SetActive(false);
 			return option;
 		}
@@ -283,10 +292,12 @@ namespace Host
 		{
 			return Hidden("supportUI", null, p =>
 			{
+				// An input with the label that shows its text.
+				UIInput Input(string name) { UIInput i = Obj(name, p.transform).AddComponent<UIInput>(); i.label = Label(name + "Label", i.transform); return i; }
 				SendMailSupportButtonClick send = Button<SendMailSupportButtonClick>("SupportSendButton", p.transform);
-				send.emailInput = Obj("SupportEmail", p.transform).AddComponent<UIInput>();
-				send.subjectInput = Obj("SupportSubject", p.transform).AddComponent<UIInput>();
-				send.bodyInput = Obj("SupportBody", p.transform).AddComponent<UIInput>();
+				send.emailInput = Input("SupportEmail");
+				send.subjectInput = Input("SupportSubject");
+				send.bodyInput = Input("SupportBody");
 				Switch("SupportCloseButton", p.transform, p, null);
 			});
 		}

@@ -122,6 +122,33 @@ namespace Host
 			return children.AddComponent<UICenterOnChild>();
 		}
 
+		/// <summary>A list's two arrows (ItemArrowButtonClick, prefix + "LeftArrow" / "RightArrow"); flag names the panel's list.</summary>
+		static void ListArrows(string prefix, Transform panel, Action<ItemArrowButtonClick> flag)
+		{
+			foreach (bool right in new[] { false, true })
+				Button<ItemArrowButtonClick>(prefix + (right ? "RightArrow" : "LeftArrow"), panel, b => { flag(b); b.isRightButton = right; });
+		}
+
+		/// <summary>The letter filter of a friend list: a button per letter ("All", A to Z, "#"; each a label the panel greys out
+		/// when no friend's name starts with it) and the frame that moves onto the chosen one, which it returns.</summary>
+		static GameObject Letters(Transform panel, bool eggGen)
+		{
+			GameObject frame = Obj("selectedFrameAlphabet", panel);
+			Obj("frameSprite", frame.transform).AddComponent<UISprite>();
+			var letters = new List<string> { "All", "#" };
+			for (char c = 'A'; c <= 'Z'; c++) letters.Add(c.ToString());
+			for (int i = 0; i < letters.Count; i++)
+			{
+				UILabel label = Label(letters[i], panel, letters[i]);
+				label.transform.localPosition = new Vector3(40f * i, 300f, 0f);
+				AnotherFBAlphabetButtonClick letter = label.gameObject.AddComponent<AnotherFBAlphabetButtonClick>();
+				letter.firstCharacter = letters[i];
+				letter.isInEggGen = eggGen;
+				letter.isInFriends = !eggGen;
+			}
+			return frame;
+		}
+
 		/// <summary>A prefab (kept out of the scene) that the callback fills.</summary>
 		static GameObject Prefab(string name, Action<GameObject> fill)
 		{
@@ -198,7 +225,12 @@ namespace Host
 			Obj("FacebookButton").AddComponent<LoginButtonClick>().isFacebookLogin = true;
 			Obj("FacebookNewGameButton").AddComponent<LoginButtonClick>().isFacebookNewGame = true;
 			Obj("FacebookLogoutButton").AddComponent<LoginButtonClick>().isFacebookLogout = true;
-			Obj("ErrorOKButton").AddComponent<ErrorOKButtonMainMenu>();
+			// The error dialog: its text, and its OK (retries the login, opens the store, or goes back to the login buttons).
+			main.errorPanel = Hidden("errorPanel", null, p =>
+			{
+				main.errorText = Label("errorText", p.transform);
+				Button<ErrorOKButtonMainMenu>("ErrorOKButton", p.transform, b => { b.ErrorLabel = main.errorText; b.GameUrl = "https://store.example/"; });
+			});
 		}
 	}
 }

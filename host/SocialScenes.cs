@@ -17,8 +17,8 @@ namespace Host
 			GameObject info = Button<InfoButtonClick>("infoButton", Obj("infoBar").transform).gameObject;
 			Obj("InfoIcon", info.transform).AddComponent<UISprite>();
 			Label("InfoLabel", info.transform, "Info");
-			Button<NextTargetMonsterButton>("NextMonsterButton", null).isNext = true;
-			Button<NextTargetMonsterButton>("PreviousMonsterButton", null);
+			MonsterArrows();
+			MonsterInfo(false);
 			manager.battleConfirmUI = Dialog<FriendHomeConfirmButtonClick>("battleConfirmUI", null, out manager.battleConfrimLabel, "BattleConfirmOK", "BattleConfirmCancel",
 				(b, ok) => { b.isBattleConfirmButton = ok; b.isCancelButton = !ok; }, label: "BattleConfirmText");
 			manager.backHomeConfirmUI = Dialog<FriendHomeConfirmButtonClick>("backHomeConfirmUI", null, out UILabel backHome, "BackHomeOK", "BackHomeCancel",

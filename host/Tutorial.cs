@@ -48,6 +48,7 @@ namespace Host
 			manager.AddComponent<FarmReference>();
 			manager.AddComponent<FarmStartManager>();
 			Label("tutorialLabel", Obj("tutorialFrame").transform);
+			WarningPopup();
 			GameObject threeButtons = Obj("threeButtonMenuUI"), bottom = Obj("bottomUI"), menu = Obj("mainMenuUI");
 			GameObject itemUI = Obj("itemUI"), eggGenUI = Obj("eggGenUI"), eggTrayUI = Obj("eggTrayUI");
 			// A menu's button that hides it and shows a panel; the tutorial turns it on and off by its collider.
@@ -105,7 +106,8 @@ namespace Host
 
 		/// <summary>The egg tray: 12 slots (named "00".."11" once filled), the lamp in front of them (awake before the tray
 		/// first opens; an egg pressed and released on its slot drops into it), the hatch button (HatchButton), and the
-		/// naming input (`type inputNameUIPanel NAME`, `send eggTrayUI OnSubmitInput`) with its OK (NameOKButton).</summary>
+		/// naming input (`type inputNameUIPanel NAME`, `send eggTrayUI OnSubmitInput`) with its OK (NameOKButton) and its error's
+		/// OK (NameErrorOKButton).</summary>
 		static void TutorialEggTray(GameObject eggTrayUI)
 		{
 			EggTrayManager tray = eggTrayUI.AddComponent<EggTrayManager>();
@@ -127,7 +129,7 @@ namespace Host
 			Obj("inputNameUIPanel", naming.transform).AddComponent<UIInput>();
 			naming.SetActive(false);
 			tray.confirmNamePanel = Dialog<NamingMonsterConfirmButtonClick>("confirmNamePanel", eggTrayUI.transform, out tray.confirmNameLabel, "NameOKButton", null, (b, ok) => b.isOKButton = ok);
-			tray.errorNamePanel = Dialog<Component>("errorNamePanel", eggTrayUI.transform, out UILabel error);
+			tray.errorNamePanel = Dialog<NamingMonsterConfirmButtonClick>("errorNamePanel", eggTrayUI.transform, out UILabel error, "NameErrorOKButton", null, (b, ok) => b.isNamingError = true);
 			error.text = "Name must be between 2 to 20 characters.";
 		}
 	}

@@ -59,9 +59,9 @@ public class AnimateCredit : MonoBehaviour
 				if(!PlayerLocalData.Instance.data.achievementData.Contains(21) && !PlayerLocalData.Instance.data.themeInvent.Contains(30)){
 					PlayerLocalData.Instance.data.achievementData.Add(21);
 					if(Application.loadedLevelName.Contains("Friend")){
-						StartCoroutine(FriendFarmManager.Instance.PopupAchievement("Fernhill", "Northgate Studio", 21));
+						FriendFarmManager.Instance.StartCoroutine(FriendFarmManager.Instance.PopupAchievement("Fernhill", "Northgate Studio", 21));
 					}else{
-						StartCoroutine(FarmManager.Instance.PopupAchievement(21));
+						FarmManager.Instance.StartCoroutine(FarmManager.Instance.PopupAchievement(21));
 					}
 					PlayerLocalData.Instance.getAchievement(21);
 					

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Arrow paging for several scroll lists: picks the list from the panel flags, then centers the
-/// child nearest the scroll view's resting point.
+/// child nearest the scroll view's resting point on the arrow's side (isRightButton).
 /// </summary>
 public class ItemArrowButtonClick : MonoBehaviour {
 
@@ -128,15 +128,15 @@ public class ItemArrowButtonClick : MonoBehaviour {
 		// Stop the scroll view
 		mDrag.currentMomentum = Vector3.zero;
 
-		// Determine the closest child to the picking point
+		// Determine the closest child to the picking point on the arrow's side, past the centred one
 		float min = float.MaxValue;
 		Transform closest = null;
-		Transform mTrans = transform;
+		Transform mTrans = centerOnChild.transform;
 
-		// Searches this button's own children, not the grid's, for the closest one.
 		for (int i = 0, imax = mTrans.childCount; i < imax; ++i)
 		{
 			Transform t = mTrans.GetChild(i);
+			if (t.gameObject == centerOnChild.centeredObject || (t.position.x > pickingPoint.x) != isRightButton) continue;
 			float sqrDist = Vector3.SqrMagnitude(t.position - pickingPoint);
 
 			// Compares squared distances, which give the same nearest child without square roots.
@@ -147,7 +147,8 @@ public class ItemArrowButtonClick : MonoBehaviour {
 			}
 		}
 		
-		// With no children closest stays null and is passed on as is.
+		// At the end of the list the centred child stays.
+		if (closest == null && centerOnChild.centeredObject != null) closest = centerOnChild.centeredObject.transform;
 		centerOnChild.CenterOn(closest);
 	}
 }
