@@ -76,6 +76,10 @@ namespace Game.Tests
 			Do("send eggTrayUI OnSubmitInput");
 			Do("click TrayNameOKButton");
 			Stored<List<MonsterData>>("PMon", id, m => m[2].monsterName == "Bob");
+			// The tray goes back to the bottom bar, whose menu button opens the main menu again.
+			RunUntil(() => !Active("eggTrayUI"), 10, "the tray closed");
+			Press("menuButton");
+			Assert.True(Active("EggTrayButton"));
 
 			Start(server, "hatch-a");
 			LoginAsGuest("Farm");

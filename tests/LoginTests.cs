@@ -72,6 +72,8 @@ namespace Game.Tests
 				Do("set ClientLogic OptionSetting.gameVersion 0.2");
 				Do("click GuestButton");
 				RunUntil(() => Shows("Error occur : Game version is not update"), 30, "the version refusal");
+				Do("click ErrorOKButton");
+				Assert.False(Active("errorPanel"));
 
 				Start(server);
 				WaitForTitle();
@@ -81,8 +83,16 @@ namespace Game.Tests
 				Assert.Contains("Deny login", File.ReadAllText(Directory.GetFiles(server.Dir, "*ServerLog_*").Single()));
 			}
 
-			Start(null, port: HostProcess.FreePort());
+			// The error's OK tries again: once a server listens there, the login goes through.
+			int port = HostProcess.FreePort();
+			Start(null, port: port);
 			LoginAsGuestExpectingError("Cannot connect to server");
+			using (var late = new HostProcess("server", null, port, null))
+			{
+				late.WaitFor("Start Server Complete...");
+				Do("click ErrorOKButton");
+				WaitForScene("NewGameScene", 60);
+			}
 		}
 
 		[Fact]

@@ -114,12 +114,22 @@ namespace Game.Tests
 			RunUntil(() => Shows("FriendName: Ann") && Shows("FriendName: Bob"), 10, "friend list");
 			Pick("AAnn");
 			Assert.Contains("FriendConfirmText: Do you want to visit Ann?", Screen());
-			Do("click FriendVisitOK");
-			WaitForScene("FarmFriend");
-			Assert.Equal(3, FriendFarmManager.Instance.monsterInFarm.Count);
-			Assert.Equal(MonsterGenus.Kappapagos, PlayerLocalData.Instance.friendMon[1].genus);
-			Do("click NextMonsterButton");
-			Run(0.5);
+			// The friend's farm loads with no exception; its info follows the monster in view, a friend's asks for a battle.
+			var errors = new StringWriter();
+			TextWriter stderr = Console.Error;
+			Console.SetError(errors);
+			try
+			{
+				Do("click FriendVisitOK");
+				WaitForScene("FarmFriend");
+				Assert.Equal(3, FriendFarmManager.Instance.monsterInFarm.Count);
+				Assert.Equal(MonsterGenus.Kappapagos, PlayerLocalData.Instance.friendMon[1].genus);
+				RunUntil(() => Shows("genusLabel: Mimi planus") && Shows("InfoLabel: Info"), 10, "the player's own monster");
+				Do("click PreviousMonsterButton");
+				RunUntil(() => Shows("genusLabel: Kappapagos algafons") && Shows("InfoLabel: Battle"), 10, "the friend's monster");
+			}
+			finally { Console.SetError(stderr); }
+			Assert.DoesNotContain("Exception", errors.ToString());
 			Do("click infoButton");
 			Assert.True(Active("battleConfirmUI"));
 			Do("click BattleConfirmCancel");
@@ -219,6 +229,8 @@ namespace Game.Tests
 			Do("click SupportButton");
 			Do("click SupportSendButton");
 			Assert.Contains("warningLabel: Please fill in your email, subject and message.", Screen());
+			Do("click warningButton");
+			Assert.False(Active("warningUI"));
 			Do("type SupportEmail ann@example.com");
 			Do("type SupportSubject Lost egg");
 			Do("type SupportBody My egg went missing after the battle.");
