@@ -55,7 +55,7 @@ namespace Host
 			Hidden("warningUI", null, p =>
 			{
 				Label("warningLabel", p.transform);
-				Label("warningButtonLabel", Switch("warningButton", p.transform, p, null).transform);
+				Label("warningButtonLabel", Close("warningButton", p.transform, p).transform);
 			});
 		}
 

@@ -283,7 +283,7 @@ namespace Host
 			roll.translateObj = Obj("CreditRoll", credit.transform).transform;
 			roll.translateSpd = 1000f;
 			roll.versionLabel = Label("CreditVersion", roll.translateObj);
-			Switch("CreditCloseButton", credit.transform, credit, null);
+			Close("CreditCloseButton", credit.transform, credit);
 			credit.SetActive(false);
 			return option;
 		}

@@ -81,6 +81,15 @@ namespace Host
 			return change;
 		}
 
+		/// <summary>A button that only hides a popup over the scene (the warning, the credits), as a scene's click setting
+		/// the popup inactive does.</summary>
+		static GameObject Close(string name, Transform parent, GameObject popup)
+		{
+			GameObject button = Obj(name, parent);
+			UIEventListener.Get(button).onClick = go => NGUITools.SetActiveSelf(popup, false);
+			return button;
+		}
+
 		/// <summary>A panel or popup that starts hidden; fill (if any) builds what it holds first.</summary>
 		static GameObject Hidden(string name, Transform parent = null, Action<GameObject> fill = null)
 		{

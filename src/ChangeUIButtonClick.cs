@@ -9,12 +9,6 @@ public class ChangeUIButtonClick : MonoBehaviour {
 	
 	public void OnClick(){
 		
-		// The warning and the credits are popups over the scene: closing one only hides it.
-		if(hideUI == FarmReference.Instance.warningUI || hideUI == FarmReference.Instance.creditUI){
-			NGUITools.SetActiveSelf(hideUI, false);
-			return;
-		}
-		
 		// The Start scene uses its own manager and skips the guest check.
 		if(Application.loadedLevelName.Contains("Start")){
 			StartCoroutine(FarmStartManager.Instance.ShowOtherUI(hideUI,showUI));
