@@ -19,9 +19,12 @@ public class FightNextRoundButtonClick : MonoBehaviour {
 		}
 	}
 
+	/// <summary>Waits for the next round's answer itself (it brings the round and the enemy): another answer, such as an
+	/// achievement's sent at the end of the battle, may set isFinishRPC before it.</summary>
 	IEnumerator LoadNextRound () {
+		int round = PlayerLocalData.Instance.battleRound;
 		NGUITools.SetActiveSelf(BattleManager.Instance.loadingUI, true);
-		while (!PlayerLocalData.Instance.isFinishRPC) {
+		while (!PlayerLocalData.Instance.isFinishRPC || PlayerLocalData.Instance.battleRound == round) {
 			yield return null;
 		}
 		Application.LoadLevelAsync("Battle");

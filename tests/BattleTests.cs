@@ -16,13 +16,14 @@ namespace Game.Tests
 		public BattleTests(ServerFixture shared) { server = shared.Server; }
 
 		/// <summary>The server scales a random enemy to the sum of the monster's training points, so strength comes from
-		/// how they are spread. Strong: strength and accuracy, with a negative magic keeping the sum (and its enemies)
-		/// at nothing; it hits for sure and kills in two hits. Weak: only skill, so its enemies are far above its
-		/// defenses, which are below an untrained monster's.</summary>
+		/// how they are spread. Strong: strength, accuracy and evasion, with a negative magic keeping the sum (and its
+		/// enemies) at nothing; it hits for sure and kills in two hits, and its enemies seldom hit it or hit hard, so it
+		/// outlasts five of them in a row. Weak: only skill, so its enemies are far above its defenses, which are below
+		/// an untrained monster's.</summary>
 		static MonsterData Train(MonsterData m, bool strong)
 		{
 			m.monsterName = strong ? "Champ" : "Pushover";
-			if (strong) { m.strengthTraining = 1000; m.accuracyTraining = 1000; m.magicTraining = -2000; m.skillSet = new[] { 4, 5, -1, -1 }; }
+			if (strong) { m.strengthTraining = 1000; m.accuracyTraining = 1000; m.evasionTraining = 100; m.magicTraining = -2100; m.skillSet = new[] { 4, 5, -1, -1 }; }
 			else { m.skillTraining = 3000; m.defenseTraining = -15; m.immunityTraining = -15; m.evasionTraining = -15; }
 			return m;
 		}
@@ -60,7 +61,7 @@ namespace Game.Tests
 				if (b.obj2 != enemy) { enemy = b.obj2; arrived = Time.time; }
 				if (b.isAllowBattleInput && !b.isAtkPhase && !b.wallInputCollider.enabled && Time.time > arrived + 2.5f && attack()) Do("click AttackButton");
 				return until != null ? until() : b.isEndBattle;
-			}, 60, "end of battle");
+			}, 120, "end of battle");
 		}
 
 		/// <summary>Taps the result away (until the battle takes the tap) and waits for the panel that shows next, or the
@@ -90,7 +91,7 @@ namespace Game.Tests
 				Assert.Equal(20000 + reward.amount, Data.silver);
 			}
 			else if (reward.targetID == "cash")
-				Assert.Equal(500 + reward.amount + Data.achievementData.Sum(a => AchievementLocalData.Instance.GetLocalData(a).goldReward), server.Get<int>("PGold", id));
+				server.Stored<int>("PGold", id, g => g == 500 + reward.amount + Data.achievementData.Sum(a => AchievementLocalData.Instance.GetLocalData(a).goldReward), "the reward and achievement gold");
 			else Assert.Contains(server.Get<InventoryData>("PInv", id).item, s => s.targetID == reward.targetID);
 		}
 
@@ -143,7 +144,7 @@ namespace Game.Tests
 			TapResult("fightNextSurvivalPanel");
 			Assert.Contains("You defeated 2 monsters.", Screen());
 			Do("click FightNextNoButton");
-			RunUntil(() => GameObject.Find("battleRewardPanel") != null, 10, "reward");
+			RunUntil(() => GameObject.Find("battleRewardPanel") != null && PlayerLocalData.Instance.isFinishRPC, 10, "reward");
 			TakesReward(id, "You defeated 2 monsters. | You got ");
 
 			id = Login(server, "next-loss", false);
@@ -160,7 +161,7 @@ namespace Game.Tests
 			RunUntil(() => BattleManager.Instance != null, 20, "battle");
 			Assert.Equal(10, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
 			Fight(() => BattleManager.Instance.enemyCurrentQueueIndex < 5);
-			Assert.Equal(15, PlayerLocalData.Instance.enemyCurrentQueueData.Count);
+			RunUntil(() => PlayerLocalData.Instance.enemyCurrentQueueData.Count == 15, 10, "the next five enemies");
 			TapResult("battleRewardPanel");
 			TakesReward(id, "You defeated 5 monsters. | You got ");
 
@@ -299,7 +300,7 @@ namespace Game.Tests
 			Assert.True(BattleManager.Instance.isObj1Win);
 			Assert.Equal("Nibbles", BattleManager.Instance.obj2Status.monsterName);
 			TapResult("FarmFriend");
-			Assert.Superset(new HashSet<int> { 1, 9 }, new HashSet<int>(server.Get<List<int>>("PAch", id)));
+			server.Stored<List<int>>("PAch", id, a => new HashSet<int>(a).IsSupersetOf(new[] { 1, 9 }), "achievements 1 and 9");
 
 			Do("click NextMonsterButton");
 			Do("click NextMonsterButton");
