@@ -88,7 +88,7 @@ public class AdminScript : uLink.MonoBehaviour
 
 	void Update()
 	{
-		if (Input.GetKeyUp(KeyCode.G))
+		if (Input.GetKeyUp(KeyCode.G) && !UICamera.inputHasFocus)
 		{
 			SetShutdownToServer(10);
 		}

@@ -22,7 +22,7 @@ public class EventDelegate
 
 public class UIInput : MonoBehaviour
 {
-	static UIInput selection;
+	internal static UIInput selection;
 	string mValue = "";
 
 	public UILabel label;
@@ -93,4 +93,7 @@ public class UIEventListener : MonoBehaviour
 public class UICamera : MonoBehaviour
 {
 	public static RaycastHit lastHit;
+
+	/// <summary>True while a UIInput is selected (keys then go to its text).</summary>
+	public static bool inputHasFocus { get { return UIInput.selection != null; } }
 }
