@@ -436,7 +436,7 @@ public class AnimateBookPanel : MonoBehaviour
                     ray = Camera.main.ScreenPointToRay(CustomTouchHandle.GetTouch(0).position);
                     bool isHitMonster = false;
                     RaycastHit hit;
-                    if (Physics.Raycast(ray, out hit, 1000f, 1 << 9))
+                    if (Physics.Raycast(ray, out hit, 1000f, 1 << 12))
                     {
                         isHitMonster = true;
                     }
@@ -457,8 +457,8 @@ public class AnimateBookPanel : MonoBehaviour
                         {
                             ray = Camera.main.ScreenPointToRay(CustomTouchHandle.GetTouch(0).position);
                             // A random waiting clip plays only when both the touch start and the
-                            // touch end hit layer 9 and the model is idle.
-                            if (Physics.Raycast(ray, out hit, 1000f, 1 << 9) && isHitMonster)
+                            // touch end hit layer 12 and the model is idle.
+                            if (Physics.Raycast(ray, out hit, 1000f, 1 << 12) && isHitMonster)
                             {
                                 var cAnim = monTransform.GetComponent<CustomAnimation>();
                                 if (cAnim.currentPlayingAnimationName == ClipName.Idle)
