@@ -187,6 +187,11 @@ public class AnimateGetCoinPanel : MonoBehaviour {
 			}
 		}
 
+		if(PlayerLocalData.Instance.data.isNowSaleEvent && EventInfoObj.activeSelf)
+		{
+			StartCoroutine(UpdateEventLabel());
+		}
+
 		getGoldGridParent.GetComponent<UIGrid>().Reposition();
 		getSilverGridParent.GetComponent<UIGrid>().Reposition();
 
