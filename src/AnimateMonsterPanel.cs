@@ -163,9 +163,9 @@ public class AnimateMonsterPanel : MonoBehaviour {
 		
 		for (int i = 0; i < buttonGrid.transform.childCount; i++) {
 			var monIndex = buttonGrid.transform.GetChild (i).name;
-			// Name matching uses Contains, so with ten or more monsters index 1 also matches
-			// "mon10" and later children; the highlight ends on the last match.
-			if (monIndex.Contains (FarmManager.Instance.targetCameraMonster.ToString ())) {
+			// Name matching compares the whole "mon" + index name, so only the targeted
+			// monster's button matches.
+			if (monIndex == "mon" + FarmManager.Instance.targetCameraMonster.ToString ()) {
 				highlightBG.transform.position = buttonGrid.transform.GetChild (i).position;
 			}
 		}
