@@ -37,7 +37,8 @@ public class AnimateOptionPanel : MonoBehaviour {
 		// Scene is chosen by name substring; a scene name containing "Friend" is checked before
 		// "Start", and everything else uses FarmManager.
 		if(Application.loadedLevelName.Contains("Friend")) {
-			// In the friend scene isUIDisplay is set to true but never saved or restored on close.
+			// In the friend scene isUIDisplay is saved, set to true and restored on close.
+			beforeOpenIsUIDisplay = FriendFarmManager.Instance.isUIDisplay;
 			beforeOpenIsUIShowInfo = FriendFarmManager.Instance.isShowInfo;
 			FriendFarmManager.Instance.isUIDisplay = true;
 		}
@@ -55,6 +56,7 @@ public class AnimateOptionPanel : MonoBehaviour {
 
 	void OnDisable () {
 		if(Application.loadedLevelName.Contains("Friend")) {
+			FriendFarmManager.Instance.isUIDisplay = beforeOpenIsUIDisplay;
 			FriendFarmManager.Instance.isShowInfo = beforeOpenIsUIShowInfo;
 		}
 		else if(Application.loadedLevelName.Contains("Start")) {
