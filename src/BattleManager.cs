@@ -2436,7 +2436,7 @@ public class BattleManager : MonoBehaviour
 		if (enemyCurrentQueueIndex >= PlayerLocalData.Instance.enemyCurrentQueueData.Count)
 		{
 			isAllowBattleInput = false;
-			while (enemyCurrentQueueIndex < PlayerLocalData.Instance.enemyCurrentQueueData.Count)
+			while (enemyCurrentQueueIndex >= PlayerLocalData.Instance.enemyCurrentQueueData.Count)
 			{
 				NGUITools.SetActiveSelf(loadingUI, true);
 				yield return null;
