@@ -92,6 +92,10 @@ public class CameraScript : MonoBehaviour
             {
                 targetMonster = FriendFarmManager.Instance.targetMonster.transform;
             }
+            else if (Application.loadedLevelName.Contains("Start"))
+            {
+                targetMonster = FarmStartManager.Instance.targetMonster.transform;
+            }
             else
             {
                 targetMonster = FarmManager.Instance.targetMonster.transform;
