@@ -349,8 +349,9 @@ public class FarmStartManager : MonoBehaviour {
                     }
                     
                 }
-                // This check sits inside the monster loop, so with no monsters yet the restricted
-                // areas are never tested and the first monster can land inside one.
+            }
+            // The restricted areas are tested once per candidate, also before any monster is
+            // placed.
                 for (int restrictAreaIndex = 0; restrictAreaIndex < FarmReference.Instance.cantPutMonsterArea.Count; restrictAreaIndex++) {
                     float minX = FarmReference.Instance.cantPutMonsterArea[restrictAreaIndex].transform.position.x - FarmReference.Instance.cantPutMonsterArea[restrictAreaIndex].transform.localScale.x;
                     float maxX = FarmReference.Instance.cantPutMonsterArea[restrictAreaIndex].transform.position.x + FarmReference.Instance.cantPutMonsterArea[restrictAreaIndex].transform.localScale.x;
@@ -360,7 +361,6 @@ public class FarmStartManager : MonoBehaviour {
                         isInArea = true;
                     }
                 }
-            }
             if (isInArea) {
                 newVector3 = new Vector3(Random.Range(-20f, 20f), 0f, Random.Range(-20f, 20f));
             } else {
@@ -723,8 +723,8 @@ public class FarmStartManager : MonoBehaviour {
 	/// <summary>
 	/// Runs for the lifetime of the scene and advances only the focused monster's stats locally.
 	/// Each counter counts how many whole intervals have been applied since the last reset, so a
-	/// long frame catches up one step per frame. Switching to a monster not yet counted, or setting
-	/// isReCalculateStatus, restarts the count from saved data.
+	/// long frame catches up one step per frame. Switching to another monster restarts the count;
+	/// one not yet counted, or setting isReCalculateStatus, is first caught up from saved data.
 	/// </summary>
 	public IEnumerator CheckAndUpdateMonsterStatusClient() {
         Monster tempMonster = targetMonster;
@@ -738,11 +738,13 @@ public class FarmStartManager : MonoBehaviour {
         int oneWeek = 0;
         tempMonster.isAlreadyCalculateDataInClient = true;
         while (true) {
-            // A monster already marked isAlreadyCalculateDataInClient is not reset when focus
-            // returns to it. Its counters stay from the previous monster.
-            if ((tempMonster != targetMonster && !targetMonster.isAlreadyCalculateDataInClient) || isReCalculateStatus) {
+            // A monster already marked isAlreadyCalculateDataInClient is not caught up from saved
+            // data again when focus returns to it, but its counters restart.
+            if (tempMonster != targetMonster || isReCalculateStatus) {
                 tempMonster = targetMonster;
-                UpdateMonsterStatusClientBeforeCountTime();
+                if (!tempMonster.isAlreadyCalculateDataInClient || isReCalculateStatus) {
+                    UpdateMonsterStatusClientBeforeCountTime();
+                }
                 totalSec = 0f;
                 fifteenSec = 0;
                 twoMin = 0;
@@ -811,24 +813,25 @@ public class FarmStartManager : MonoBehaviour {
         }
         // Satiety already lost between the interaction time and the last meal, at 1 point per 2
         // minutes. receiveSatietiesPoint1 is what was left at the interaction time.
-        double haveSatietiesTimeDistance1 = (int)((targetMonsterData.lastTimeMonsterEat - targetMonsterData.lastTimeInteractWithMonster).TotalMinutes / 2);
+        double haveSatietiesTimeDistance1 = (int)((targetMonsterData.lastTimeInteractWithMonster - targetMonsterData.lastTimeMonsterEat).TotalMinutes / 2);
         int receiveSatietiesPoint1 = 0;
         if (haveSatietiesTimeDistance1 < targetMonsterData.satietiesLastEat) {
             receiveSatietiesPoint1 = Mathf.Clamp(targetMonsterData.satietiesLastEat - (int)haveSatietiesTimeDistance1, 0, 1000);
         }
         double receiveSatietiesTimeDistance2 = 0;
         if (receiveSatietiesPoint1 > 500) {
-            // Seconds that satiety stays above 500, counting 60 s per point. For example 620
-            // points left gives 120 × 60 = 7200 s.
-            receiveSatietiesTimeDistance2 = Mathf.Clamp(receiveSatietiesPoint1 - 500, 0, 1000) * 60;
+            // Seconds that satiety stays above 500, counting 120 s per point. For example 620
+            // points left gives 120 × 120 = 14400 s.
+            receiveSatietiesTimeDistance2 = Mathf.Clamp(receiveSatietiesPoint1 - 500, 0, 1000) * 120;
         }
+        monster.health = targetMonsterData.health;
         if (staminaTimeDistance <= timeDistanceBetweenNowAndLastInteract) {
             if (receiveSatietiesTimeDistance2 > timeDistanceBetweenNowAndLastInteract) {
                 receiveSatietiesTimeDistance2 = timeDistanceBetweenNowAndLastInteract;
             }
             double healthTimeDistanceLeft4 = 0d;
             // Healing counts only the time when both stamina and satiety are above 500, at 1
-            // health per hour. In the example, 7200 − 3000 = 4200 s gives +1.
+            // health per hour. In the example, 14400 − 3000 = 11400 s gives +3.
             if (receiveSatietiesTimeDistance2 > staminaTimeDistance) {
                 healthTimeDistanceLeft4 = receiveSatietiesTimeDistance2 - staminaTimeDistance;
             }
@@ -836,15 +839,15 @@ public class FarmStartManager : MonoBehaviour {
         }
         receiveSatietiesTimeDistance2 = 0;
         if (receiveSatietiesPoint1 > 0) {
-            receiveSatietiesTimeDistance2 = receiveSatietiesPoint1 * 60;
+            receiveSatietiesTimeDistance2 = receiveSatietiesPoint1 * 120;
         }
         double healthTimeDistanceLeft7 = 0;
         if (timeDistanceBetweenNowAndLastInteract > receiveSatietiesTimeDistance2) {
             healthTimeDistanceLeft7 = timeDistanceBetweenNowAndLastInteract - receiveSatietiesTimeDistance2;
         }
-        // This overwrites the healing result above, because it starts again from the saved health.
-        // Time past the point where satiety hits 0 (60 s per point) costs 1 health per 5 hours.
-        monster.health = Mathf.Clamp(targetMonsterData.health - (int)(healthTimeDistanceLeft7 / 18000d), 0, 1000);
+        // This starts from the healing result above.
+        // Time past the point where satiety hits 0 (120 s per point) costs 1 health per 5 hours.
+        monster.health = Mathf.Clamp(monster.health - (int)(healthTimeDistanceLeft7 / 18000d), 0, 1000);
         //happiness
         if (timeDistanceBetweenNowAndLastInteract > 3600d) {
             double happinessTimeDistance = timeDistanceBetweenNowAndLastInteract - 3600d;
