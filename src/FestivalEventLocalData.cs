@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Holds the festival events read from the XML file named by fileName; the list is rebuilt on every
@@ -113,14 +114,13 @@ public class FestivalEventLocalData : MonoBehaviour
 				
 				if(node.Name == "PercentTriggerMonster")
 				{
-					// float.Parse uses the current culture, so "0.5" can fail or misread on a
-					// comma-decimal locale.
-					myEventData.percentTriggerMonster = float.Parse(node.InnerText);
+					// The XML holds dot-decimal values, so they are read with the invariant culture.
+					myEventData.percentTriggerMonster = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
 				}
 				
 				if(node.Name == "PercentGotEgg")
 				{
-					myEventData.percentGotEgg = float.Parse(node.InnerText);
+					myEventData.percentGotEgg = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
 				}
 				
 				if(node.Name == "EventGenus")
@@ -137,7 +137,7 @@ public class FestivalEventLocalData : MonoBehaviour
 						
 						if(node2.Name == "Percent")
 						{
-							myEventData.eventGenusPercent.Add(float.Parse(node2.InnerText));
+							myEventData.eventGenusPercent.Add(float.Parse(node2.InnerText, CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -154,7 +154,7 @@ public class FestivalEventLocalData : MonoBehaviour
 						
 						if(node3.Name == "Percent")
 						{
-							myEventData.eventSpeciesPercent.Add(float.Parse(node3.InnerText));
+							myEventData.eventSpeciesPercent.Add(float.Parse(node3.InnerText, CultureInfo.InvariantCulture));
 						}
 					}
 				}
