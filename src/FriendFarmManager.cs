@@ -444,8 +444,8 @@ public class FriendFarmManager : MonoBehaviour {
 
 		// Up to 100 redraws within the ±20 square, rejecting spots closer than 6 on both axes to
 		// an existing monster or inside a blocked area (position ± localScale). If every try
-		// fails, the last draw is used anyway. The area check runs inside the monster loop, so the
-		// very first monster is never checked against blocked areas.
+		// fails, the last draw is used anyway. The area check runs once per draw, so the very
+		// first monster is checked against blocked areas too.
 		for (int cekRandomIndex = 0; cekRandomIndex < 100; cekRandomIndex++) {
 			bool isSameAsAnyPos = false;
 			for (int i = 0; i < monsterInFarm.Count; i++) {
@@ -453,6 +453,7 @@ public class FriendFarmManager : MonoBehaviour {
 					Math.Abs(monsterInFarm[i].transform.position.z - randomPos.z) < 6.0f) {
 					isSameAsAnyPos = true;
 				}
+			}
 				for (int j = 0; j < FarmReference.Instance.cantPutMonsterArea.Count; j++) {
 					float xPosMin = FarmReference.Instance.cantPutMonsterArea[j].transform.position.x - FarmReference.Instance.cantPutMonsterArea[j].transform.localScale.x;
 					float xPosMax = FarmReference.Instance.cantPutMonsterArea[j].transform.position.x + FarmReference.Instance.cantPutMonsterArea[j].transform.localScale.x;
@@ -465,7 +466,6 @@ public class FriendFarmManager : MonoBehaviour {
 						isSameAsAnyPos = true;
 					}
 				}
-			}
 			if (isSameAsAnyPos) {
 				randomPos = new Vector3(UnityEngine.Random.Range(-20.0f, 20.0f), 0.0f, UnityEngine.Random.Range(-20.0f, 20.0f));
 			} else {
@@ -859,10 +859,10 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	public void reCalculateMonsterStatus() {
-		// Reads the player's own monster list by farm index, so slot i of the farm is paired with
-		// the player's monster i. Slots beyond the player's list, or friend monsters, are not
-		// matched by this pairing.
-		List<MonsterData> monsterDataList = playerData.monster;
+		// Reads each farm slot's own data from monsterDataInFarm; slot 0 is refreshed from the
+		// player's chosen monster first.
+		monsterDataInFarm[0] = playerData.monster[PlayerLocalData.Instance.playerMonIndex];
+		List<MonsterData> monsterDataList = monsterDataInFarm;
 
 		for (int i = 0; i < monsterInFarm.Count; i++) {
 			Monster monster = monsterInFarm[i].GetComponent<Monster>();
@@ -904,11 +904,12 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Single-slot version of the refresh above, with the same index pairing against the player's
-	/// own list. Setting the flag makes the tick loop restart its counters.
+	/// Single-slot version of the refresh above, with the same per-slot data. Setting the flag
+	/// makes the tick loop restart its counters.
 	/// </summary>
 	public void reCalculateMonsterStatus(int reCalculateIndex) {
-		List<MonsterData> monsterDataList = playerData.monster;
+		monsterDataInFarm[0] = playerData.monster[PlayerLocalData.Instance.playerMonIndex];
+		List<MonsterData> monsterDataList = monsterDataInFarm;
 
 		Monster monster = monsterInFarm[reCalculateIndex].GetComponent<Monster>();
 
@@ -1086,6 +1087,7 @@ public class FriendFarmManager : MonoBehaviour {
 			totalSecForHpWhenNotEat = Mathf.Clamp(eatReduceSatieties - 500, 0, 1000) * 60;
 		}
 
+		monster.health = monsterData.health;
 		if (totalSecForStamina <= totalSecSinceLastTimePlay) {
 			if (totalSecForHpWhenNotEat > totalSecSinceLastTimePlay) {
 				totalSecForHpWhenNotEat = totalSecSinceLastTimePlay;
@@ -1109,9 +1111,8 @@ public class FriendFarmManager : MonoBehaviour {
 			totalSecHpDec = totalSecSinceLastTimePlay - totalSecForHpWhenNotEat;
 		}
 
-		// This overwrites the hp gain computed above, since both start from monsterData.health.
-		// Only the starvation loss at one point per 18,000 s takes effect.
-		monster.health = Mathf.Clamp((int)monsterData.health - (int)(totalSecHpDec / 18000), 0, 1000);
+		// The starvation loss at one point per 18,000 s is applied on top of any hp gain above.
+		monster.health = Mathf.Clamp((int)monster.health - (int)(totalSecHpDec / 18000), 0, 1000);
 
 		//	every 10 min
 		if (totalSecSinceLastTimePlay > 3600) {
