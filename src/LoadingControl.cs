@@ -15,15 +15,14 @@ public class LoadingControl : MonoBehaviour {
 		for(int i=monParent.childCount-1; i>=0; i--)	{
 			Destroy(monParent.GetChild(i).gameObject);
 		}
-		if(PlayerLocalData.Instance)	{
-			// Picks a random owned book; an empty book list makes Range return 0 and the index
-			// lookup fail.
+		if(PlayerLocalData.Instance && PlayerLocalData.Instance.data.books.Count > 0)	{
+			// Picks a random owned book; an empty book list takes the fallback branch below.
 			int rndIndex= UnityEngine.Random.Range(0,PlayerLocalData.Instance.data.books.Count);
 			string rndGenus = PlayerLocalData.Instance.data.books[rndIndex].genusID;
 			SetMonsterPrefab(rndGenus);
 		}
 		else	{
-			// Without player data, picks a genus ID from "1001" to "1008" (Range max is
+			// Without player data or owned books, picks a genus ID from "1001" to "1008" (Range max is
 			// exclusive).
 			int rndGenus= UnityEngine.Random.Range(1,9);
 			string fakeID = "100"+rndGenus;
