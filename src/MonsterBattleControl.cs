@@ -187,6 +187,7 @@ public class MonsterBattleControl : MonoBehaviour {
             // cleared afterwards, so the other side's animation is skipped for this creature.
             if (isAttacking && isBeingDamage) {
                 BattleManager.Instance.isAtkPhase = true;
+                BattleManager.Instance.SetNoInput(true);
 
                 // In battle mode 2 the order comes from the two multiplayer random values: obj1
                 // attacks when its own value is higher, and the other creature attacks when the
