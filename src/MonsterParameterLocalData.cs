@@ -433,9 +433,9 @@ public class MonsterParameterLocalData : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Reverse of the index map: returns the positional index whose value contains
-    /// "Genus"/"Species" plus the name. Contains is a substring test, so "Genus1" also matches
-    /// "Genus12", and dictionary order decides which is found first. Returns 0, not -1, when
+    /// Reverse of the index map: returns the positional index whose value equals
+    /// "Genus"/"Species" plus the name. The comparison is exact, so "Genus1" does not match
+    /// "Genus12". Returns 0, not -1, when
     /// nothing matches.
     /// </summary>
     public int GetIntCompareData(bool isGenus, string gName)
@@ -449,7 +449,7 @@ public class MonsterParameterLocalData : MonoBehaviour {
         {
             foreach (KeyValuePair<string, string> key in _compareDataSet)
             {
-                if (key.Value.Contains("Genus" + gName))
+                if (key.Value == "Genus" + gName)
                 {
                     // Substring(5) drops "Genus" from a key such as "Genus7", leaving "7".
                     return int.Parse(key.Key.Substring(5));
@@ -460,7 +460,7 @@ public class MonsterParameterLocalData : MonoBehaviour {
         {
             foreach (KeyValuePair<string, string> key in _compareDataSet)
             {
-                if (key.Value.Contains("Species" + gName))
+                if (key.Value == "Species" + gName)
                 {
                     // Substring(7) drops "Species" from a key such as "Species12", leaving "12".
                     return int.Parse(key.Key.Substring(7));
