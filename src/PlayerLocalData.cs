@@ -415,6 +415,12 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	private void registerGuestToFBRequest(string fbID, string uniqID, NetworkMessageInfo info)
 	{
         HelperClass.WritePlayerLog("Recieve Register Guest To FB Request. From G" + uniqID + " to " + fbID, data);
+		if (!data.isLoginComplete || data.loginID != "G" + uniqID)
+		{
+			networkView.RPC("registerGuestToFBResponse", info.sender, 2);
+			HelperClass.WritePlayerLogError("Send Register Guest to FB Response (Fail : guest ID does not match login). From G" + uniqID + " to " + fbID, data);
+			return;
+		}
 		StartCoroutine(registerGuestToFBRoutine(fbID, uniqID, info));
 	}
 	
