@@ -7,7 +7,7 @@ public class ResultTrainingButtonClick : MonoBehaviour {
 		if(AnimateTrainingPanel.Instance.isClickOnSuccess){
 			AnimateTrainingPanel.Instance.finishTrainingClick();
 		}
-		if(AnimateTrainingPanel.Instance.resultTrainSuccessPanel.activeSelf || AnimateTrainingPanel.Instance.resultTrainFailPanel){
+		if(AnimateTrainingPanel.Instance.resultTrainSuccessPanel.activeSelf || AnimateTrainingPanel.Instance.resultTrainFailPanel.activeSelf){
 			AnimateTrainingPanel.Instance.isClickOnSuccess = true;
 		}
 	}
