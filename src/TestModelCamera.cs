@@ -83,13 +83,13 @@ public class TestModelCamera : MonoBehaviour
 			// Keyboard zoom
 			if(Input.GetKey(KeyCode.Z) && currentZoomOutDistance > 0)
 			{
-				_myTransform.Translate(Vector3.forward * zoomSpeed * Time.deltaTime,Space.World);
+				_myTransform.Translate(Vector3.forward * zoomSpeed * Time.deltaTime,Space.Self);
 				currentZoomOutDistance -= zoomSpeed * Time.deltaTime;
 				
 			}
 			if(Input.GetKey(KeyCode.X) && currentZoomOutDistance < monsterZoomoutDistance)
 			{
-				_myTransform.Translate(Vector3.back * zoomSpeed * Time.deltaTime,Space.World);
+				_myTransform.Translate(Vector3.back * zoomSpeed * Time.deltaTime,Space.Self);
 				
 				currentZoomOutDistance += zoomSpeed * Time.deltaTime;
 			}
@@ -136,7 +136,7 @@ public class TestModelCamera : MonoBehaviour
 						  		Vector3.SqrMagnitude((CustomTouchHandle.GetTouch(0).position - CustomTouchHandle.GetTouch(1).position))
 							&& currentZoomOutDistance <  monsterZoomoutDistance)							
 						{
-							_myTransform.Translate(Vector3.back * zoomSpeed * Time.deltaTime,Space.World);
+							_myTransform.Translate(Vector3.back * zoomSpeed * Time.deltaTime,Space.Self);
 							
 							currentZoomOutDistance += zoomSpeed * Time.deltaTime;
 						}
@@ -145,7 +145,7 @@ public class TestModelCamera : MonoBehaviour
 						  		Vector3.SqrMagnitude((CustomTouchHandle.GetTouch(0).position - CustomTouchHandle.GetTouch(1).position))
 							&& currentZoomOutDistance >  0)
 						{
-							_myTransform.Translate(Vector3.forward * zoomSpeed * Time.deltaTime,Space.World);
+							_myTransform.Translate(Vector3.forward * zoomSpeed * Time.deltaTime,Space.Self);
 							currentZoomOutDistance -= zoomSpeed * Time.deltaTime;
 						}
 						
