@@ -704,8 +704,6 @@ public class FarmManager : MonoBehaviour
 		for (int j = 0; j < 100; j++)
 		{
 			isPositionOverlap = false;
-			// The blocked-area test is nested inside the monster loop, so with no monsters in the
-			// farm only the random spot is used and blocked areas are not checked.
 			for (int i = 0; i < monsterInFarm.Count; i++)
 			{
 				if (Math.Abs (monsterInFarm [i].transform.position.x - tempPosition.x) < 6)
@@ -715,6 +713,7 @@ public class FarmManager : MonoBehaviour
 						isPositionOverlap = true;
 					}
 				}
+			}
 
 				// A blocked area counts as a box centred on its position, with its local scale
 				// used as the half-size on each axis. For example, scale x = 3 at x = 10 blocks 7
@@ -730,7 +729,6 @@ public class FarmManager : MonoBehaviour
 						isPositionOverlap = true;
 					}
 				}
-			}
 
 			if (isPositionOverlap)
 			{
@@ -1784,19 +1782,22 @@ public class FarmManager : MonoBehaviour
 		int oneWeek = 0;
 
 		// This flag is set on the Monster so that switching back to a monster already counted does
-		// not restart its timers or repeat the offline catch-up.
+		// not repeat the offline catch-up.
 		tempMonster.isAlreadyCalculateDataInClient = true;
 
 		while (true)
 		{
 
-			// The count restarts when the camera moves to a monster that has not been counted yet
-			// this session, or when a recalculation has just loaded fresh data. Without the
-			// restart, ticks earned by one monster would be applied to the next.
-			if ((tempMonster != targetMonster && !targetMonster.isAlreadyCalculateDataInClient) || isReCalculateStatus)
+			// The count restarts when the camera moves to another monster, or when a recalculation
+			// has just loaded fresh data. Without the restart, ticks earned by one monster would be
+			// applied to the next. Only a monster not counted yet this session is caught up.
+			if (tempMonster != targetMonster || isReCalculateStatus)
 			{
 				tempMonster = targetMonster;
-				UpdateMonsterStatusClientBeforeCountTime ();
+				if (!tempMonster.isAlreadyCalculateDataInClient || isReCalculateStatus)
+				{
+					UpdateMonsterStatusClientBeforeCountTime ();
+				}
 
 				timeSec = 0;
 				fifteenSec = 0;
@@ -1895,9 +1896,9 @@ public class FarmManager : MonoBehaviour
 			isLowStaminaFifthTime = Mathf.Clamp (500 - tempMonsterData.stamina, 0, 1000) * 15;
 		}
 
-		// This is the number of satiety points lost between the last interaction and the last
-		// meal, at one point per two minutes.
-		double monsterSatieties = (int)((tempMonsterData.lastTimeMonsterEat - tempMonsterData.lastTimeInteractWithMonster).TotalMinutes/2);
+		// This is the number of satiety points lost between the last meal and the last
+		// interaction, at one point per two minutes.
+		double monsterSatieties = (int)((tempMonsterData.lastTimeInteractWithMonster - tempMonsterData.lastTimeMonsterEat).TotalMinutes/2);
 
 
 		int satietyClap = 0;
@@ -1909,13 +1910,14 @@ public class FarmManager : MonoBehaviour
 		}
 
 		double isLowSatietyTwoHour = 0;
-		// This is the seconds satiety stays above 500 while falling one point per 60 seconds. For
-		// example, satietyClap 620 gives 120 * 60 = 7200 seconds.
+		// This is the seconds satiety stays above 500 while falling one point per 120 seconds. For
+		// example, satietyClap 620 gives 120 * 120 = 14400 seconds.
 		if (satietyClap > 500)
 		{
-			isLowSatietyTwoHour = Mathf.Clamp (satietyClap - 500, 0, 1000) * 60;
+			isLowSatietyTwoHour = Mathf.Clamp (satietyClap - 500, 0, 1000) * 120;
 		}
 
+		tempMonster.health = tempMonsterData.health;
 		// Regeneration is only counted when the offline span is long enough for stamina to reach
 		// 500 first.
 		if (isLowStaminaFifthTime <= calSec)
@@ -1940,15 +1942,15 @@ public class FarmManager : MonoBehaviour
 		}
 
 		isLowSatietyTwoHour = 0;
-		// This reuses the variable as the seconds until satiety reaches zero, at 60 seconds per
+		// This reuses the variable as the seconds until satiety reaches zero, at 120 seconds per
 		// point.
 		if (satietyClap > 0)
 		{
-			isLowSatietyTwoHour = satietyClap * 60;
+			isLowSatietyTwoHour = satietyClap * 120;
 		}
 
 		// Only the part of the offline span spent at zero satiety costs health: one point per
-		// 18000 seconds. For example, 40000 s offline with satietyClap 100 gives (40000 - 6000) /
+		// 18000 seconds. For example, 40000 s offline with satietyClap 100 gives (40000 - 12000) /
 		// 18000 = 1 point lost.
 		double calDecreaseHealthSec = 0;
 		if (calSec > isLowSatietyTwoHour)
@@ -1956,9 +1958,8 @@ public class FarmManager : MonoBehaviour
 			calDecreaseHealthSec = calSec - isLowSatietyTwoHour;
 		}
 
-		// This starts again from the stored health, so it replaces the regenerated value set above
-		// rather than stacking on it.
-		tempMonster.health = Mathf.Clamp (tempMonsterData.health - (int)(calDecreaseHealthSec / 18000), 0, 1000);
+		// This starts from the regenerated value set above, so the loss stacks on it.
+		tempMonster.health = Mathf.Clamp (tempMonster.health - (int)(calDecreaseHealthSec / 18000), 0, 1000);
 
 		// Offline happiness follows the same rule as the live timer. The first hour is free, then
 		// one point per 600 seconds, with a floor of 100. A monster already at 100 or below is
