@@ -948,10 +948,9 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	public IEnumerator CheckAndUpdateMonsterStatusClient() {
-		// Counters run against the monster snapshotted here. They reset when the focus moves to a
-		// monster not yet calculated on the client, or when a recalculation sets
-		// isReCalculateStatus. Moving back to a monster already calculated keeps ticking the old
-		// one.
+		// Counters run against the monster snapshotted here. They reset when the focus moves to
+		// another monster, or when a recalculation sets isReCalculateStatus. Moving back to a
+		// monster already calculated ticks it on without a second catch-up.
 		Monster targetMonsterTemp = targetMonster;
 		UpdateMonsterStatusClientBeforeCountTime();
 		float totalTickTime = 0.0f;
@@ -978,13 +977,14 @@ public class FriendFarmManager : MonoBehaviour {
 		// calculated.
 		targetMonsterTemp.isAlreadyCalculateDataInClient = true;
 		while (true) {
-			// && binds tighter than ||, so a pending recalculation always resets, whatever the
-			// focus.
-			if (targetMonsterTemp != targetMonster &&
-				!targetMonster.isAlreadyCalculateDataInClient || isReCalculateStatus) {
+			// A pending recalculation always resets, whatever the focus; a monster already
+			// calculated is not caught up again.
+			if (targetMonsterTemp != targetMonster || isReCalculateStatus) {
 				targetMonsterTemp = targetMonster;
 
-				UpdateMonsterStatusClientBeforeCountTime();
+				if (!targetMonsterTemp.isAlreadyCalculateDataInClient || isReCalculateStatus) {
+					UpdateMonsterStatusClientBeforeCountTime();
+				}
 				totalTickTime = 0.0f;
 				fifteenSec = 0;
 				twoMin = 0;
@@ -1073,8 +1073,8 @@ public class FriendFarmManager : MonoBehaviour {
 		}
 
 		// Despite its name this holds minutes/2, i.e. satiety points lost between the last
-		// interaction and the last meal, not seconds.
-		double totalSecDiffWhenEat = (int)(((monsterData.lastTimeMonsterEat - monsterData.lastTimeInteractWithMonster).TotalMinutes) / 2);
+		// meal and the last interaction, not seconds.
+		double totalSecDiffWhenEat = (int)(((monsterData.lastTimeInteractWithMonster - monsterData.lastTimeMonsterEat).TotalMinutes) / 2);
 		int eatReduceSatieties = 0;
 		if (totalSecDiffWhenEat < monsterData.satietiesLastEat) {
 			eatReduceSatieties = Mathf.Clamp(monsterData.satietiesLastEat - (int)totalSecDiffWhenEat, 0, 1000);
@@ -1082,9 +1082,9 @@ public class FriendFarmManager : MonoBehaviour {
 
 		double totalSecForHpWhenNotEat = 0;
 		if (eatReduceSatieties > 500) {
-			// Seconds spent with satiety above 500 at 60 per point. Together with the stamina
+			// Seconds spent with satiety above 500 at 120 per point. Together with the stamina
 			// threshold this gives the window in which hp rises one point per hour.
-			totalSecForHpWhenNotEat = Mathf.Clamp(eatReduceSatieties - 500, 0, 1000) * 60;
+			totalSecForHpWhenNotEat = Mathf.Clamp(eatReduceSatieties - 500, 0, 1000) * 120;
 		}
 
 		monster.health = monsterData.health;
@@ -1103,7 +1103,7 @@ public class FriendFarmManager : MonoBehaviour {
 
 		totalSecForHpWhenNotEat = 0;
 		if (eatReduceSatieties > 0) {
-			totalSecForHpWhenNotEat = eatReduceSatieties * 60;
+			totalSecForHpWhenNotEat = eatReduceSatieties * 120;
 		}
 
 		double totalSecHpDec = 0.0f;
