@@ -2415,7 +2415,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		
 		
 		//Satiety check
-		double satietiesEmpty = (int)((monster [currentIndex].lastTimeMonsterEat - monster [currentIndex].lastTimeInteractWithMonster).TotalMinutes / 2);
+		double satietiesEmpty = (int)((monster [currentIndex].lastTimeInteractWithMonster - monster [currentIndex].lastTimeMonsterEat).TotalMinutes / 2);
 		
 		int decreaseSatieties = 0;
 		if (satietiesEmpty < monster [currentIndex].satietiesLastEat) {
@@ -2424,7 +2424,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		
 		double itemEmptyTimeRemainHealth = 0;
 		if(decreaseSatieties > 500){
-			itemEmptyTimeRemainHealth = Mathf.Clamp(decreaseSatieties-500,0,1000)*60;
+			itemEmptyTimeRemainHealth = Mathf.Clamp(decreaseSatieties-500,0,1000)*120;
 		}
 		
 		if(staminaEmptyTimeRemain <= timeSpendFromLastSeenMonster){ //Stamina 500-0 decaying timeout
@@ -2447,7 +2447,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		itemEmptyTimeRemainHealth = 0; //Reset to 0
 		
 		if(decreaseSatieties > 0){ //Food empty time
-			itemEmptyTimeRemainHealth = decreaseSatieties*60;
+			itemEmptyTimeRemainHealth = decreaseSatieties*120;
 		}
 		
 		double timeSpendExtraOverItemEmptyTime = 0;
@@ -2510,7 +2510,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		
 		
 		//Satiety check
-		double satietiesEmpty = (int)((monster [currentIndex].lastTimeMonsterEat - monster [currentIndex].lastTimeInteractWithMonster).TotalMinutes / 2);
+		double satietiesEmpty = (int)((monster [currentIndex].lastTimeInteractWithMonster - monster [currentIndex].lastTimeMonsterEat).TotalMinutes / 2);
 		
 		int decreaseSatieties = 0;
 		if (satietiesEmpty < monster [currentIndex].satietiesLastEat) {
@@ -2519,7 +2519,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		
 		double itemEmptyTimeRemainHealth = 0;
 		if(decreaseSatieties > 500){
-			itemEmptyTimeRemainHealth = Mathf.Clamp(decreaseSatieties-500,0,1000)*60;
+			itemEmptyTimeRemainHealth = Mathf.Clamp(decreaseSatieties-500,0,1000)*120;
 		}
 		
 		if(staminaEmptyTimeRemain <= timeSpendFromLastSeenMonster){ //Stamina 500-0 decaying timeout
@@ -2542,7 +2542,7 @@ public class PlayerData : UnityEngine.MonoBehaviour {
 		itemEmptyTimeRemainHealth = 0; //Reset to 0
 		
 		if(decreaseSatieties > 0){ //Food empty time
-			itemEmptyTimeRemainHealth = decreaseSatieties*60;
+			itemEmptyTimeRemainHealth = decreaseSatieties*120;
 		}
 		
 		double timeSpendExtraOverItemEmptyTime = 0;
