@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Xml;
+using System.Globalization;
 
 [ExecuteInEditMode]
 public class ReadMonsterGenusXML : MonoBehaviour {
@@ -68,35 +69,35 @@ public class ReadMonsterGenusXML : MonoBehaviour {
 					{
 						// Stats missing from the file keep their old values. Parsing uses the
 						// current culture, and a bad number throws.
-						assignGenus.strenght = float.Parse(child.InnerText);
+						assignGenus.strenght = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "magic")
 					{
-						assignGenus.magic = float.Parse(child.InnerText);
+						assignGenus.magic = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "defense")
 					{
-						assignGenus.defense = float.Parse(child.InnerText);
+						assignGenus.defense = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "immunity")
 					{
-						assignGenus.immunity = float.Parse(child.InnerText);
+						assignGenus.immunity = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "speed")
 					{
-						assignGenus.speed = float.Parse(child.InnerText);
+						assignGenus.speed = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "accuracy")
 					{
-						assignGenus.accuracy = float.Parse(child.InnerText);
+						assignGenus.accuracy = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "evasion")
 					{
-						assignGenus.evasion = float.Parse(child.InnerText);
+						assignGenus.evasion = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "skill")
 					{
-						assignGenus.skill = float.Parse(child.InnerText);
+						assignGenus.skill = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 				}
 			}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Xml;
+using System.Globalization;
 
 [ExecuteInEditMode]
 public class ReadMonsterSpeciesXML : MonoBehaviour {
@@ -66,37 +67,37 @@ public class ReadMonsterSpeciesXML : MonoBehaviour {
 					if(child.Name == "strength")
 					{
 						// Only the listed stats are set and the rest keep their values.
-						// float.Parse uses the current culture and throws on text that is not a
-						// number.
-						assignSpecies.strenght = float.Parse(child.InnerText);
+						// float.Parse reads the XML's dot-decimal numbers in the invariant culture
+						// and throws on text that is not a number.
+						assignSpecies.strenght = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "magic")
 					{
-						assignSpecies.magic = float.Parse(child.InnerText);
+						assignSpecies.magic = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "defense")
 					{
-						assignSpecies.defense = float.Parse(child.InnerText);
+						assignSpecies.defense = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "immunity")
 					{
-						assignSpecies.immunity = float.Parse(child.InnerText);
+						assignSpecies.immunity = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "speed")
 					{
-						assignSpecies.speed = float.Parse(child.InnerText);
+						assignSpecies.speed = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "accuracy")
 					{
-						assignSpecies.accuracy = float.Parse(child.InnerText);
+						assignSpecies.accuracy = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "evasion")
 					{
-						assignSpecies.evasion = float.Parse(child.InnerText);
+						assignSpecies.evasion = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 					else if(child.Name == "skill")
 					{
-						assignSpecies.skill = float.Parse(child.InnerText);
+						assignSpecies.skill = float.Parse(child.InnerText, CultureInfo.InvariantCulture);
 					}
 				}
 			}

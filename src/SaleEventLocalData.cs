@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -58,8 +59,8 @@ public class SaleEventLocalData : MonoBehaviour
 				if (n.Name == "StartDay")
                 {
                     // Int32.Parse and float.Parse throw on bad text, which stops the rest of the
-                    // file from loading. The floats use the current culture, so "1.5" can fail in
-                    // comma-decimal locales.
+                    // file from loading. The floats are read in the invariant culture, as the XML
+                    // holds dot-decimal numbers.
                     startDay = Int32.Parse(n.InnerText);
                 }
 				else if (n.Name == "StartMonth")
@@ -96,27 +97,27 @@ public class SaleEventLocalData : MonoBehaviour
                 }
 				else if (n.Name == "MultiplyFactorGetGold")
                 {
-                    saleEventData.multiplyFactorGetGold = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorGetGold = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "MultiplyFactorGetSilver")
                 {
-                    saleEventData.multiplyFactorGetSilver = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorGetSilver = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "MultiplyFactorFoodAmount")
                 {
-                    saleEventData.multiplyFactorFoodAmount = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorFoodAmount = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "MultiplyFactorFoodPrize")
                 {
-                    saleEventData.multiplyFactorFoodPrize = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorFoodPrize = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "MultiplyFactorPotionAmount")
                 {
-                    saleEventData.multiplyFactorPotionAmount = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorPotionAmount = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "MultiplyFactorPotionPrice")
                 {
-                    saleEventData.multiplyFactorPotionPrice = float.Parse(n.InnerText);
+                    saleEventData.multiplyFactorPotionPrice = float.Parse(n.InnerText, CultureInfo.InvariantCulture);
                 }
 				else if (n.Name == "Description")
 				{
