@@ -316,6 +316,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TimeAwayHealsAWellFedRestedMonsterAlikeOnTheFarmAndTheServer()
+		{
+			// Fed to 1000 twenty hours ago and last seen ten hours ago: 700 satiety then, 200 points above 500 at two
+			// minutes a point, so 6 hours of healing at one health an hour, and no starving.
+			string id = OnFarm("away", m =>
+			{
+				m[0].health = 500; m[0].stamina = 1000; m[0].satietiesLastEat = 1000;
+				m[0].lastTimeMonsterEat = DateTime.UtcNow.AddHours(-20); m[0].lastTimeInteractWithMonster = DateTime.UtcNow.AddHours(-10);
+			});
+			Assert.Equal(506, FarmManager.Instance.targetMonster.health);
+			Do("send Player(Clone) UpdateMonsterStatus 0");
+			Rpc();
+			Assert.Equal((506, 506), (Saved(id)[0].health, Data.monster[0].health));
+		}
+
+		[Fact]
 		public void FoodAndPotionsTheMonsterDoesNotNeedAreRefused()
 		{
 			string id = OnFarm("refusals", m => { m[0].satietiesLastEat = 950; m[0].isOverRideAge = true; m[0].ageOverRide = 2; m[0].skillActive = Enumerable.Repeat(true, 24).ToArray(); },
