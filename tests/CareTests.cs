@@ -1,4 +1,4 @@
-// Looking after monsters on the farm (issue #6): each job from the player's tap through the server and its store
+// Looking after monsters on the farm: each job from the player's tap through the server and its store
 // back to the client's data and the panel that shows it.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The social jobs (issue #10): mail, pushed mail, daily gift, support mail, Facebook account, friends' farms,
+// The social jobs: mail, pushed mail, daily gift, support mail, Facebook account, friends' farms,
 // invites, ranking, achievements, the monster book and the options, each driven from the client's buttons.
 using System;
 using System.Collections.Generic;
