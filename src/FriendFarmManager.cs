@@ -444,8 +444,8 @@ public class FriendFarmManager : MonoBehaviour {
 
 		// Up to 100 redraws within the ±20 square, rejecting spots closer than 6 on both axes to
 		// an existing monster or inside a blocked area (position ± localScale). If every try
-		// fails, the last draw is used anyway. The area check runs inside the monster loop, so the
-		// very first monster is never checked against blocked areas.
+		// fails, the last draw is used anyway. The area check runs once per draw, so the very
+		// first monster is checked against blocked areas too.
 		for (int cekRandomIndex = 0; cekRandomIndex < 100; cekRandomIndex++) {
 			bool isSameAsAnyPos = false;
 			for (int i = 0; i < monsterInFarm.Count; i++) {
@@ -453,6 +453,7 @@ public class FriendFarmManager : MonoBehaviour {
 					Math.Abs(monsterInFarm[i].transform.position.z - randomPos.z) < 6.0f) {
 					isSameAsAnyPos = true;
 				}
+			}
 				for (int j = 0; j < FarmReference.Instance.cantPutMonsterArea.Count; j++) {
 					float xPosMin = FarmReference.Instance.cantPutMonsterArea[j].transform.position.x - FarmReference.Instance.cantPutMonsterArea[j].transform.localScale.x;
 					float xPosMax = FarmReference.Instance.cantPutMonsterArea[j].transform.position.x + FarmReference.Instance.cantPutMonsterArea[j].transform.localScale.x;
@@ -465,7 +466,6 @@ public class FriendFarmManager : MonoBehaviour {
 						isSameAsAnyPos = true;
 					}
 				}
-			}
 			if (isSameAsAnyPos) {
 				randomPos = new Vector3(UnityEngine.Random.Range(-20.0f, 20.0f), 0.0f, UnityEngine.Random.Range(-20.0f, 20.0f));
 			} else {
@@ -859,10 +859,10 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	public void reCalculateMonsterStatus() {
-		// Reads the player's own monster list by farm index, so slot i of the farm is paired with
-		// the player's monster i. Slots beyond the player's list, or friend monsters, are not
-		// matched by this pairing.
-		List<MonsterData> monsterDataList = playerData.monster;
+		// Reads each farm slot's own data from monsterDataInFarm; slot 0 is refreshed from the
+		// player's chosen monster first.
+		monsterDataInFarm[0] = playerData.monster[PlayerLocalData.Instance.playerMonIndex];
+		List<MonsterData> monsterDataList = monsterDataInFarm;
 
 		for (int i = 0; i < monsterInFarm.Count; i++) {
 			Monster monster = monsterInFarm[i].GetComponent<Monster>();
@@ -904,11 +904,12 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Single-slot version of the refresh above, with the same index pairing against the player's
-	/// own list. Setting the flag makes the tick loop restart its counters.
+	/// Single-slot version of the refresh above, with the same per-slot data. Setting the flag
+	/// makes the tick loop restart its counters.
 	/// </summary>
 	public void reCalculateMonsterStatus(int reCalculateIndex) {
-		List<MonsterData> monsterDataList = playerData.monster;
+		monsterDataInFarm[0] = playerData.monster[PlayerLocalData.Instance.playerMonIndex];
+		List<MonsterData> monsterDataList = monsterDataInFarm;
 
 		Monster monster = monsterInFarm[reCalculateIndex].GetComponent<Monster>();
 
@@ -947,10 +948,9 @@ public class FriendFarmManager : MonoBehaviour {
 	}
 
 	public IEnumerator CheckAndUpdateMonsterStatusClient() {
-		// Counters run against the monster snapshotted here. They reset when the focus moves to a
-		// monster not yet calculated on the client, or when a recalculation sets
-		// isReCalculateStatus. Moving back to a monster already calculated keeps ticking the old
-		// one.
+		// Counters run against the monster snapshotted here. They reset when the focus moves to
+		// another monster, or when a recalculation sets isReCalculateStatus. Moving back to a
+		// monster already calculated ticks it on without a second catch-up.
 		Monster targetMonsterTemp = targetMonster;
 		UpdateMonsterStatusClientBeforeCountTime();
 		float totalTickTime = 0.0f;
@@ -977,13 +977,14 @@ public class FriendFarmManager : MonoBehaviour {
 		// calculated.
 		targetMonsterTemp.isAlreadyCalculateDataInClient = true;
 		while (true) {
-			// && binds tighter than ||, so a pending recalculation always resets, whatever the
-			// focus.
-			if (targetMonsterTemp != targetMonster &&
-				!targetMonster.isAlreadyCalculateDataInClient || isReCalculateStatus) {
+			// A pending recalculation always resets, whatever the focus; a monster already
+			// calculated is not caught up again.
+			if (targetMonsterTemp != targetMonster || isReCalculateStatus) {
 				targetMonsterTemp = targetMonster;
 
-				UpdateMonsterStatusClientBeforeCountTime();
+				if (!targetMonsterTemp.isAlreadyCalculateDataInClient || isReCalculateStatus) {
+					UpdateMonsterStatusClientBeforeCountTime();
+				}
 				totalTickTime = 0.0f;
 				fifteenSec = 0;
 				twoMin = 0;
@@ -1072,8 +1073,8 @@ public class FriendFarmManager : MonoBehaviour {
 		}
 
 		// Despite its name this holds minutes/2, i.e. satiety points lost between the last
-		// interaction and the last meal, not seconds.
-		double totalSecDiffWhenEat = (int)(((monsterData.lastTimeMonsterEat - monsterData.lastTimeInteractWithMonster).TotalMinutes) / 2);
+		// meal and the last interaction, not seconds.
+		double totalSecDiffWhenEat = (int)(((monsterData.lastTimeInteractWithMonster - monsterData.lastTimeMonsterEat).TotalMinutes) / 2);
 		int eatReduceSatieties = 0;
 		if (totalSecDiffWhenEat < monsterData.satietiesLastEat) {
 			eatReduceSatieties = Mathf.Clamp(monsterData.satietiesLastEat - (int)totalSecDiffWhenEat, 0, 1000);
@@ -1081,11 +1082,12 @@ public class FriendFarmManager : MonoBehaviour {
 
 		double totalSecForHpWhenNotEat = 0;
 		if (eatReduceSatieties > 500) {
-			// Seconds spent with satiety above 500 at 60 per point. Together with the stamina
+			// Seconds spent with satiety above 500 at 120 per point. Together with the stamina
 			// threshold this gives the window in which hp rises one point per hour.
-			totalSecForHpWhenNotEat = Mathf.Clamp(eatReduceSatieties - 500, 0, 1000) * 60;
+			totalSecForHpWhenNotEat = Mathf.Clamp(eatReduceSatieties - 500, 0, 1000) * 120;
 		}
 
+		monster.health = monsterData.health;
 		if (totalSecForStamina <= totalSecSinceLastTimePlay) {
 			if (totalSecForHpWhenNotEat > totalSecSinceLastTimePlay) {
 				totalSecForHpWhenNotEat = totalSecSinceLastTimePlay;
@@ -1101,7 +1103,7 @@ public class FriendFarmManager : MonoBehaviour {
 
 		totalSecForHpWhenNotEat = 0;
 		if (eatReduceSatieties > 0) {
-			totalSecForHpWhenNotEat = eatReduceSatieties * 60;
+			totalSecForHpWhenNotEat = eatReduceSatieties * 120;
 		}
 
 		double totalSecHpDec = 0.0f;
@@ -1109,9 +1111,8 @@ public class FriendFarmManager : MonoBehaviour {
 			totalSecHpDec = totalSecSinceLastTimePlay - totalSecForHpWhenNotEat;
 		}
 
-		// This overwrites the hp gain computed above, since both start from monsterData.health.
-		// Only the starvation loss at one point per 18,000 s takes effect.
-		monster.health = Mathf.Clamp((int)monsterData.health - (int)(totalSecHpDec / 18000), 0, 1000);
+		// The starvation loss at one point per 18,000 s is applied on top of any hp gain above.
+		monster.health = Mathf.Clamp((int)monster.health - (int)(totalSecHpDec / 18000), 0, 1000);
 
 		//	every 10 min
 		if (totalSecSinceLastTimePlay > 3600) {

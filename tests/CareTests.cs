@@ -1,4 +1,4 @@
-// Looking after monsters on the farm (issue #6): each job from the player's tap through the server and its store
+// Looking after monsters on the farm: each job from the player's tap through the server and its store
 // back to the client's data and the panel that shows it.
 using System;
 using System.Collections.Generic;
@@ -313,6 +313,22 @@ namespace Game.Tests
 			Rpc();
 			Assert.Equal(3, PlayerLocalData.Instance.randomValue.Length);
 			Assert.All(PlayerLocalData.Instance.randomValue, v => Assert.InRange(v, 0f, 1f));
+		}
+
+		[Fact]
+		public void TimeAwayHealsAWellFedRestedMonsterAlikeOnTheFarmAndTheServer()
+		{
+			// Fed to 1000 twenty hours ago and last seen ten hours ago: 700 satiety then, 200 points above 500 at two
+			// minutes a point, so 6 hours of healing at one health an hour, and no starving.
+			string id = OnFarm("away", m =>
+			{
+				m[0].health = 500; m[0].stamina = 1000; m[0].satietiesLastEat = 1000;
+				m[0].lastTimeMonsterEat = DateTime.UtcNow.AddHours(-20); m[0].lastTimeInteractWithMonster = DateTime.UtcNow.AddHours(-10);
+			});
+			Assert.Equal(506, FarmManager.Instance.targetMonster.health);
+			Do("send Player(Clone) UpdateMonsterStatus 0");
+			Rpc();
+			Assert.Equal((506, 506), (Saved(id)[0].health, Data.monster[0].health));
 		}
 
 		[Fact]
