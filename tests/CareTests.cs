@@ -105,7 +105,9 @@ namespace Game.Tests
 			Use("D_PT0001");
 			Assert.Equal((700, 700), (Saved(id)[0].health, FarmManager.Instance.targetMonster.health));
 			Use("A_PT0016");
-			Assert.Equal((1000, 1000), (Saved(id)[0].stamina, FarmManager.Instance.targetMonster.stamina));
+			Assert.Equal(1000, Saved(id)[0].stamina);
+			// As in training: the farm's count may start a few seconds behind the saved time.
+			RunUntil(() => FarmManager.Instance.targetMonster.stamina == 1000, 20, "the full stamina on the farm");
 			Use("B_PT0004");
 			int learned = Enumerable.Range(0, 24).Single(i => Saved(id)[0].skillActive[i] && !new[] { 0, 1, 12, 13 }.Contains(i));
 			Assert.Equal(((MonsterSkill)learned).ToString(), FarmReference.Instance.newSkillUISkillLabel.text);
@@ -280,6 +282,8 @@ namespace Game.Tests
 			CloseResult();
 			Press("partTimeButton");
 			Pick("job2");
+			// The farm counts stamina from its estimate of the server's clock, which may lag the saved time by the login's delay.
+			RunUntil(() => FarmManager.Instance.targetMonster.stamina >= 200, 20, "the stamina on the farm back at the saved 200");
 			Do("set trainingAmountSlider UISlider.value 0.5");
 			Assert.Equal(("x 2", "200"), (panel.trainingAmountLabel.text, panel.staminaValueLabel.text));
 			before = Data.monster[0];
