@@ -338,7 +338,8 @@ namespace Game.Tests
 		[Fact]
 		public void FoodAndPotionsTheMonsterDoesNotNeedAreRefused()
 		{
-			string id = OnFarm("refusals", m => { m[0].satietiesLastEat = 950; m[0].isOverRideAge = true; m[0].ageOverRide = 2; m[0].skillActive = Enumerable.Repeat(true, 24).ToArray(); },
+			// Last seen ten minutes ago, so the farm's count, a few seconds behind the server's clock, still finds full stamina.
+			string id = OnFarm("refusals", m => { m[0].lastTimeInteractWithMonster = DateTime.UtcNow.AddMinutes(-10); m[0].satietiesLastEat = 950; m[0].isOverRideAge = true; m[0].ageOverRide = 2; m[0].skillActive = Enumerable.Repeat(true, 24).ToArray(); },
 				i => server.Set("PInv", i, Inventory(new[] { "FD0056" }, new[] { "PT0001", "PT0016", "PT0004", "PT0006" })));
 			Press("ItemTabButton");
 			var refusals = new List<string>();
