@@ -69,6 +69,12 @@ public class AdminScript : uLink.MonoBehaviour
 		}
 	}
 
+	// The mail, notice, reload and shutdown requests come only from the admin account's client, or from the server itself (key G).
+	private bool IsAdmin(uLink.NetworkPlayer sender)
+	{
+		return sender == uLink.NetworkPlayer.server || (sender.loginData.Length > 0 && accountUsers[2].Equals(sender.loginData[0]));
+	}
+
 	void uLink_OnPlayerConnected(uLink.NetworkPlayer player)
 	{
 		GameObject playerObj = uLink.Network.Instantiate(player, string.Empty, "Player", "Player", Vector3.zero, Quaternion.identity, 0);
@@ -132,6 +138,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private IEnumerator SendMailMoneyRequest(string playerID, bool isGold, int amount, string bodyText, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) yield break;
 		uGameDB.Bucket playerIDDB = new uGameDB.Bucket("PID");
 		string playerKey = playerID;
 		uGameDB.GetRequest getPlayerIDRequest = playerIDDB.Get(playerKey);
@@ -198,6 +205,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private IEnumerator SendMailItemRequest(string playerID, bool isFood, string itemID, int amount, string bodyText, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) yield break;
 		uGameDB.Bucket playerIDDB = new uGameDB.Bucket("PID");
 		string playerKey = playerID;
 		uGameDB.GetRequest getPlayerIDRequest = playerIDDB.Get(playerKey);
@@ -266,6 +274,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private IEnumerator SendMailEggRequest(string playerID, int genusInt, int speciesInt, string bodyText, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) yield break;
 		uGameDB.Bucket playerIDDB = new uGameDB.Bucket("PID");
 		string playerKey = playerID;
 		uGameDB.GetRequest getPlayerIDRequest = playerIDDB.Get(playerKey);
@@ -332,6 +341,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private IEnumerator SendMailTextRequest(string playerID, string titleText, string bodyText, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) yield break;
 		uGameDB.Bucket playerIDDB = new uGameDB.Bucket("PID");
 		string playerKey = playerID;
 		uGameDB.GetRequest getPlayerIDRequest = playerIDDB.Get(playerKey);
@@ -458,6 +468,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private void ReloadFestivalDataRequest(uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) return;
 		FestivalEventLocalData.Instance.ReadAndUpdateEvent();
 		SaleEventLocalData.Instance.ReadAndUpdateEvent();
 		networkView.RPC("ReloadFestivalDataResponse", info.sender);
@@ -950,6 +961,7 @@ public class AdminScript : uLink.MonoBehaviour
 	[RPC]
 	private void SendNoticeToServerRequest(string noticeText, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) return;
 		foreach (KeyValuePair<string, GameObject> entry in CurrentPlayer.Instance.onlinePlayer)
 		{
 			if (entry.Value != null)
@@ -985,8 +997,9 @@ public class AdminScript : uLink.MonoBehaviour
 	}
 
 	[RPC]
-	private IEnumerator SetShutdownToServerRequest(int shutdownTimeMin)
+	private IEnumerator SetShutdownToServerRequest(int shutdownTimeMin, uLink.NetworkMessageInfo info)
 	{
+		if (!IsAdmin(info.sender)) yield break;
 		SendNoticeToAllClient("Server will shuting down in " + shutdownTimeMin + " minute.");
 		Debug.Log("Shutdown in " + shutdownTimeMin);
 		while (shutdownTimeMin > 30)

@@ -172,8 +172,8 @@ public class AnimateFreezingPanel : MonoBehaviour {
 			childSprite.spriteName = "Heart";
 		}
 		
-		// Each heart covers 100 friendship, half at more than 50 into its range and full at more
-		// than 100. For example, 260 gives two full hearts and a half third heart. The later
+		// Each heart covers 100 friendship, half above the start of its range (10 for the first)
+		// and full above 50 into it, as on the farm: 260 gives three full hearts. The later
 		// checks override the earlier ones, so they must stay in rising order, and heartGroup
 		// needs ten children.
 		if(targetMonster.friendship > 10){

@@ -539,6 +539,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
             this.data.inventoryData.item.Add(this.battleReward);
           this.StartCoroutine(this.data.WriteInventoryDataToGameDB());
         }
+        this.battleReward = new StackStorage("null", 0);
       }
       this.networkView.RPC("survivalNextRoundResponse", info.sender, this.enemyData, this.battleMode, this.playerMonIndex, this.battleRound);
       HelperClass.WritePlayerLog("Send Survival Battle Response. isFightNextRound : " + isFightNextRound + " Round Number : " + this.battleRound, this.data);

@@ -255,7 +255,6 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 	}
 	
 	public void ShopItem(bool isBuying, ItemData currentItemData, int amount){
-		isFinishRPC = false;
 		FarmReference.Instance.allScreenWall.SetActive(true);
 		
 		//Check Sale Price Is Active
@@ -314,6 +313,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour {
 			isFood = false;
 		}
 		
+		isFinishRPC = false;
 		NGUITools.SetActiveSelf(FarmReference.Instance.loadScenePanel, true);
 		networkView.RPC("ShopItemRequest", uLink.RPCMode.Server, isBuying, isFood, currentItemData.itemLocalDataName, amount);
 	}

@@ -534,7 +534,7 @@ public partial class PlayerLocalData : uLink.MonoBehaviour
 	[RPC]
 	private void RandomRequest(int count, NetworkMessageInfo info)
 	{
-		if (count < 0)
+		if (count < 0 || count > 1000)
 		{
 			HelperClass.WritePlayerLog("Send Random Value Response (Error : invalid count). Count : " + count, data);
 			return;

@@ -123,6 +123,14 @@ namespace Game.Tests
 			Do("set shopAmountSlider UISlider.value 0.4");
 			Do("click shopOKButton");
 			Assert.Equal("Not enought Silver Coin.", Warning);
+			// The refusal leaves no answer awaited: back on the farm, the monster takes a tap.
+			Do("click warningButton");
+			Back("shop");
+			Press("MenuCloseButton");
+			GameObject monster = FarmManager.Instance.monsterInFarm[0];
+			RunUntil(() => { Do("tap " + monster.name); Run(1.2); return FarmManager.Instance.hasTapMonster; }, 60, "a tap");
+			Press("menuButton");
+			Open("shop");
 			// 20 cookies picked, but 4 make the stack full.
 			Pick("01Cookies 00");
 			Do("set shopAmountSlider UISlider.value 0.8");

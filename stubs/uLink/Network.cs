@@ -24,6 +24,7 @@ namespace uLink
 			internal NetworkPlayer player;
 			internal IPEndPoint remote;
 			internal bool approved, bye, dead;
+			internal object[] loginData = new object[0];
 
 			internal void Attach(TcpClient t)
 			{
@@ -204,6 +205,12 @@ namespace uLink
 			if (peerType == NetworkPeerType.Client) return p == NetworkPlayer.server || p == player;
 			Conn c;
 			return p == NetworkPlayer.server || conns.TryGetValue(p.id, out c) && c.approved && !c.dead;
+		}
+
+		internal static object[] LoginData(NetworkPlayer p)
+		{
+			Conn c;
+			return peerType == NetworkPeerType.Server && conns.TryGetValue(p.id, out c) ? c.loginData : new object[0];
 		}
 
 		internal static IPEndPoint EndPoint(NetworkPlayer p)
@@ -574,6 +581,7 @@ namespace uLink
 				return;
 			}
 			c.player = new NetworkPlayer(++lastPlayerId);
+			c.loginData = loginData;
 			c.approved = true;
 			conns[c.player.id] = c;
 			c.Send(Frame(Kind.Approved, s => s.writer.Write(c.player.id)));

@@ -35,6 +35,9 @@ namespace uLink
 
 		public int port { get { var e = Network.EndPoint(this); return e != null ? e.Port : 0; } }
 
+		/// <summary>On the server: what the player logged in with (user, password), as uLink_OnPlayerApproval saw it.</summary>
+		public object[] loginData { get { return Network.LoginData(this); } }
+
 		public bool Equals(NetworkPlayer other) { return id == other.id; }
 
 		public override bool Equals(object obj) { return obj is NetworkPlayer && Equals((NetworkPlayer)obj); }
